@@ -1,0 +1,12 @@
+namespace Cydaria.Cobalt.App.Models.Picklists
+{
+    /// <summary>
+    /// Stored by ordinal if persisted, so keep the order and add new members at the end.
+    /// </summary>
+    public enum Statuses
+    {
+        Preliminary,
+        Approved,
+        Archived
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+
+namespace Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs
+{
+    /// <summary>
+    /// Stores numbers as double? whatever T is; T only controls the reported InputType.
+    /// </summary>
+    public class FormNumberViewModel<T> : FormInputViewModel<double?>, IFormNumberViewModel
+    {
+        public override Type InputType => typeof(T);
+
+        public override double? Value
+        {
+            get
+            {
+                return base.Value;
+            }
+            set
+            {
+                if (value.HasValue)
+                {
+                    // Positive values keep FractionDigits decimals, but zero and negatives are
+                    // rounded to whole numbers: 2.34567 becomes 2.3457, and -2.6 becomes -3.
+                    value = value > 0 ? Math.Round(value.Value, FractionDigits) : Math.Round(value.Value);
+                    RaisePropertyChanged(nameof(Value));
+                }
+
+                base.Value = value;
+            }
+        }
+
+        private int _fractionDigits = 4;
+
+        public int FractionDigits
+        {
+            get => _fractionDigits;
+            set => SetProperty(ref _fractionDigits, value);
+        }
+
+        public FormNumberViewModel(string attributeName, bool isRequired, Action<double?> saveValue = null, IEnumerable<ValidationAttribute> validators = null) : base(attributeName, isRequired, saveValue, validators)
+        {
+        }
+    }
+}

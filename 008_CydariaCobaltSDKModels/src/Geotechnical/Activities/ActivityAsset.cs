@@ -1,0 +1,16 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace Cydaria.Cobalt.SDK.Models.Geotechnical.Activities
+{
+    /// <summary>
+    /// Links an activity to an asset, keyed by the pair of Activity and Entity.
+    /// </summary>
+    public class ActivityAsset : ActivityLink
+    {
+        [Key]
+        [Column(Order = 1)]
+        public override Guid Entity { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
+
+namespace Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems
+{
+    /// <summary>
+    /// Marker type that adds no fields beyond those of the base condition item.
+    /// </summary>
+    public class HighMoistureContent : ConditionItem
+    {
+    }
+}

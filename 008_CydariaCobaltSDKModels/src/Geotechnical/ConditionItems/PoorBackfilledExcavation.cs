@@ -1,0 +1,14 @@
+using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
+
+namespace Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems
+{
+    /// <summary>
+    /// Poorly backfilled excavation condition item that adds optional length, breadth and depth.
+    /// </summary>
+    public class PoorBackfilledExcavation : ConditionItem
+    {
+        public decimal? Length { get; set; }
+        public decimal? Breadth { get; set; }
+        public decimal? Depth { get; set; }
+    }
+}

@@ -1,0 +1,49 @@
+using Cydaria.Cobalt.SDK.Models.Querying.Filtering;
+using Cydaria.Cobalt.SDK.Models.Querying.Sorting;
+using Cydaria.Cobalt.SDK.Models.Querying.Temporal;
+using System.ComponentModel.DataAnnotations;
+
+namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
+{
+    public class PagedResultParameters<TModel> where TModel: class
+    {
+        /// <summary>
+        /// Offset starts at 0. Limit has no default and stays null unless set.
+        /// </summary>
+        [Range(0, int.MaxValue)]
+        public int? Offset { get; set; } = 0;
+
+        [Range(0, int.MaxValue)]
+        public int? Limit { get; set; }
+
+        public History History { get; set; }
+
+        public FilterGroup<TModel> Filter { get; set; }
+
+        public SortGroup<TModel> Sort { get; set; }
+
+        /// <summary>
+        /// Only Offset, Limit and Filter are copied, so History and Sort are not carried across. A
+        /// null source yields null fields rather than throwing.
+        /// </summary>
+        public static implicit operator PagedResultParameters<object>(PagedResultParameters<TModel> parameters)
+        {
+            return new PagedResultParameters<object>
+            {
+                Offset = (int?)parameters?.Offset,
+                Limit = (int?)parameters?.Limit,
+                Filter = (FilterGroup<object>)parameters?.Filter
+            };
+        }
+
+        public static implicit operator PagedResultParameters<TModel>(PagedResultParameters<object> parameters)
+        {
+            return new PagedResultParameters<TModel>
+            {
+                Offset = (int?)parameters?.Offset,
+                Limit = (int?)parameters?.Limit,
+                Filter = (FilterGroup<TModel>)parameters?.Filter
+            };
+        }
+    }
+}

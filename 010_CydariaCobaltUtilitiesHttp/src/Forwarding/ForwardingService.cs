@@ -1,0 +1,48 @@
+using Cydaria.Cobalt.Utilities.Http.Extensions;
+using Cydaria.Cobalt.Utilities.Http.Mvc;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Cydaria.Cobalt.Utilities.Http.Forwarding
+{
+    /// <summary>
+    /// Passes an incoming ASP.NET request on to another URI and returns the answer as an
+    /// HttpResponseResult.
+    /// </summary>
+    public class ForwardingService : IForwardingService
+    {
+        private readonly HttpClient _httpClient;
+
+        public ForwardingService(HttpClient httpClient)
+        {
+            _httpClient = httpClient;
+        }
+
+        public async Task<IActionResult> ForwardRequestAsync(string uri, HttpRequest httpRequest)
+        {
+            HttpRequestMessage request = new HttpRequestMessage()
+                .UseUri(uri)
+                .UseHttpMethod(httpRequest.Method)
+                .AddHeaders(httpRequest.Headers);
+
+            // QueryString.Value includes the leading '?'.
+            if (httpRequest.QueryString.HasValue) request = request.AddQueryString(httpRequest.QueryString.Value);
+
+            // A null ContentLength (e.g. chunked upload) compares false, so such bodies are not
+            // forwarded.
+            if (httpRequest.ContentLength > 0)
+            {
+                request = request
+                    .AddContent(httpRequest.Body)
+                    .UseContentType(httpRequest.ContentType)
+                    .UseContentLength(httpRequest.ContentLength);
+            }
+
+            HttpResponseMessage response = await _httpClient.SendAsync(request);
+            return new HttpResponseResult(response);
+        }
+    }
+}
