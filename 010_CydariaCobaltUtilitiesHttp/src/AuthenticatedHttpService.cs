@@ -90,7 +90,7 @@ namespace Cydaria.Cobalt.Utilities.Http
         {
             HttpResponseMessage response = null;
             // A fresh options object is needed so the Authorization header has somewhere to go.
-            if (options == null) options = new HttpRequestOptions();
+            if (options == null) options = new Models.HttpRequestOptions();
 
             // Both tokens must be present; with either missing the request is not sent and falls
             // through to refresh or login.

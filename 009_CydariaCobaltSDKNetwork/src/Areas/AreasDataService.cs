@@ -28,7 +28,7 @@ namespace Cydaria.Cobalt.SDK.Network.Areas
         {
             return await _httpService
                 .GetAsync<Area>(
-                    url: $"{_areasUrl}/{areaId}"
+                    uri: $"{_areasUrl}/{areaId}"
                 );
         }
         
@@ -42,8 +42,8 @@ namespace Cydaria.Cobalt.SDK.Network.Areas
 
             return await _httpService
                 .PostAsync<PagedResult<Area>>(
-                    url: $"{_areasUrl}/query",
-                    content: parameters
+                    uri: $"{_areasUrl}/query",
+                    body: parameters
                 );
         }
     }

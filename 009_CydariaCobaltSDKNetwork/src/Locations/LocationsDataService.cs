@@ -31,7 +31,7 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
         {
             return await _httpService
                 .GetAsync<Location>(
-                    url: $"{_locationsUrl}/{locationId}/{(asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty)}"
+                    uri: $"{_locationsUrl}/{locationId}/{(asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty)}"
                 );
         }
 
@@ -48,8 +48,8 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
 
             return await _httpService
                 .PostAsync<PagedResult<Location>>(
-                    url: $"{_locationsUrl}/query",
-                    content: parameters
+                    uri: $"{_locationsUrl}/query",
+                    body: parameters
                 );
         }
 
@@ -57,8 +57,8 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
         {
             return await _httpService
                 .PostAsync<Location>(
-                    url: $"{_locationsUrl}/",
-                    content: location
+                    uri: $"{_locationsUrl}/",
+                    body: location
                 );
         }
 
@@ -71,7 +71,7 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
             // Unlike the GET route, this path has no trailing slash.
             return await _httpService
                 .PatchAsync<Location>(
-                    url: $"{_locationsUrl}/{locationId}",
+                    uri: $"{_locationsUrl}/{locationId}",
                     patchDocument
                 );
         }
@@ -83,7 +83,7 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
         {
             await _httpService
                 .DeleteAsync(
-                    url: $"{_locationsUrl}/{locationId}"
+                    uri: $"{_locationsUrl}/{locationId}"
                 );
         }
     }

@@ -31,8 +31,8 @@ namespace Cydaria.Cobalt.SDK.Network.NetworkGeometries
             // body.
             return await _httpService
                 .PostAsync<GetIamsNetworkGeometriesResult>(
-                    url: $"{_networkUrl}/iamsnetworkgeometries",
-                    content: parameters
+                    uri: $"{_networkUrl}/iamsnetworkgeometries",
+                    body: parameters
                 );
         }
     }

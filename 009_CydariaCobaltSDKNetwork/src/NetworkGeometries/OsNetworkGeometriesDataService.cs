@@ -31,8 +31,8 @@ namespace Cydaria.Cobalt.SDK.Network.NetworkGeometries
             // The read is sent as a POST because the query parameters go in the body, not the URL.
             return await _httpService
                 .PostAsync<GetOsNetworkGeometriesResult>(
-                    url: $"{_networkUrl}/osnetworkgeometries",
-                    content: parameters
+                    uri: $"{_networkUrl}/osnetworkgeometries",
+                    body: parameters
                 );
         }
     }

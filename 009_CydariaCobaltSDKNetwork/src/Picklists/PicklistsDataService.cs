@@ -26,7 +26,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<IEnumerable<PicklistGroup>>(
-                    url: $"{_apiUrl}/picklistgroups/"
+                    uri: $"{_apiUrl}/picklistgroups/"
                     );
         }
 
@@ -38,7 +38,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<PicklistGroup>(
-                    url: $"{_apiUrl}/picklistgroups/{id}/"
+                    uri: $"{_apiUrl}/picklistgroups/{id}/"
                     );
         }
 
@@ -46,7 +46,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<IEnumerable<Picklist>>(
-                    url: $"{_apiUrl}/picklists/"
+                    uri: $"{_apiUrl}/picklists/"
                     );
         }
 
@@ -54,7 +54,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<Picklist>(
-                    url: $"{_apiUrl}/picklists/{id}/"
+                    uri: $"{_apiUrl}/picklists/{id}/"
                     );
         }
 
@@ -66,7 +66,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<IEnumerable<Picklist>>(
-                    url: $"{_apiUrl}/referencedirections/"
+                    uri: $"{_apiUrl}/referencedirections/"
                     );
         }
 
@@ -74,7 +74,7 @@ namespace Cydaria.Cobalt.SDK.Network.Picklists
         {
             return await _httpService
                 .GetAsync<Picklist>(
-                    url: $"{_apiUrl}/referencedirections/{id}/"
+                    uri: $"{_apiUrl}/referencedirections/{id}/"
                     );
         }
     }
