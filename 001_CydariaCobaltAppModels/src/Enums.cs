@@ -11,7 +11,19 @@ namespace Cydaria.Cobalt.App.Models
         EditLocation,
         EditLocations,
         EditSetComposition,
-        Confirm
+        Confirm,
+        FormSubmit,
+        UpdateInventoryItem,
+        EditActivity,
+        Created = Create,
+        Add = Create,
+        AddNew = Create,
+        AddOrShow = Create,
+        New = Create,
+        Checked = Confirm,
+        ConfirmationChecked = Confirm,
+        SaveAndExit = Edit,
+        ConditionSetEditSetComposition = EditSetComposition
     }
 
     public enum EntityType
@@ -22,6 +34,29 @@ namespace Cydaria.Cobalt.App.Models
         InventorySet,
         ConditionItem,
         ConditionSet,
-        Activity
+        Activity,
+        Package,
+        WorkPlan,
+        Investigation,
+        // Other names the callers use for the members above. This order keeps ToString() of each
+        // value at the name above it (documents store the parent type's name), so keep it.
+        Item = InventoryItem,
+        Slope = SlopeGeometry,
+        INVENTORY_ITEM = InventoryItem,
+        Asset = GeotechnicalAsset,
+        Inventory = InventoryItem,
+        INVENTORY_SET = InventorySet,
+        GeotechnicalAssets = GeotechnicalAsset,
+        CONDITION_SET = ConditionSet,
+        Location = InventorySet,
+        PACKAGE = Package,
+        CONDITION_ITEM = ConditionItem,
+        Condition = ConditionItem,
+        Defect = ConditionSet,
+        Set = ConditionSet,
+        SlopeItem = ConditionItem,
+        Inspection = ConditionItem,
+        InventoryItems = InventoryItem,
+        InventorySets = InventorySet
     }
 }

@@ -14,6 +14,8 @@ namespace Cydaria.Cobalt.App.Models.Locations
 
     public enum LocationsPicklistGroup
     {
-        ReferenceDirections
+        ReferenceDirections,
+        ReferenceDirection,
+        ReferenceDirectionUnits
     }
 }

@@ -7,6 +7,21 @@ namespace Cydaria.Cobalt.App.Models.Picklists
     {
         Preliminary,
         Approved,
-        Archived
+        Archived,
+        Proposed,
+        Draft,
+        Active,
+        Entered,
+        Default,
+        IN_PROGRESS,
+        Open,
+        Saved,
+        Rejected,
+        RequiresRecalculation,
+        ServiceAvailable,
+        Started,
+        Submitted,
+        TO_BE_VERIFIED,
+        Validated
     }
 }

@@ -373,7 +373,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
         /// The asset that owns the record may also get a new last partial inspection date. If the
         /// activity id matches nothing, the method does nothing.
         /// </summary>
-        public async Task AddLinkActivityAsync(Guid activityId, Guid entityId, EntityType entityType, bool isConfirmation = false)
+        public async Task AddLinkActivityAsync(Guid activityId, Guid entityId, EntityType entityType, bool isConfirmation = false, bool useActivityDate = false)
         {
             try
             {
@@ -382,7 +382,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                 {
                     // One timestamp is shared by the new link and by LastPartialInspectionDate, so
                     // both always hold the same instant.
-                    var dateTime = DateTime.UtcNow;
+                    var dateTime = useActivityDate && activity.Date.HasValue ? activity.Date.Value : DateTime.UtcNow;
                     GeotechnicalAssetExtended geotechnicalAsset = null;
                     switch (entityType)
                     {

@@ -64,7 +64,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
         /// isConfirmation marks the link as a confirmation of an existing entity rather than a new
         /// association.
         /// </summary>
-        Task AddLinkActivityAsync(Guid activityId, Guid entityId, EntityType entityType, bool isConfirmation = false);
+        Task AddLinkActivityAsync(Guid activityId, Guid entityId, EntityType entityType, bool isConfirmation = false, bool useActivityDate = false);
         Task RemoveLinkActivityAsync(Guid activityId, Guid entityId, EntityType entityType);
     }
 }

@@ -1,5 +1,4 @@
 using Cydaria.Cobalt.App.Services.GeotechnicalAssets;
-using Cydaria.Cobalt.App.Services.Handlers;
 using MvvmCross.Logging;
 using System;
 

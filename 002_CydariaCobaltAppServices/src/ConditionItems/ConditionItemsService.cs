@@ -1,12 +1,10 @@
 using Cydaria.Cobalt.App.Models;
-using Cydaria.Cobalt.App.Models.ConditionCategories;
 using Cydaria.Cobalt.App.Models.ConditionItems;
 using Cydaria.Cobalt.App.Models.ConditionSets;
 using Cydaria.Cobalt.App.Models.Documents;
 using Cydaria.Cobalt.App.Models.Locations;
 using Cydaria.Cobalt.App.Models.Nrmrs;
 using Cydaria.Cobalt.App.Models.Picklists;
-using Cydaria.Cobalt.App.Models.Projects;
 using Cydaria.Cobalt.App.Services.Files;
 using Cydaria.Cobalt.App.Services.Locations;
 using Cydaria.Cobalt.App.Services.Persistence;
@@ -14,10 +12,7 @@ using Cydaria.Cobalt.SDK.Models.Geotechnical.Activities;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionSets;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
-using Cydaria.Cobalt.SDK.Models.Geotechnical.LocationSets;
-using Cydaria.Cobalt.SDK.Models.Locations;
 using Cydaria.Cobalt.SDK.Models.Picklists;
-using Cydaria.Cobalt.SDK.Models.Querying.Parameters;
 using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 
 using Microsoft.EntityFrameworkCore;

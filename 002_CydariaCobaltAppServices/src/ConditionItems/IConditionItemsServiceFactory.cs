@@ -1,4 +1,3 @@
-using Cydaria.Cobalt.App.Services.Handlers;
 using MvvmCross.Logging;
 using System;
 

@@ -10,6 +10,7 @@ using MvvmCross;
 using MvvmCross.Logging;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Operation.Distance;
+using Location = Cydaria.Cobalt.SDK.Models.Network.Locations.Location;
 using System;
 using System.Collections.Generic;
 

@@ -53,7 +53,7 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
         /// <summary>
         /// Status update is on by default; pass false to save a change without touching status.
         /// </summary>
-        Task UpdateInventoryItemAsync<T>(T inventoryItem, bool updateStatus = true) where T : InventoryItem;
+        Task UpdateInventoryItemAsync<T>(T inventoryItem, bool updateStatus = true, bool createNewParentSnapshot = true) where T : InventoryItem;
         Task DeleteInventoryItemAsync<T>(T inventoryItem) where T : InventoryItem;
     }
 }

@@ -347,7 +347,7 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
             }
         }
 
-        public async Task UpdateInventoryItemAsync<T>(T inventoryItem, bool updateStatus = true) where T : InventoryItem
+        public async Task UpdateInventoryItemAsync<T>(T inventoryItem, bool updateStatus = true, bool createNewParentSnapshot = true) where T : InventoryItem
         {
             try
             {
@@ -358,7 +358,7 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                     var prog = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.IN_PROGRESS.ToString());
                     var veri = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.TO_BE_VERIFIED.ToString());
 
-                    if (inventoryItem.InventorySet.HasValue)
+                    if (createNewParentSnapshot && inventoryItem.InventorySet.HasValue)
                     {
                         var inventoryItemSet = await _persistenceService.InventorySets.FirstOrDefaultAsync(x => x.Id == inventoryItem.InventorySet);
                         // The move to verification only happens from In Progress. Each changed set

@@ -33,6 +33,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using SpatialReference = Esri.ArcGISRuntime.Geometry.SpatialReference;
 
 namespace Cydaria.Cobalt.App.Services.Persistence
 {

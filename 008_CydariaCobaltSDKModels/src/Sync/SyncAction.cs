@@ -9,5 +9,7 @@ namespace Cydaria.Cobalt.SDK.Models.Sync
 		Update = 2,
 		Confirm = 3,
 		Ignore = 4,
+		Delete = 5,
+		Unknown = 0,
 	}
 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Cydaria.Cobalt.App.Models;
 using Cydaria.Cobalt.App.Models.ConditionItems.ExistingConditionItem;
 using Cydaria.Cobalt.App.Services.Picklists;
-using Cydaria.Cobalt.App.Services.Properties;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;

@@ -45,6 +45,7 @@ using Esri.ArcGISRuntime.Mapping;
 using Esri.ArcGISRuntime.UI;
 using NetTopologySuite.Geometries;
 using Geometry = Esri.ArcGISRuntime.Geometry.Geometry;
+using Location = Cydaria.Cobalt.SDK.Models.Network.Locations.Location;
 
 namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
 {
@@ -665,7 +666,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
                 _subtitle,
                 conditionItem: _parametersViewModel.Parameters.ConditionItem,
                 parentGeometry: _parentGeometry,
-                locationChainage: _chainageToAdd,
+                chainageToAdd: _chainageToAdd,
                 parentHasEndLocation: _parentHasEndLocation);
             await _linkLocationsFormViewModel.Initialize();
         }

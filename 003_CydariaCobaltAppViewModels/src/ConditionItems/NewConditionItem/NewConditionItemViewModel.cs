@@ -42,6 +42,7 @@ using MvvmCross.ViewModels;
 using NetTopologySuite.Geometries;
 using NetTopologySuite.Operation.Distance;
 using Windows.UI.Core;
+using Location = Cydaria.Cobalt.SDK.Models.Network.Locations.Location;
 
 namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
 {

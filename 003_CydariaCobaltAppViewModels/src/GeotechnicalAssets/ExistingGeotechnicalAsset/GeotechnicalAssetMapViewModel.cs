@@ -4,7 +4,6 @@ using Esri.ArcGISRuntime.Mapping;
 using Esri.ArcGISRuntime.UI;
 using Cydaria.Cobalt.App.Models;
 using Cydaria.Cobalt.App.Models.Constants;
-using Cydaria.Cobalt.App.Models.EntityExtensions;
 using Cydaria.Cobalt.App.Models.Geometries;
 using Cydaria.Cobalt.App.Models.Graphics;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets.ExistingGeotechnicalAsset;
@@ -217,7 +216,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
             if (_parameter.GeotechnicalAsset.IsOffNetwork)
             {
                 // Get associated package
-                SDK.Models.Packages.Package package = await _packagesService.GetPackageAsync(_parameter.PackageId);
+                Models.Packages.Package package = await _packagesService.GetPackageAsync(_parameter.PackageId);
                 // Create new simple polygon
                 SimplePolygonStringGeometry polygon = new SimplePolygonStringGeometry(package.Extents);
                 // Get geometry from simple polygon

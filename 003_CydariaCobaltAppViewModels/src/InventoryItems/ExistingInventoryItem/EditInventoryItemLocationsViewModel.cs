@@ -483,7 +483,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                    geometry: _parentGeotechnicalAsset.Geometry,
                    isOffNetwork: _parentGeotechnicalAsset.IsOffNetwork,
                    canSnap: true,
-                   iamsType: "Start")
+                   editingLocation: "Start")
             {
                 IsLocatedByMidPoint = ParametersViewModel.Parameters.IsLocatedByMidPoint
             };
@@ -498,7 +498,6 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                 _pageIndex,
                 pageTitle: "Start location IAM-IS", // will only show on off network
                 _subtitle,
-                isOffNetwork:false,
                 false)
             { Type = "Start" };
             await _startLocationFormViewModel.Initialize();
@@ -522,7 +521,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                    geometry: _parentGeotechnicalAsset.Geometry,
                    isOffNetwork: _parentGeotechnicalAsset.IsOffNetwork,
                    canSnap: true,
-                   iamsType: "Mid")
+                   editingLocation: "Mid")
             {
                 IsLocatedByMidPoint = ParametersViewModel.Parameters.IsLocatedByMidPoint
             };
@@ -535,7 +534,6 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                 _pageIndex,
                 pageTitle: "Mid location IAM-IS", // will only show on off network
                 _subtitle,
-                isOffNetwork: false,
                 false)
             { Type = "Mid" };
             await _midLocationFormViewModel.Initialize();
@@ -557,7 +555,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                    geometry: _parentGeotechnicalAsset.Geometry,
                    isOffNetwork: _parentGeotechnicalAsset.IsOffNetwork,
                    canSnap: true,
-                   iamsType: "End")
+                   editingLocation: "End")
             {
                 IsLocatedByMidPoint = ParametersViewModel.Parameters.IsLocatedByMidPoint
             };
@@ -570,7 +568,6 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                 _pageIndex,
                 pageTitle: "End location IAM-IS", // will only show on off network
                 _subtitle,
-                isOffNetwork:false,
                 false)
             { Type = "End" };
             await _endLocationFormViewModel.Initialize();
@@ -601,7 +598,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
                 null,
                 _parametersViewModel.Parameters.InventoryItem,
                 null,
-                geometry: _parentGeotechnicalAsset.Geometry);
+                parentGeometry: _parentGeotechnicalAsset.Geometry);
 
             await _linkLocationsFormViewModel.Initialize();
         }

@@ -11,7 +11,6 @@ using MvvmCross.ViewModels;
 using Cydaria.Cobalt.App.Models;
 using Cydaria.Cobalt.App.Models.ConditionItems;
 using Cydaria.Cobalt.App.Models.Documents;
-using Cydaria.Cobalt.App.Models.EntityLinks;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets.ExistingGeotechnicalAsset;
 using Cydaria.Cobalt.App.Models.InventoryItems;
@@ -42,8 +41,6 @@ using Cydaria.Cobalt.SDK.Models.Geotechnical.Assets;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.InventorySets;
-using Cydaria.Cobalt.SDK.Models.Geotechnical.Nrms;
-using Cydaria.Cobalt.SDK.Models.Locations;
 using Cydaria.Cobalt.SDK.Models.Picklists;
 
 namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems

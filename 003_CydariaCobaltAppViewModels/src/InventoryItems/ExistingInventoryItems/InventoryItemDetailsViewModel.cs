@@ -1,9 +1,10 @@
 using Cydaria.Cobalt.App.Models;
+using Cydaria.Cobalt.App.Models.Activities;
 using Cydaria.Cobalt.App.Models.Attributes;
 using Cydaria.Cobalt.App.Models.Confirmations;
+using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets.ExistingGeotechnicalAsset;
 using Cydaria.Cobalt.App.Models.InventoryItems.ExistingInventoryItem;
-using Cydaria.Cobalt.App.Models.InventoryItems.ExistingInventoryItem.ChildInventoryItem;
 using Cydaria.Cobalt.App.Models.Messages;
 using Cydaria.Cobalt.App.Services.Activities;
 using Cydaria.Cobalt.App.Services.ConditionItems;

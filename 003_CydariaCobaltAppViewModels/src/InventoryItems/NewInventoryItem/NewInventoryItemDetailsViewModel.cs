@@ -14,20 +14,13 @@ using Cydaria.Cobalt.App.Models.InventoryItems.NewInventoryItem;
 using Cydaria.Cobalt.App.Models.Messages;
 using Cydaria.Cobalt.App.Models.Picklists;
 using Cydaria.Cobalt.App.Services.Picklists;
-using Cydaria.Cobalt.SDK.Geotechnical.Models;
-using Cydaria.Cobalt.SDK.Geotechnical.Network;
-using Cydaria.Cobalt.SDK.Geotechnical.Network.ItemTypes.Geotechnical.GeotechnicalAsset;
-using Cydaria.Cobalt.SDK.Geotechnical.Network.ItemTypes.Geotechnical.InventoryItem;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
 using Cydaria.Cobalt.SDK.Models.Picklists;
-using Cydaria.Cobalt.SDK.Network.Requests;
-using Cydaria.Cobalt.SDK.Network.Requests.Filtering;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Cydaria.Cobalt.SDK.Geotechnical;
-using Cydaria.Cobalt.SDK.Geotechnical.Network.ItemTypes.Core.Picklist;
 using Geometry = Esri.ArcGISRuntime.Geometry.Geometry;
 
 namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem

@@ -449,53 +449,53 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             
             // The same "Intermediate" picklist id is the default type for all three slope
             // geometries.
-            Picklist intermediateSlopeType = await _picklistsService.GetPicklistAsync(nameof(SlopeType.Intermediate));
+            Picklist intermediateSlopeType = await _picklistsService.GetPicklistAsync(SlopeGeometryTypes.INTERMEDIATE);
 
             _startLocation = new LocationExtended();
-            _startLocationViewModel = new LocationViewModel(_startLocation) { Type = LocationType.Start.ToString() };
+            _startLocationViewModel = new LocationViewModel(_startLocation) { Type = LocationTypes.START };
             // _pageIndex is passed by value, so each child form keeps its own page counter.
             // OnNextPage and OnPreviousPage must step every one of them together with this one.
             _startLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
                 _startLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "Start location", _subtitle,
-                _geotechnicalAsset.Geometry, parentIsOffNetwork: _geotechnicalAsset.IsOffNetwork);
+                _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _startLocationIamsFormViewModel = new LocationIamsViewModel(_startLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
-                "Start location IAM-IS", _subtitle) { Type = LocationType.Start.ToString() };
+                "Start location IAM-IS", _subtitle) { Type = LocationTypes.START };
 
             await _startLocationFormViewModel.Initialize();
 
             _startSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _startSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _startSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationType.Start.ToString(), "Start slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.GeotechnicalAsset, LocationTypes.START, "Start slope geometry ", _subtitle, _parametersViewModel);
             await _startSlopeGeometryFormViewModel.Initialize();
 
             _midLocation = new LocationExtended();
-            _midLocationViewModel = new LocationViewModel(_midLocation) { Type = LocationType.Mid.ToString() };
+            _midLocationViewModel = new LocationViewModel(_midLocation) { Type = LocationTypes.MID };
             _midLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
                 _midLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "Mid location", _subtitle,
-                _geotechnicalAsset.Geometry, parentIsOffNetwork: _geotechnicalAsset.IsOffNetwork);
+                _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _midLocationIamsFormViewModel = new LocationIamsViewModel(_midLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
-                "Mid location IAM-IS", _subtitle) { Type = LocationType.Mid.ToString() };
+                "Mid location IAM-IS", _subtitle) { Type = LocationTypes.MID };
 
             await _midLocationFormViewModel.Initialize();
 
             _midSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _midSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _midSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationType.Mid.ToString(), "Mid slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.GeotechnicalAsset, LocationTypes.MID, "Mid slope geometry ", _subtitle, _parametersViewModel);
             await _midSlopeGeometryFormViewModel.Initialize();
 
             _endLocation = new LocationExtended();
-            _endLocationViewModel = new LocationViewModel(_endLocation) { Type = LocationType.End.ToString() };
+            _endLocationViewModel = new LocationViewModel(_endLocation) { Type = LocationTypes.END };
             _endLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
                 _endLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "End location", _subtitle,
-                _geotechnicalAsset.Geometry, parentIsOffNetwork: _geotechnicalAsset.IsOffNetwork);
+                _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _endLocationIamsFormViewModel = new LocationIamsViewModel(_endLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
-                "End location IAM-IS", _subtitle) { Type = LocationType.End.ToString() };
+                "End location IAM-IS", _subtitle) { Type = LocationTypes.END };
 
             await _endLocationFormViewModel.Initialize();
 
             _endSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _endSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _endSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationType.End.ToString(), "End slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.GeotechnicalAsset, LocationTypes.END, "End slope geometry ", _subtitle, _parametersViewModel);
             await _endSlopeGeometryFormViewModel.Initialize();
 
             // Start by showing the start instances. The PageIndex setter did not assign them at
@@ -509,8 +509,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             // The link form gets the same three location objects, so whatever the location pages
             // edit is what gets linked.
             LinkLocationsFormViewModel = new LinkLocationsFormViewModel(_geometriesService, _offsetsService, _picklistsService, _messenger,
-                _startLocation, _midLocation, _endLocation, _newGraphics, EntityType.GeotechnicalAsset,
-                "Link locations", _subtitle, parentParameter: _parametersViewModel.Parameters.InventoryItem,
+                _startLocation, _midLocation, _endLocation, _newGraphics, EntityType.InventoryItem,
+                "Link locations", _subtitle, inventoryItem: _parametersViewModel.Parameters.InventoryItem,
                 parentGeometry: _geotechnicalAsset.Geometry);
             await _linkLocationsFormViewModel.Initialize();
         }
@@ -537,9 +537,9 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
 
             BackgroundGrid = new BackgroundGrid
             {
-                Color = Constants.Mapping.BASE_MAP_BACKGROUND_COLOR,
-                GridLineColor = Constants.Mapping.GRID_LINE_COLOR,
-                GridLineWidth = Constants.Mapping.GRID_LINE_WIDTH
+                Color = Models.Constants.Mapping.BASE_MAP_BACKGROUND_COLOR,
+                GridLineColor = Models.Constants.Mapping.GRID_LINE_COLOR,
+                GridLineWidth = Models.Constants.Mapping.GRID_LINE_WIDTH
             };
 
             // The legend is bound to the OperationalLayers collection before the layers are added,
@@ -858,7 +858,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
         /// </summary>
         private async void OnSave(SaveMessage msg)
         {
-            Picklist intermediateType = await _picklistsService.GetPicklistAsync(nameof(SlopeType.Intermediate));
+            Picklist intermediateType = await _picklistsService.GetPicklistAsync(SlopeGeometryTypes.INTERMEDIATE);
             Picklist status = await _picklistsService.GetPicklistAsync(nameof(Statuses.Entered));
 
             _parametersViewModel.Parameters.InventoryItem.StartLocation = _startLocation.Id;

@@ -189,8 +189,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             // Every inventory item of the asset is offered, including items that already belong to
             // other sets.
             _allInventoryItemDictionary = await _inventoryItemsService.GetInventoryItemsDictionaryAsync(
-                entityFilterTypes: EntityType.GeotechnicalAssets,
-                associatedEntityId: _geotechnicalAsset.Id
+                parentEntityType: EntityType.GeotechnicalAssets,
+                parentId: _geotechnicalAsset.Id
                 );
 
             // Falls back to an empty list, so the grids and later lookups never work on a null
@@ -200,8 +200,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
                 new List<InventoryItemSummary>();
 
             _currentInventoryItemDictionary = await _inventoryItemsService.GetInventoryItemsDictionaryAsync(
-                entityFilterTypes: EntityType.InventorySets,
-                associatedEntityId: _parameter.InventorySet.Id
+                parentEntityType: EntityType.InventorySets,
+                parentId: _parameter.InventorySet.Id
                 );
 
             _currentInventoryItemsSummary = _currentInventoryItemDictionary.Keys.Any() ? 

@@ -14,7 +14,6 @@ using Cydaria.Cobalt.App.Services.GeotechnicalAssets;
 using Cydaria.Cobalt.App.Services.InventoryItems;
 using Cydaria.Cobalt.App.Services.Nrmrs;
 using Cydaria.Cobalt.App.Services.Picklists;
-using Cydaria.Cobalt.App.Utils.Extensions;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using MvvmCross.Commands;

@@ -18,7 +18,6 @@ using Cydaria.Cobalt.App.Services.Picklists;
 using Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem;
 using Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
-using Cydaria.Cobalt.App.ViewModels.Shared.Navigation;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Assets;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.InventoryItems;
@@ -35,6 +34,8 @@ using NetTopologySuite.Geometries;
 
 using Environment = System.Environment;
 using Math = System.Math;
+using Location = Cydaria.Cobalt.SDK.Models.Network.Locations.Location;
+using GeotechnicalAssetTypes = Cydaria.Cobalt.App.Models.GeotechnicalAssets.GeotechnicalAssetTypes;
 
 namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
 {
@@ -253,7 +254,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
 
         public LinkLocationsFormViewModel(IGeometriesService geometriesService, IOffsetsService offsetsService,
             IPicklistsService picklistsService, IMvxMessenger messenger, Location startLocation, Location midLocation,
-            Location endLocation, NewObjectGraphics newGraphics, EntityType entityType, string formTitle,
+            Location endLocation, NewObjectGraphics newGraphics, EntityType entityType, string pageTitle,
             string formSubtitle, GeotechnicalAsset? geotechnicalAsset = default, InventoryItem? inventoryItem = default,
             ConditionItem? conditionItem = default, string? parentGeometry = default, int? chainageToAdd = default,
             bool parentHasEndLocation = true)
@@ -277,7 +278,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
 
             ParentGeometry = parentGeometry;
 
-            FormTitle = formTitle;
+            FormTitle = pageTitle;
             FormSubtitle = formSubtitle;
 
             ParentHasEndLocation = parentHasEndLocation;

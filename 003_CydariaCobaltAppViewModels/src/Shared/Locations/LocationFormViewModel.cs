@@ -160,14 +160,17 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Locations
             EntityType entityType,
             NewObjectGraphics newGraphics,
             int pageIndex,
-            string formTitle,
+            string pageTitle,
             string formSubtitle,
-            string parentGeometry = null,
+            string geometry = null,
             int? chainageToAdd = default,
             bool isFirstStep = false,
             bool isOffNetwork = false,
             bool parentHasEndLocation = true,
-            string editingLocation = null)
+            string editingLocation = null,
+            bool isForEditForm = false,
+            string type = null,
+            bool canSnap = false)
         {
             _snapsService = snapsService;
             _picklistsService = picklistsService;
@@ -175,18 +178,19 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Locations
             _geometriesService = new GeometriesService();
             _conversionsService = new ConversionsService();
 
-            FormTitle = formTitle;
+            FormTitle = pageTitle;
             FormSubtitle = formSubtitle;
             IsFirstStep = isFirstStep;
             IsOffNetwork = isOffNetwork;
             ParentHasEndLocation = parentHasEndLocation;
-            EditingLocation = editingLocation;
+            EditingLocation = isForEditForm ? type : editingLocation;
+            CanSnap = canSnap;
 
             IsEditing = true;
             // The snap button is shown for on-network assets. For other entity types it is shown
             // only when the parent has an end location to snap against.
             ShowSnap = entityType == EntityType.Asset ? !IsOffNetwork : parentHasEndLocation;
-            ParentGeometry = parentGeometry;
+            ParentGeometry = geometry;
             ChainageToAdd = chainageToAdd;
             EntityType = entityType;
             _locationViewModel = locationViewModel;

@@ -116,14 +116,14 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Locations
         /// Location; the step position and first or last flags are fixed here.
         /// </summary>
         public LocationIamsViewModel(LocationExtended location, IMvxMessenger messenger, ISnapsService snapsService,
-            NewObjectGraphics newGraphics, int pageIndex, string formTitle, string formSubtitle,
+            NewObjectGraphics newGraphics, int pageIndex, string pageTitle, string formSubtitle,
             bool isFirstStep = false, bool isLastStep = false)
         {
             _location = location;
             _messenger = messenger;
             _snapsService = snapsService;
             NewGraphics = newGraphics;
-            FormTitle = formTitle;
+            FormTitle = pageTitle;
             FormSubtitle = formSubtitle;
             PageIndex = pageIndex;
             IsFirstStep = isFirstStep;

@@ -140,11 +140,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs
             }
         }
 
-        public FormInputViewModel(string attributeName, bool isRequired, Action<T> saveValue = null, IEnumerable<ValidationAttribute> validators = null)
+        public FormInputViewModel(string attributeName, bool isRequired = false, Action<T> saveValue = null, IEnumerable<ValidationAttribute> validators = null, bool isReadOnly = false)
         {
             AttributeName = attributeName;
             IsRequired = isRequired;
-            SaveValue = saveValue;
+            SaveValue = isReadOnly ? null : saveValue;
 
             InputTouchedCommand = new MvxCommand(() =>
             {

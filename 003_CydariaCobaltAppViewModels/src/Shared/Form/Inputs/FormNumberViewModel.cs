@@ -39,7 +39,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs
             set => SetProperty(ref _fractionDigits, value);
         }
 
-        public FormNumberViewModel(string attributeName, bool isRequired, Action<double?> saveValue = null, IEnumerable<ValidationAttribute> validators = null) : base(attributeName, isRequired, saveValue, validators)
+        public FormNumberViewModel(string displayAttributeName, bool isRequired = false, Action<double?> onValueChange = null, IEnumerable<ValidationAttribute> validations = null, bool isReadOnly = false) : base(displayAttributeName, isRequired, onValueChange, validations, isReadOnly)
         {
         }
     }

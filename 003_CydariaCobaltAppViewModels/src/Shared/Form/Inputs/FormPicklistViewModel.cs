@@ -24,7 +24,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs
         /// <summary>
         /// Loads one picklist group, drops any values listed in ignoreValues, then sorts the rest.
         /// </summary>
-        public FormPicklistViewModel(string picklistGroup, IPicklistsService picklistsService, string attributeName, bool isRequired, Action<Guid?> saveValue = null, IEnumerable<ValidationAttribute> validators = null, IEnumerable<string> ignoreValues = null) : base(attributeName, isRequired, saveValue, validators)
+        public FormPicklistViewModel(string picklistGroup, IPicklistsService picklistsService, string attributeName, bool isRequired = false, Action<Guid?> saveValue = null, IEnumerable<ValidationAttribute> validators = null, IEnumerable<string> ignoreValues = null, bool isReadOnly = false) : base(attributeName, isRequired, saveValue, validators, isReadOnly)
         {
             _picklistsService = picklistsService;
             Picklists = _picklistsService.GetPicklists(picklistGroup);
