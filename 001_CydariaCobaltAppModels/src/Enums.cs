@@ -38,25 +38,26 @@ namespace Cydaria.Cobalt.App.Models
         Package,
         WorkPlan,
         Investigation,
-        // Other names the callers use for the members above. This order keeps ToString() of each
-        // value at the name above it (documents store the parent type's name), so keep it.
-        Item = InventoryItem,
-        Slope = SlopeGeometry,
-        INVENTORY_ITEM = InventoryItem,
-        Asset = GeotechnicalAsset,
-        Inventory = InventoryItem,
-        INVENTORY_SET = InventorySet,
-        GeotechnicalAssets = GeotechnicalAsset,
-        CONDITION_SET = ConditionSet,
-        Location = InventorySet,
-        PACKAGE = Package,
-        CONDITION_ITEM = ConditionItem,
-        Condition = ConditionItem,
-        Defect = ConditionSet,
-        Set = ConditionSet,
-        SlopeItem = ConditionItem,
+        // Other names the callers use for the members above. ToString() picks one of the names of a
+        // value by sorting them; this order makes it the name above (documents store the parent
+        // type's name), so check ((EntityType)i).ToString() after any change here.
         Inspection = ConditionItem,
+        Set = ConditionSet,
+        CONDITION_SET = ConditionSet,
+        Asset = GeotechnicalAsset,
+        SlopeItem = ConditionItem,
+        PACKAGE = GeotechnicalAsset,
+        CONDITION_ITEM = ConditionItem,
+        Defect = ConditionSet,
+        Location = InventorySet,
+        Item = InventoryItem,
+        GeotechnicalAssets = GeotechnicalAsset,
+        INVENTORY_SET = InventorySet,
+        InventorySets = InventorySet,
         InventoryItems = InventoryItem,
-        InventorySets = InventorySet
+        INVENTORY_ITEM = InventoryItem,
+        Condition = ConditionItem,
+        Slope = SlopeGeometry,
+        Inventory = InventoryItem
     }
 }

@@ -1,15 +1,12 @@
-using Esri.ArcGISRuntime.UI.Controls;
 using Cydaria.Cobalt.App.Services.Camera;
 using Cydaria.Cobalt.App.Services.Files;
 using Cydaria.Cobalt.App.Services.InternetConnection;
 using Cydaria.Cobalt.App.Views.UWP.Services;
-using Microsoft.Xaml.Interactions.Core;
 using MvvmCross;
 using MvvmCross.IoC;
 using MvvmCross.Logging;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.Platforms.Uap.Core;
-using MvvmCross.Platforms.Uap.Presenters;
 using MvvmCross.Platforms.Uap.Views;
 using MvvmCross.ViewModels;
 using System;
@@ -17,7 +14,6 @@ using Windows.ApplicationModel.Activation;
 using Cydaria.Cobalt.App.ViewModels;
 using Windows.Storage;
 using Windows.System;
-using Cydaria.Cobalt.App.Views.Views.Map;
 using Windows.UI.Xaml;
 using System.Web;
 

@@ -14,7 +14,6 @@ using System;
 using Windows.ApplicationModel.Activation;
 using Windows.Storage;
 using Windows.System;
-using Cydaria.Cobalt.App.Views.Views.Map;
 using Windows.UI.Xaml;
 using System.Web;
 

@@ -283,8 +283,8 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                     var ll1 = endLineString;
                     var ll2 = startLineString;
 
-                    startLineString = ll2;
-                    endLineString = ll1;
+                    startLineString = ll1;
+                    endLineString = ll2;
 
                     offset = _conversionsService.ReverseLineString((LineString)offset);
                     start = _conversionsService.ReverseLineString((LineString)start);

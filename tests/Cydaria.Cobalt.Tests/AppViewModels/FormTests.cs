@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Threading.Tasks;
+using Cydaria.Cobalt.App.ViewModels.Shared.Form;
+using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
+using Xunit;
+
+namespace Cydaria.Cobalt.Tests.AppViewModels
+{
+    public class FormTests
+    {
+        private class Form : FormViewModel
+        {
+            public Form(params IFormInputViewModel[] inputs) : base(null)
+            {
+                FormInputs = new List<IFormInputViewModel>(inputs);
+            }
+        }
+
+        [Fact]
+        public async Task SubmitWaitsForEveryRequiredAndInRangeValueThenSavesTheInputs()
+        {
+            string description = null;
+            double? length = null;
+            var descriptionInput = new FormInputViewModel<string>("Description", true, value => description = value);
+            var lengthInput = new FormNumberViewModel<double?>("Length (m)", false, value => length = value,
+                new List<ValidationAttribute> { new RangeAttribute(0d, 100d) }) { FractionDigits = 1 };
+            var form = new Form(descriptionInput, lengthInput);
+            form.ViewAppearing();
+
+            descriptionInput.Touched = true;
+            Assert.False(form.SubmitCommand.CanExecute(null));
+            Assert.Equal("The Description field is required.", Assert.Single(descriptionInput.ValidationErrors));
+
+            descriptionInput.Value = "Slip at toe";
+            lengthInput.Value = 150;
+            Assert.False(form.SubmitCommand.CanExecute(null));
+
+            lengthInput.Value = 12.34;
+            Assert.True(form.SubmitCommand.CanExecute(null));
+            await form.SubmitCommand.ExecuteAsync();
+
+            Assert.Equal("Slip at toe", description);
+            Assert.Equal(12.3, length);
+        }
+    }
+}
