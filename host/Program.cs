@@ -389,7 +389,7 @@ namespace Cydaria.Cobalt.Host
     /// main thread; an exception thrown there goes to App.UnhandledException; running async void methods
     /// (commands, handlers, the launch) are counted, so the host can wait until a step has finished.
     /// </summary>
-    internal sealed class UiThread : SynchronizationContext
+    public sealed class UiThread : SynchronizationContext
     {
         private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
         private int _operations;
