@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Cydaria.Cobalt.App.Models.Messages;
+using Cydaria.Cobalt.App.ViewModels.Packages;
+using Cydaria.Cobalt.App.ViewModels.Packages.NewPackage;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Navigation;
@@ -57,7 +60,7 @@ namespace Cydaria.Cobalt.Tests
             app.Launch();
             session.Navigation = (MvxNavigationService)Mvx.IoCProvider.Resolve<IMvxNavigationService>();
             session.Navigation.Navigated += (sender, e) => session.Listen(session.Top);
-            await session.WaitForAsync<Cydaria.Cobalt.App.ViewModels.Packages.PackagesViewModel>();
+            await session.WaitForAsync<PackagesViewModel>();
             session.Listen(session.Top);
             return session;
         }
@@ -78,6 +81,26 @@ namespace Cydaria.Cobalt.Tests
             else command.Execute(parameter);
             await Task.Delay(100);
             if (Failure != null) throw new Exception("The app failed", Failure);
+        }
+
+        /// <summary>
+        /// Creates a package as the user does: extents around assets 1001 and 1002 of the gateway
+        /// stand-in's seed data (EPSG:27700), both assets selected, a title; back on the package list.
+        /// </summary>
+        public async Task<PackagesViewModel> CreatePackageAsync(string title)
+        {
+            await RunAsync(((PackagesViewModel)Top).NewPackageCommand);
+            var extents = await WaitForAsync<DefinePackageExtentsViewModel>();
+            extents.PackageExtents = "{\"rings\":[[[450000,199900],[451700,199900],[451700,200200],[450000,200200],[450000,199900]]],\"spatialReference\":{\"wkid\":27700}}";
+            await RunAsync(extents.SubmitCommand);
+            var select = await WaitForAsync<SelectPackageAssetsViewModel>();
+            for (var i = 0; i < 100 && select.GeotechnicalAssetsGrid.ItemsSource == null; i++) await Task.Delay(50);
+            select.GeotechnicalAssetsGrid.SelectedItems = new ObservableCollection<object>(select.GeotechnicalAssetsGrid.ItemsSource.Cast<object>());
+            await RunAsync(select.SubmitCommand);
+            var details = await WaitForAsync<NewPackageDetailsViewModel>();
+            details.FormInputs[0].GetType().GetProperty("Value").SetValue(details.FormInputs[0], title);
+            await RunAsync(details.SubmitCommand);
+            return await WaitForAsync<PackagesViewModel>();
         }
 
         private void Listen(IMvxViewModel viewModel)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Cydaria.Cobalt.App.Services.Persistence;
@@ -13,9 +12,6 @@ namespace Cydaria.Cobalt.Tests.Jobs
     [Collection("App")]
     public class PackageJobsTests
     {
-        // Around assets 1001 and 1002 of the gateway stand-in's seed data (EPSG:27700).
-        private const string EXTENTS = "{\"rings\":[[[450000,199900],[451700,199900],[451700,200200],[450000,200200],[450000,199900]]],\"spatialReference\":{\"wkid\":27700}}";
-
         [Fact]
         public void TheFirstCallSignsInThroughTheBrowserAndTheAppsProtocol() => AppSession.Run(async session =>
         {
@@ -31,20 +27,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void CreatingAPackageDownloadsTheSelectedAssetsWithTheirChildren() => AppSession.Run(async session =>
         {
-            await session.RunAsync(((PackagesViewModel)session.Top).NewPackageCommand);
+            var packages = await session.CreatePackageAsync("M40 cuttings");
 
-            var extents = await session.WaitForAsync<DefinePackageExtentsViewModel>();
-            extents.PackageExtents = EXTENTS;
-            await session.RunAsync(extents.SubmitCommand);
-            var select = await session.WaitForAsync<SelectPackageAssetsViewModel>();
-            for (var i = 0; i < 100 && select.GeotechnicalAssetsGrid.ItemsSource == null; i++) await Task.Delay(50);
-            select.GeotechnicalAssetsGrid.SelectedItems = new ObservableCollection<object>(select.GeotechnicalAssetsGrid.ItemsSource.Cast<object>());
-            await session.RunAsync(select.SubmitCommand);
-            var details = await session.WaitForAsync<NewPackageDetailsViewModel>();
-            details.FormInputs[0].GetType().GetProperty("Value").SetValue(details.FormInputs[0], "M40 cuttings");
-            await session.RunAsync(details.SubmitCommand);
-
-            var packages = await session.WaitForAsync<PackagesViewModel>();
             var row = Assert.Single(packages.Packages);
             Assert.Equal("M40 cuttings", row.PackageTitle);
             using (var package = MvvmCross.Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(row.Package.Id))
