@@ -24,6 +24,8 @@ using Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet;
 using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset;
 using Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems;
 using Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet;
+using Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation;
+using Cydaria.Cobalt.App.ViewModels.Locations.NewLocation;
 using Cydaria.Cobalt.App.ViewModels.Shared.Grids;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Activities;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;
@@ -58,6 +60,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
     /// which is the same pair (Defect = ConditionSet, Add = New) and creates a set the same way;
     /// ConditionSet / ConditionSetEditSetComposition (ConditionSetEditSetComposition).
     /// NewActivityCustomDetails forwards one of these pairs unchanged.
+    /// Sent by the map steps: SlopeGeometry / CreateLocation (NewSlopeGeometry);
+    /// InventoryItem or ConditionItem / CreateLocation (NewLocation, its end location);
+    /// GeotechnicalAsset, SlopeGeometry, InventoryItem or ConditionItem / EditLocation (EditLocation);
+    /// GeotechnicalAsset / EditLocations (EditGeotechnicalAssetLocations). All but the first save
+    /// through the caller's own internal Save.
     /// </summary>
     public class SelectActivityViewModel : MvxViewModel<SelectActivityNavParam>
     {
@@ -350,6 +357,46 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
                 await _conditionSetsService.UpdateConditionSetAsync(_parameter.ConditionSet);
                 await OpenConditionSetContentsView();
             }
+            else if (entityType == EntityType.SlopeGeometry && actionType == ActionType.CreateLocation)
+            {
+                await _locationsService.AddLocationAsync(_parameter.IntermediateLocation);
+                await _slopeGeometriesService.AddSlopeGeometryAsync(_parameter.IntermediateSlopeGeometry);
+                await _activitiesService.AddLinkActivityAsync(activity.Id, _parameter.IntermediateSlopeGeometry.Id, EntityType.SlopeGeometry);
+                await EditLocationViewModel.OpenParentContents(_navigationService, _parameter.PackageId, entityType, _parameter.IntermediateSlopeGeometry.Id);
+            }
+            else if (actionType == ActionType.CreateLocation)
+            {
+                var itemId = _parameter.InventoryItem?.Id ?? _parameter.ConditionItem.Id;
+                await NewLocationViewModel.Save(activity, _parameter, itemId, await ChainageToAddAsync(), _activitiesService, _locationsService,
+                    _inventoryItemsService, _conditionItemsService, _slopeGeometriesService, _geometryRecalculationsService);
+                await EditLocationViewModel.OpenParentContents(_navigationService, _parameter.PackageId, entityType, itemId);
+            }
+            else if (actionType == ActionType.EditLocation)
+            {
+                var parentId = _parameter.ConditionItem?.Id ?? _parameter.InventoryItem?.Id ?? _parameter.SlopeGeometry?.Id ?? _parameter.GeotechnicalAsset.Id;
+                await EditLocationViewModel.Save(activity, _parameter, parentId, await ChainageToAddAsync(), _activitiesService, _assetsService,
+                    _locationsService, _inventoryItemsServiceFactory, _conditionItemsService, _geometryRecalculationsService, _conversionsService);
+                await EditLocationViewModel.OpenParentContents(_navigationService, _parameter.PackageId, entityType, parentId);
+            }
+            else if (entityType == EntityType.GeotechnicalAsset && actionType == ActionType.EditLocations)
+            {
+                await EditGeotechnicalAssetLocationsViewModel.Save(activity, _parameter, _activitiesService, _assetsService, _locationsService,
+                    _slopeGeometriesService, _inventoryItemsService, _inventoryItemsServiceFactory, _conditionItemsService,
+                    _inventorySetsService, _conditionSetsService, _geometryRecalculationsService, _conversionsService);
+                await EditLocationViewModel.OpenParentContents(_navigationService, _parameter.PackageId, entityType, _parameter.GeotechnicalAsset.Id);
+            }
+        }
+
+        /// <summary>
+        /// What the location callers add to chainages along ParentGeometry: a condition item on an
+        /// inventory item lies along the item's line from its lower chainage (their LoadParent).
+        /// </summary>
+        private async Task<int> ChainageToAddAsync()
+        {
+            if (_parameter.ConditionItem == null || _parameter.ConditionItem.GeotechnicalAsset.HasValue)
+                return 0;
+            var parent = await _inventoryItemsService.GetInventoryItemAsync(_parameter.ConditionItem.InventoryItem.Value);
+            return EditLocationViewModel.GetItemLine(parent, _conversionsService).Item2;
         }
 
         /// <summary>

@@ -623,14 +623,9 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
                     ConfirmationCallback = async ok =>
                     {
                         if (ok)
-                        {
-                            await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, _geotechnicalAsset.Id, EntityType.GeotechnicalAsset);
                             await OnOkClicked(defaultActivity);
-                        }
                         else
-                        {
                             await OpenSelectActivity();
-                        }
                     }
                 });
             }
@@ -643,10 +638,9 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         // after ok: save the locations and the asset, recalculate what lies along it, then show it
         private async Task OnOkClicked(Activity defaultActivity)
         {
-            await _locationsService.UpdateLocationAsync(_startLocation);
-            await _locationsService.UpdateLocationAsync(_endLocation);
-            await _assetsService.UpdateAssetAsync(_geotechnicalAsset);
-            await RecalculateChildren(defaultActivity);
+            await Save(defaultActivity, SelectActivityParameter(), _activitiesService, _assetsService, _locationsService,
+                _slopeGeometriesService, _inventoryItemsService, _inventoryItemsServiceFactory, _conditionItemsService,
+                _inventorySetsService, _conditionSetsService, _geometryRecalculationsService, _conversionsService);
 
             DisposeMessageTokens();
             _persistenceService.CloseMapLayersConnection();
@@ -658,53 +652,65 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         }
 
         /// <summary>
-        /// Everything positioned along the asset is snapped again onto its new centre line: slope
-        /// geometries, inventory items, condition items (those on an inventory item along the
-        /// item's new line, run from its lower chainage, as EditInventoryItemLocationsViewModel
-        /// does) and the sets. Each recalculated record is linked to the activity.
+        /// The asset is linked to the activity and saved with its two locations (also
+        /// SelectActivityViewModel's save on a pick). Then everything positioned along the asset is
+        /// snapped again onto its new centre line: slope geometries, inventory items, condition
+        /// items (those on an inventory item along the item's new line, run from its lower
+        /// chainage, as EditInventoryItemLocationsViewModel does) and the sets. Each recalculated
+        /// record is linked to the activity.
         /// </summary>
-        private async Task RecalculateChildren(Activity activity)
+        internal static async Task Save(Activity activity, SelectActivityNavParam parameter, ActivitiesService activitiesService,
+            GeotechnicalAssetsService assetsService, LocationsService locationsService, SlopeGeometriesService slopeGeometriesService,
+            InventoryItemsService inventoryItemsService, IInventoryItemsServiceFactory inventoryItemsServiceFactory,
+            ConditionItemsService conditionItemsService, InventorySetsService inventorySetsService, ConditionSetsService conditionSetsService,
+            GeometryRecalculationsService geometryRecalculationsService, IConversionsService conversionsService)
         {
-            string geometry = _geotechnicalAsset.Geometry;
-            foreach (var slopeGeometry in await _slopeGeometriesService.GetSlopeGeometriesAsync(_geotechnicalAsset.Id))
+            GeotechnicalAssetExtended geotechnicalAsset = parameter.GeotechnicalAsset;
+            await activitiesService.AddLinkActivityAsync(activity.Id, geotechnicalAsset.Id, EntityType.GeotechnicalAsset);
+            await locationsService.UpdateLocationAsync(parameter.StartLocation);
+            await locationsService.UpdateLocationAsync(parameter.EndLocation);
+            await assetsService.UpdateAssetAsync(geotechnicalAsset);
+
+            string geometry = geotechnicalAsset.Geometry;
+            foreach (var slopeGeometry in await slopeGeometriesService.GetSlopeGeometriesAsync(geotechnicalAsset.Id))
             {
                 if (!slopeGeometry.Location.HasValue) continue;
-                await _geometryRecalculationsService.UpdateSlopeGeometry(slopeGeometry, geometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, slopeGeometry.Id, EntityType.SlopeGeometry);
+                await geometryRecalculationsService.UpdateSlopeGeometry(slopeGeometry, geometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, slopeGeometry.Id, EntityType.SlopeGeometry);
             }
-            foreach (var inventoryItem in await _inventoryItemsService.GetInventoryItemsAsync(EntityType.GeotechnicalAsset, _geotechnicalAsset.Id))
+            foreach (var inventoryItem in await inventoryItemsService.GetInventoryItemsAsync(EntityType.GeotechnicalAsset, geotechnicalAsset.Id))
             {
-                await _geometryRecalculationsService.UpdateItem(inventoryItem.Id, EntityType.InventoryItem, geometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, inventoryItem.Id, EntityType.InventoryItem);
+                await geometryRecalculationsService.UpdateItem(inventoryItem.Id, EntityType.InventoryItem, geometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, inventoryItem.Id, EntityType.InventoryItem);
             }
             // The rebuilt item lines are read through a new service, as this one still holds the old items.
-            InventoryItemsService inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            foreach (var conditionItem in await _conditionItemsService.GetConditionItemsAsync(EntityType.GeotechnicalAsset, _geotechnicalAsset.Id))
+            InventoryItemsService newInventoryItemsService = inventoryItemsServiceFactory.Create(parameter.PackageId);
+            foreach (var conditionItem in await conditionItemsService.GetConditionItemsAsync(EntityType.GeotechnicalAsset, geotechnicalAsset.Id))
             {
                 string parentGeometry = geometry;
                 int chainageToAdd = 0;
                 if (!conditionItem.GeotechnicalAsset.HasValue)
                 {
-                    var parent = await inventoryItemsService.GetInventoryItemAsync(conditionItem.InventoryItem.Value);
+                    var parent = await newInventoryItemsService.GetInventoryItemAsync(conditionItem.InventoryItem.Value);
                     bool isFlipped = parent.StartChainage > parent.EndChainage;
                     chainageToAdd = (int)((isFlipped ? parent.EndChainage : parent.StartChainage) ?? 0);
                     parentGeometry = isFlipped
-                        ? _conversionsService.ReverseLineString((LineString)_conversionsService.GetGeometryFromString(parent.Geometry)).ToString()
+                        ? conversionsService.ReverseLineString((LineString)conversionsService.GetGeometryFromString(parent.Geometry)).ToString()
                         : parent.Geometry;
                 }
-                await _geometryRecalculationsService.UpdateItem(conditionItem.Id, EntityType.ConditionItem, parentGeometry, chainageToAdd);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, conditionItem.Id, EntityType.ConditionItem);
+                await geometryRecalculationsService.UpdateItem(conditionItem.Id, EntityType.ConditionItem, parentGeometry, chainageToAdd);
+                await activitiesService.AddLinkActivityAsync(activity.Id, conditionItem.Id, EntityType.ConditionItem);
             }
-            inventoryItemsService.Dispose();
-            foreach (var inventorySet in await _inventorySetsService.GetInventorySetsAsync(_geotechnicalAsset.Id))
+            newInventoryItemsService.Dispose();
+            foreach (var inventorySet in await inventorySetsService.GetInventorySetsAsync(geotechnicalAsset.Id))
             {
-                await _geometryRecalculationsService.UpdateInventorySet(inventorySet.Id, geometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, inventorySet.Id, EntityType.InventorySet);
+                await geometryRecalculationsService.UpdateInventorySet(inventorySet.Id, geometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, inventorySet.Id, EntityType.InventorySet);
             }
-            foreach (var conditionSet in await _conditionSetsService.GetConditionSetsAsync(_geotechnicalAsset.Id))
+            foreach (var conditionSet in await conditionSetsService.GetConditionSetsAsync(geotechnicalAsset.Id))
             {
-                await _geometryRecalculationsService.UpdateConditionSet(conditionSet.Id, geometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, conditionSet.Id, EntityType.ConditionSet);
+                await geometryRecalculationsService.UpdateConditionSet(conditionSet.Id, geometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, conditionSet.Id, EntityType.ConditionSet);
             }
         }
 
@@ -732,7 +738,12 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         {
             DisposeMessageTokens();
             _persistenceService.CloseMapLayersConnection();
-            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(new SelectActivityNavParam
+            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(SelectActivityParameter());
+        }
+
+        private SelectActivityNavParam SelectActivityParameter()
+        {
+            return new SelectActivityNavParam
             {
                 PackageId = _parameter.PackageId,
                 GeotechnicalAsset = _geotechnicalAsset,
@@ -740,7 +751,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
                 EndLocation = _endLocation,
                 EntityType = EntityType.GeotechnicalAsset,
                 ActionType = ActionType.EditLocations
-            });
+            };
         }
 
         private void DisposeMessageTokens()

@@ -458,7 +458,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
                     if (!_conditionItem.GeotechnicalAsset.HasValue)
                     {
                         InventoryItem parent = await _inventoryItemsService.GetInventoryItemAsync(_conditionItem.InventoryItem.Value);
-                        (_parentGeometry, _chainageToAdd) = GetItemLine(parent);
+                        (_parentGeometry, _chainageToAdd) = GetItemLine(parent, _conversionsService);
                         _newGraphics.parentType = EntityType.InventoryItem;
                         _newGraphics.parentGeometry = parent.Offset;
                         assetId = parent.GeotechnicalAsset.Value;
@@ -486,12 +486,12 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
         /// An inventory item's line run from its lower chainage, with that chainage, as
         /// EditInventoryItemLocationsViewModel measures the condition items along it.
         /// </summary>
-        private (string, int) GetItemLine(InventoryItem inventoryItem)
+        internal static (string, int) GetItemLine(InventoryItem inventoryItem, IConversionsService conversionsService)
         {
             bool isFlipped = inventoryItem.StartChainage > inventoryItem.EndChainage;
             int chainage = (int)((isFlipped ? inventoryItem.EndChainage : inventoryItem.StartChainage) ?? 0);
             string geometry = isFlipped
-                ? _conversionsService.ReverseLineString((LineString)_conversionsService.GetGeometryFromString(inventoryItem.Geometry)).ToString()
+                ? conversionsService.ReverseLineString((LineString)conversionsService.GetGeometryFromString(inventoryItem.Geometry)).ToString()
                 : inventoryItem.Geometry;
             return (geometry, chainage);
         }
@@ -564,86 +564,100 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
             }
         }
 
+        private async Task OnOkClicked(Activity activity)
+        {
+            await Save(activity, SelectActivityParameter(), _parameter.ParentId, _chainageToAdd, _activitiesService, _assetsService,
+                _locationsService, _inventoryItemsServiceFactory, _conditionItemsService, _geometryRecalculationsService, _conversionsService);
+
+            DisposeMessageTokens();
+            _persistenceService.CloseMapLayersConnection();
+            await OpenParentContents(_navigationService, _parameter.PackageId, _parameter.ParentType, _parameter.ParentId);
+        }
+
         /// <summary>
         /// The location is stored, then its record follows it: an asset takes the new end point, a
         /// slope geometry the new chainage, an item its line rebuilt along the parent (and an
         /// inventory item's condition items along that line), and the item's set is recalculated.
+        /// Also SelectActivityViewModel's save on a pick.
         /// </summary>
-        private async Task OnOkClicked(Activity activity)
+        internal static async Task Save(Activity activity, SelectActivityNavParam parameter, Guid parentId, int chainageToAdd,
+            ActivitiesService activitiesService, GeotechnicalAssetsService assetsService, LocationsService locationsService,
+            IInventoryItemsServiceFactory inventoryItemsServiceFactory, ConditionItemsService conditionItemsService,
+            GeometryRecalculationsService geometryRecalculationsService, IConversionsService conversionsService)
         {
-            await _locationsService.UpdateLocationAsync(Location);
-            switch (_parameter.ParentType)
+            LocationExtended location = parameter.IntermediateLocation;
+            GeotechnicalAssetExtended geotechnicalAsset = parameter.GeotechnicalAsset;
+            await locationsService.UpdateLocationAsync(location);
+            switch (parameter.EntityType)
             {
                 case EntityType.GeotechnicalAsset:
-                    if (_parameter.LocationType == LocationTypes.START)
+                    if (parameter.LocationType == LocationTypes.START)
                     {
-                        _geotechnicalAsset.StartEasting = Location.GpsEasting;
-                        _geotechnicalAsset.StartNorthing = Location.GpsNorthing;
-                        _geotechnicalAsset.StartCarriagewayType = Location.CarriagewayType;
+                        geotechnicalAsset.StartEasting = location.GpsEasting;
+                        geotechnicalAsset.StartNorthing = location.GpsNorthing;
+                        geotechnicalAsset.StartCarriagewayType = location.CarriagewayType;
                     }
                     else
                     {
-                        _geotechnicalAsset.EndEasting = Location.GpsEasting;
-                        _geotechnicalAsset.EndNorthing = Location.GpsNorthing;
-                        _geotechnicalAsset.EndCarriagewayType = Location.CarriagewayType;
+                        geotechnicalAsset.EndEasting = location.GpsEasting;
+                        geotechnicalAsset.EndNorthing = location.GpsNorthing;
+                        geotechnicalAsset.EndCarriagewayType = location.CarriagewayType;
                     }
-                    await _assetsService.UpdateAssetAsync(_geotechnicalAsset);
+                    await assetsService.UpdateAssetAsync(geotechnicalAsset);
                     break;
                 case EntityType.SlopeGeometry:
-                    await _geometryRecalculationsService.UpdateSlopeGeometry(_slopeGeometry, _parentGeometry);
+                    await geometryRecalculationsService.UpdateSlopeGeometry(parameter.SlopeGeometry, parameter.ParentGeometry);
                     break;
                 case EntityType.InventoryItem:
-                    await _geometryRecalculationsService.UpdateItem(_inventoryItem.Id, EntityType.InventoryItem, _parentGeometry);
-                    // The rebuilt line is read through a new service, as this one still holds the old item.
-                    InventoryItemsService inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-                    (string itemLine, int itemChainage) = GetItemLine(await inventoryItemsService.GetInventoryItemAsync(_inventoryItem.Id));
+                    InventoryItem inventoryItem = parameter.InventoryItem;
+                    await geometryRecalculationsService.UpdateItem(inventoryItem.Id, EntityType.InventoryItem, parameter.ParentGeometry);
+                    // The rebuilt line is read through a new service, as the caller's still holds the old item.
+                    InventoryItemsService inventoryItemsService = inventoryItemsServiceFactory.Create(parameter.PackageId);
+                    (string itemLine, int itemChainage) = GetItemLine(await inventoryItemsService.GetInventoryItemAsync(inventoryItem.Id), conversionsService);
                     inventoryItemsService.Dispose();
-                    foreach (var conditionItem in await _conditionItemsService.GetConditionItemsAsync(EntityType.InventoryItem, _inventoryItem.Id))
+                    foreach (var conditionItem in await conditionItemsService.GetConditionItemsAsync(EntityType.InventoryItem, inventoryItem.Id))
                     {
-                        await _geometryRecalculationsService.UpdateItem(conditionItem.Id, EntityType.ConditionItem, itemLine, itemChainage);
-                        await _activitiesService.AddLinkActivityAsync(activity.Id, conditionItem.Id, EntityType.ConditionItem);
+                        await geometryRecalculationsService.UpdateItem(conditionItem.Id, EntityType.ConditionItem, itemLine, itemChainage);
+                        await activitiesService.AddLinkActivityAsync(activity.Id, conditionItem.Id, EntityType.ConditionItem);
                     }
-                    if (_inventoryItem.InventorySet.HasValue)
+                    if (inventoryItem.InventorySet.HasValue)
                     {
-                        await _geometryRecalculationsService.UpdateInventorySet(_inventoryItem.InventorySet.Value, _geotechnicalAsset.Geometry);
-                        await _activitiesService.AddLinkActivityAsync(activity.Id, _inventoryItem.InventorySet.Value, EntityType.InventorySet);
+                        await geometryRecalculationsService.UpdateInventorySet(inventoryItem.InventorySet.Value, geotechnicalAsset.Geometry);
+                        await activitiesService.AddLinkActivityAsync(activity.Id, inventoryItem.InventorySet.Value, EntityType.InventorySet);
                     }
                     break;
                 case EntityType.ConditionItem:
-                    await _geometryRecalculationsService.UpdateItem(_conditionItem.Id, EntityType.ConditionItem, _parentGeometry, _chainageToAdd);
-                    if (_conditionItem.ConditionSet.HasValue)
+                    ConditionItem item = parameter.ConditionItem;
+                    await geometryRecalculationsService.UpdateItem(item.Id, EntityType.ConditionItem, parameter.ParentGeometry, chainageToAdd);
+                    if (item.ConditionSet.HasValue)
                     {
-                        await _geometryRecalculationsService.UpdateConditionSet(_conditionItem.ConditionSet.Value, _geotechnicalAsset.Geometry);
-                        await _activitiesService.AddLinkActivityAsync(activity.Id, _conditionItem.ConditionSet.Value, EntityType.ConditionSet);
+                        await geometryRecalculationsService.UpdateConditionSet(item.ConditionSet.Value, geotechnicalAsset.Geometry);
+                        await activitiesService.AddLinkActivityAsync(activity.Id, item.ConditionSet.Value, EntityType.ConditionSet);
                     }
                     break;
             }
-            await _activitiesService.AddLinkActivityAsync(activity.Id, _parameter.ParentId, _parameter.ParentType);
-
-            DisposeMessageTokens();
-            _persistenceService.CloseMapLayersConnection();
-            await OpenParentContents();
+            await activitiesService.AddLinkActivityAsync(activity.Id, parentId, parameter.EntityType);
         }
 
-        private async Task OpenParentContents()
+        internal static async Task OpenParentContents(IMvxNavigationService navigationService, Guid packageId, EntityType parentType, Guid parentId)
         {
-            switch (_parameter.ParentType)
+            switch (parentType)
             {
                 case EntityType.GeotechnicalAsset:
-                    await _navigationService.Navigate<GeotechnicalAssetContentsViewModel, GeotechnicalAssetContentsNavParam>(
-                        new GeotechnicalAssetContentsNavParam { PackageId = _parameter.PackageId, GeotechnicalAssetId = _parameter.ParentId });
+                    await navigationService.Navigate<GeotechnicalAssetContentsViewModel, GeotechnicalAssetContentsNavParam>(
+                        new GeotechnicalAssetContentsNavParam { PackageId = packageId, GeotechnicalAssetId = parentId });
                     break;
                 case EntityType.SlopeGeometry:
-                    await _navigationService.Navigate<SlopeGeometryContentsViewModel, SlopeGeometryContentsNavParam>(
-                        new SlopeGeometryContentsNavParam { PackageId = _parameter.PackageId, SlopeGeometryId = _parameter.ParentId });
+                    await navigationService.Navigate<SlopeGeometryContentsViewModel, SlopeGeometryContentsNavParam>(
+                        new SlopeGeometryContentsNavParam { PackageId = packageId, SlopeGeometryId = parentId });
                     break;
                 case EntityType.InventoryItem:
-                    await _navigationService.Navigate<InventoryItemContentsViewModel, InventoryItemContentsNavParam>(
-                        new InventoryItemContentsNavParam { PackageId = _parameter.PackageId, InventoryItemId = _parameter.ParentId });
+                    await navigationService.Navigate<InventoryItemContentsViewModel, InventoryItemContentsNavParam>(
+                        new InventoryItemContentsNavParam { PackageId = packageId, InventoryItemId = parentId });
                     break;
                 case EntityType.ConditionItem:
-                    await _navigationService.Navigate<ConditionItemContentsViewModel, ConditionItemContentsNavParam>(
-                        new ConditionItemContentsNavParam { PackageId = _parameter.PackageId, ConditionItemId = _parameter.ParentId });
+                    await navigationService.Navigate<ConditionItemContentsViewModel, ConditionItemContentsNavParam>(
+                        new ConditionItemContentsNavParam { PackageId = packageId, ConditionItemId = parentId });
                     break;
             }
         }
@@ -656,7 +670,12 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
         {
             DisposeMessageTokens();
             _persistenceService.CloseMapLayersConnection();
-            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(new SelectActivityNavParam
+            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(SelectActivityParameter());
+        }
+
+        private SelectActivityNavParam SelectActivityParameter()
+        {
+            return new SelectActivityNavParam
             {
                 PackageId = _parameter.PackageId,
                 GeotechnicalAsset = _geotechnicalAsset,
@@ -668,7 +687,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
                 ParentGeometry = _parentGeometry,
                 EntityType = _parameter.ParentType,
                 ActionType = ActionType.EditLocation
-            });
+            };
         }
 
         private void OnCancelForm(CancelFormMessage msg)

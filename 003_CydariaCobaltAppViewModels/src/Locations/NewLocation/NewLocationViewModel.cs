@@ -576,39 +576,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.NewLocation
             }
         }
 
-        /// <summary>
-        /// The end is stored, the item saved with it, and its line and chainages rebuilt from its
-        /// start and end along the parent (GeometryRecalculationsService.UpdateItem); then its set
-        /// is recalculated.
-        /// </summary>
         private async Task OnOkClicked(Activity activity)
         {
             NewLocationNavParam parameters = ParametersViewModel.Parameters;
-            await _locationsService.AddLocationAsync(_location);
-            if (_inventoryItem != null)
-                await _inventoryItemsService.UpdateInventoryItemAsync(_inventoryItem);
-            else
-                await _conditionItemsService.UpdateConditionItemAsync(_conditionItem);
-            await _geometryRecalculationsService.UpdateItem(parameters.ParentId, parameters.ParentType, _parentGeometry, _chainageToAdd);
-            await _activitiesService.AddLinkActivityAsync(activity.Id, parameters.ParentId, parameters.ParentType);
-
-            if (parameters.CreateSlopeGeometry)
-            {
-                await _locationsService.AddLocationAsync(_endSlopeLocation);
-                await _slopeGeometriesService.AddSlopeGeometryAsync(_endSlopeGeometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, _endSlopeGeometry.Id, EntityType.SlopeGeometry);
-            }
-
-            Guid? setId = _inventoryItem != null ? _inventoryItem.InventorySet : _conditionItem.ConditionSet;
-            if (setId.HasValue)
-            {
-                if (_inventoryItem != null)
-                    await _geometryRecalculationsService.UpdateInventorySet(setId.Value, _geotechnicalAsset.Geometry);
-                else
-                    await _geometryRecalculationsService.UpdateConditionSet(setId.Value, _geotechnicalAsset.Geometry);
-                await _activitiesService.AddLinkActivityAsync(activity.Id, setId.Value,
-                    _inventoryItem != null ? EntityType.InventorySet : EntityType.ConditionSet);
-            }
+            await Save(activity, SelectActivityParameter(), parameters.ParentId, _chainageToAdd, _activitiesService, _locationsService,
+                _inventoryItemsService, _conditionItemsService, _slopeGeometriesService, _geometryRecalculationsService);
 
             DisposeMessageTokens();
             _persistenceService.CloseMapLayersConnection();
@@ -621,15 +593,58 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.NewLocation
         }
 
         /// <summary>
+        /// The end is stored, the item saved with it, and its line and chainages rebuilt from its
+        /// start and end along the parent (GeometryRecalculationsService.UpdateItem); then its set
+        /// is recalculated. Also SelectActivityViewModel's save on a pick.
+        /// </summary>
+        internal static async Task Save(Activity activity, SelectActivityNavParam parameter, Guid parentId, int chainageToAdd,
+            ActivitiesService activitiesService, LocationsService locationsService, InventoryItemsService inventoryItemsService,
+            ConditionItemsService conditionItemsService, SlopeGeometriesService slopeGeometriesService,
+            GeometryRecalculationsService geometryRecalculationsService)
+        {
+            InventoryItem inventoryItem = parameter.InventoryItem;
+            await locationsService.AddLocationAsync(parameter.EndLocation);
+            if (inventoryItem != null)
+                await inventoryItemsService.UpdateInventoryItemAsync(inventoryItem);
+            else
+                await conditionItemsService.UpdateConditionItemAsync(parameter.ConditionItem);
+            await geometryRecalculationsService.UpdateItem(parentId, parameter.EntityType, parameter.ParentGeometry, chainageToAdd);
+            await activitiesService.AddLinkActivityAsync(activity.Id, parentId, parameter.EntityType);
+
+            if (parameter.CreateEndSlopeGeometry)
+            {
+                await locationsService.AddLocationAsync(parameter.EndSlopeLocation);
+                await slopeGeometriesService.AddSlopeGeometryAsync(parameter.EndSlopeGeometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, parameter.EndSlopeGeometry.Id, EntityType.SlopeGeometry);
+            }
+
+            Guid? setId = inventoryItem != null ? inventoryItem.InventorySet : parameter.ConditionItem.ConditionSet;
+            if (setId.HasValue)
+            {
+                if (inventoryItem != null)
+                    await geometryRecalculationsService.UpdateInventorySet(setId.Value, parameter.GeotechnicalAsset.Geometry);
+                else
+                    await geometryRecalculationsService.UpdateConditionSet(setId.Value, parameter.GeotechnicalAsset.Geometry);
+                await activitiesService.AddLinkActivityAsync(activity.Id, setId.Value,
+                    inventoryItem != null ? EntityType.InventorySet : EntityType.ConditionSet);
+            }
+        }
+
+        /// <summary>
         /// Nothing is stored yet: the item, its new end and the optional end slope geometry go on
         /// to the activity selection, which saves them as OnOkClicked does.
         /// </summary>
         private async Task OpenSelectActivity()
         {
-            NewLocationNavParam parameters = ParametersViewModel.Parameters;
             DisposeMessageTokens();
             _persistenceService.CloseMapLayersConnection();
-            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(new SelectActivityNavParam
+            await _navigationService.Navigate<SelectActivityViewModel, SelectActivityNavParam>(SelectActivityParameter());
+        }
+
+        private SelectActivityNavParam SelectActivityParameter()
+        {
+            NewLocationNavParam parameters = ParametersViewModel.Parameters;
+            return new SelectActivityNavParam
             {
                 PackageId = parameters.PackageId,
                 GeotechnicalAsset = _geotechnicalAsset,
@@ -643,7 +658,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.NewLocation
                 EndSlopeLocation = _endSlopeLocation,
                 EntityType = parameters.ParentType,
                 ActionType = ActionType.CreateLocation
-            });
+            };
         }
 
         private void OnCancelForm(CancelFormMessage msg)
