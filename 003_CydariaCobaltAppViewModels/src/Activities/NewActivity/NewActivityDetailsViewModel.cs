@@ -78,7 +78,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
             // callback, so only its preset value from the parameter is shown.
             FormInputs = new List<IFormInputViewModel>
             {
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.ActivityType.ToString(), _picklistsService, "Type", true, value => { _parameter.Activity.Type = value; }, ignoreValues: new List<string>(){ "Approval", "Archive"}),
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.ActivityTypes.ToString(), _picklistsService, "Type", true, value => { _parameter.Activity.Type = value; }, ignoreValues: new List<string>(){ "Approval", "Archive"}),
                 new FormInputViewModel<string>("Description", false, value => { _parameter.Activity.Description = value; }, new List<ValidationAttribute> { new StringLengthAttribute(2000) }),
                 new FormInputViewModel<System.DateTimeOffset?>("Date", false)
                 {

@@ -213,7 +213,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
             FormTitle = "Create new condition set";
             FormSubtitle = $"GA_{_geotechnicalAsset.VisibleId}";
 
-            _conditionItemDictionary = await _conditionItemsService.GetConditionItemsDictionaryAsync(EntityType.Inventory, _parameter.GeotechnicalAssetId);
+            _conditionItemDictionary = await _conditionItemsService.GetConditionItemsDictionaryAsync(EntityType.GeotechnicalAsset, _parameter.GeotechnicalAssetId);
             // An asset with no condition items gives an empty list, so the grid's source is never
             // null.
             _allConditionItemsSummary = _conditionItemDictionary.Keys.Any() ? _conditionItemDictionary.Keys.ToList() : new List<ConditionItemSummary>();

@@ -1,0 +1,127 @@
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Cydaria.Cobalt.App.Models;
+using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
+using Cydaria.Cobalt.App.Models.Geometries;
+using Cydaria.Cobalt.App.Services.Packages;
+using Cydaria.Cobalt.App.Services.Persistence;
+using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets;
+using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset;
+using Cydaria.Cobalt.App.ViewModels.Packages;
+using Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage;
+using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
+using Cydaria.Cobalt.SDK.Geotechnical.Assets;
+using Cydaria.Cobalt.SDK.Models.Geotechnical.Assets;
+using Esri.ArcGISRuntime.Mapping;
+using Microsoft.EntityFrameworkCore;
+using MvvmCross;
+using Xunit;
+
+namespace Cydaria.Cobalt.Tests.Jobs
+{
+    [Collection("App")]
+    public class PackageContentsJobsTests
+    {
+        [Fact]
+        public void OpeningAPackageSummarisesItsAssetsAndActivities() => AppSession.Run(async session =>
+        {
+            var contents = await OpenPackageAsync(session, "A46 slopes");
+
+            Assert.Equal("Package A46 slopes", contents.PackageTitle);
+            Assert.Equal(new[] { "Geotechnical Assets", "Activities" }, contents.Contents.Select(c => c.ContentTitle));
+            Assert.Equal(new int?[] { 2, 0 }, contents.Contents.Select(c => c.ContentCount));
+            // Nothing has been inspected yet, so there is nothing to upload.
+            Assert.False(contents.CanSync);
+        });
+
+        [Fact]
+        public void ThePackageMapShowsTheGeotechnicalLayersAndATapOnAnAssetOpensIt() => AppSession.Run(async session =>
+        {
+            var contents = await OpenPackageAsync(session, "Map");
+            await session.RunAsync(contents.MapViewCommand);
+            var map = await session.WaitForAsync<PackageMapViewModel>();
+            for (var i = 0; i < 100 && map.Map?.OperationalLayers["Geotechnical"] == null; i++) await Task.Delay(50);
+
+            var geotechnical = Assert.IsType<GroupLayer>(map.Map.OperationalLayers["Geotechnical"]);
+            Assert.Equal(6, geotechnical.Layers.Count);
+            // A tap on asset 1001's line between its start and the slope geometry, as PackageMapView sends it.
+            await map.DisplayPopup(new SimplePointGeometry(450175m, 199977.5m));
+            Assert.True(map.PopupViewModel.ShowPopup);
+            Assert.Equal("Geotechnical Asset", map.PopupViewModel.Title);
+            Assert.Equal("1001", map.PopupViewModel.Values[0].Text);
+
+            await session.RunAsync(map.PopupViewModel.ViewCommand);
+            var asset = await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
+            Assert.Equal("Geotechnical Asset ID 1001", asset.GeotechnicalAssetTitle);
+        });
+
+        [Fact]
+        public void SyncingUploadsTheAssetsWhoseInspectionWasCompleted() => AppSession.Run(async session =>
+        {
+            var asset = await OpenAssetAsync(session, "Sync", 1002);
+            await session.RunAsync(asset.CompleteInspectionCommand);
+            await session.RunAsync(asset.ViewGeotechnicalAssetsCommand);
+            await session.RunAsync((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).ViewPackageCommand);
+            var contents = await session.WaitForAsync<PackageContentsViewModel>();
+            Assert.True(contents.CanSync);
+
+            await session.RunAsync(contents.SyncCommand);
+            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
+            // The page raises its sync result in ViewAppeared, before AppSession listens to it; raise it again as the view would see it.
+            assets.ViewInformationDialog();
+            Assert.True(session.Dialogs.Contains("1/1 assets synced!"), string.Join(" / ", session.Dialogs));
+            // The gateway answered the post and holds the asset; the app took its copy back, still closed.
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create((await Mvx.IoCProvider.Resolve<IPackagesService>().GetPackagesAsync()).Single().Id))
+            {
+                var local = await package.GeotechnicalAssets.SingleAsync(a => a.VisibleId == 1002);
+                var served = await Mvx.IoCProvider.Resolve<IAssetsDataService>().GetAssetsAsync(new GetAssetsParameters { GeotechnicalAssetsIds = new[] { local.Id } });
+                Assert.Equal(local.Description, served.Results.Single().Description);
+                Assert.Equal(InspectionStatus.Closed, local.InspectionStatus);
+            }
+        });
+
+        [Fact]
+        public void DeletingAPackageNeedsItsTitleRetypedAndRemovesItsData() => AppSession.Run(async session =>
+        {
+            var contents = await OpenPackageAsync(session, "Old package");
+            await session.RunAsync(contents.DeleteCommand);
+            var delete = await session.WaitForAsync<DeletePackageViewModel>();
+            ((FormInputViewModel<string>)delete.FormInputs[1]).Value = "Old package";
+            await session.RunAsync(delete.SubmitCommand);
+
+            var packages = await session.WaitForAsync<PackagesViewModel>();
+            Assert.Empty(packages.Packages);
+            Assert.Empty(await Mvx.IoCProvider.Resolve<IPackagesService>().GetPackagesAsync());
+            Assert.Empty(Directory.GetDirectories(Path.Combine(session.DataFolder, "Packages")));
+        });
+
+        [Fact]
+        public void BrowsingThePackageAssetsListsThemAndOpensTheSelectedOne() => AppSession.Run(async session =>
+        {
+            var asset = await OpenAssetAsync(session, "Assets", 1002);
+            Assert.Equal("Geotechnical Asset ID 1002", asset.GeotechnicalAssetTitle);
+            Assert.Equal("Type: Embankment", asset.GeotechnicalAssetType);
+        });
+
+        private static async Task<PackageContentsViewModel> OpenPackageAsync(AppSession session, string title)
+        {
+            var packages = await session.CreatePackageAsync(title);
+            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
+            return await session.WaitForAsync<PackageContentsViewModel>();
+        }
+
+        /// <summary>Opens the package's asset list, checks it holds both downloaded assets, and selects one row.</summary>
+        private static async Task<GeotechnicalAssetContentsViewModel> OpenAssetAsync(AppSession session, string title, int visibleId)
+        {
+            var contents = await OpenPackageAsync(session, title);
+            await session.RunAsync(contents.Contents.First().ViewContentsCommand);
+            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
+            var rows = assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().ToList();
+            Assert.Equal(new[] { 1001, 1002 }, rows.Select(a => a.ID).OrderBy(id => id));
+            assets.GeotechnicalAssetsGrid.SelectedItems = new ObservableCollection<object> { rows.Single(a => a.ID == visibleId) };
+            return await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
+        }
+    }
+}

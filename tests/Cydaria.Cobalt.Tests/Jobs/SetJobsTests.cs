@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using Cydaria.Cobalt.App.Models.Activities;
+using Cydaria.Cobalt.App.Models.ConditionItems;
+using Cydaria.Cobalt.App.Models.Geometries;
+using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
+using Cydaria.Cobalt.App.Models.InventoryItems;
+using Cydaria.Cobalt.App.Models.InventorySets;
+using Cydaria.Cobalt.App.Services.Persistence;
+using Cydaria.Cobalt.App.ViewModels.Activities;
+using Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity;
+using Cydaria.Cobalt.App.ViewModels.Activities.NewActivity;
+using Cydaria.Cobalt.App.ViewModels.ConditionSets;
+using Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet;
+using Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet;
+using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets;
+using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset;
+using Cydaria.Cobalt.App.ViewModels.InventoryItems;
+using Cydaria.Cobalt.App.ViewModels.InventorySets;
+using Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet;
+using Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry;
+using Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems;
+using Cydaria.Cobalt.App.ViewModels.Nrmrs;
+using Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr;
+using Cydaria.Cobalt.App.ViewModels.Nrmrs.NewNrmr;
+using Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage;
+using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
+using Cydaria.Cobalt.App.ViewModels.Shared.Grids;
+using Cydaria.Cobalt.App.ViewModels.SlopeGeometries;
+using Cydaria.Cobalt.App.ViewModels.SlopeGeometries.NewSlopeGeometry;
+using Microsoft.EntityFrameworkCore;
+using MvvmCross;
+using Xunit;
+
+namespace Cydaria.Cobalt.Tests.Jobs
+{
+    [Collection("App")]
+    public class SetJobsTests
+    {
+        [Fact]
+        public void RemovingAnInventorySetsItemFreesTheItemAndEmptiesTheSetUnderTodaysActivity() => AppSession.Run(async session =>
+        {
+            var packageId = await OpenPackageAsync(session);
+            var asset = await OpenAssetAsync(session, 1001);
+            await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Inventory Sets").ViewContentsCommand);
+            var sets = await session.WaitForAsync<InventorySetsViewModel>();
+            Select(sets.InventorySetsGrid, sets.InventorySetsGrid.ItemsSource.Cast<InventorySetSummary>().Single(s => s.ID == 1));
+            await session.RunAsync((await session.WaitForAsync<InventorySetContentsViewModel>()).Contents.Single(c => c.ContentTitle == "Inventory Items").ViewContentsCommand);
+            var items = await session.WaitForAsync<InventoryItemsViewModel>();
+            Assert.True(items.ShowEditSetComposition);
+            await session.RunAsync(items.EditSetCompositionCommand);
+
+            var composition = await session.WaitForAsync<InventorySetEditSetCompositionViewModel>();
+            Select(composition.CurrentItemsGrid, composition.CurrentItemsGrid.ItemsSource.Cast<InventoryItemSummary>().Single(i => i.ID == 1));
+            await session.RunAsync(composition.RemoveItemCommand);
+            Assert.True(composition.CanSave);
+            await session.RunAsync(composition.SaveCommand);
+
+            await session.WaitForAsync<InventorySetContentsViewModel>();
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
+            {
+                var set = await package.InventorySets.SingleAsync(s => s.VisibleId == 1);
+                Assert.Null((await package.Drainage.SingleAsync(i => i.VisibleId == 1)).InventorySet);
+                Assert.Null(set.Geometry);
+                Assert.True(await package.ActivityInventorySets.AnyAsync(a => a.Entity == set.Id));
+            }
+        });
+
+        [Fact]
+        public void CreatingAConditionSetMovesThePickedItemIntoItUnderTodaysActivity() => AppSession.Run(async session =>
+        {
+            var packageId = await OpenPackageAsync(session);
+            var asset = await OpenAssetAsync(session, 1002);
+            await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Condition Sets").ViewContentsCommand);
+            await session.RunAsync((await session.WaitForAsync<ConditionSetsViewModel>()).NewConditionSetCommand);
+            var details = await session.WaitForAsync<NewConditionSetDetailsFormViewModel>();
+            Set(details.FormInputs, "Description", "Slip zone");
+            await session.RunAsync(details.SubmitCommand);
+
+            var items = await session.WaitForAsync<NewConditionSetItemsFormViewModel>();
+            Select(items.AllItemsGrid, items.AllItemsGrid.ItemsSource.Cast<ConditionItemSummary>().Single(i => i.ID == 3));
+            await session.RunAsync(items.AddItemCommand);
+            Assert.True(items.CanSave);
+            await session.RunAsync(items.SaveCommand);
+
+            await session.WaitForAsync<ConditionSetContentsViewModel>();
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
+            {
+                var set = await package.ConditionSets.SingleAsync(s => s.Description == "Slip zone");
+                Assert.Equal(set.Id, (await package.ConditionItems.SingleAsync(i => i.VisibleId == 3)).ConditionSet);
+                Assert.Equal(1400, set.StartChainage);
+                Assert.True(await package.ActivityConditionSets.AnyAsync(a => a.Entity == set.Id));
+            }
+        });
+
+        [Fact]
+        public void AnIntermediateSlopeGeometryLocatedOnTheAssetIsSavedWithItsLocationUnderTodaysActivity() => AppSession.Run(async session =>
+        {
+            var packageId = await OpenPackageAsync(session);
+            var asset = await OpenAssetAsync(session, 1001);
+            await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Slope Geometries").ViewContentsCommand);
+            var slopes = await session.WaitForAsync<SlopeGeometriesViewModel>();
+            Assert.True(slopes.ShowCreateIntermSlope);
+            await session.RunAsync(slopes.NewSlopeGeometryCommand);
+
+            var map = await session.WaitForAsync<NewSlopeGeometryViewModel>();
+            map.OnPickedPointChange(new SimplePointGeometry(450330, 199990));
+            await session.RunAsync(map.LocationFormViewModel.SnapCommand);
+            await session.RunAsync(map.LocationFormViewModel.NextCommand);
+            await session.RunAsync(map.LocationIamsViewModel.NextCommand);
+            Set(map.SlopeGeometryFormViewModel.FormInputs, "Intermediate slope angle (°)", 30d);
+            Set(map.SlopeGeometryFormViewModel.FormInputs, "Intermediate slope length (m)", 10d);
+            Set(map.SlopeGeometryFormViewModel.FormInputs, "Intermediate slope bearing (°)", 180d);
+            await session.RunAsync(map.SlopeGeometryFormViewModel.SaveCommand);
+
+            await session.WaitForAsync<SlopeGeometryContentsViewModel>();
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
+            {
+                var slope = await package.SlopeGeometries.SingleAsync(s => s.IsLocal);
+                var location = await package.Locations.SingleAsync(l => l.Id == slope.Location);
+                // Snapped onto the asset's line: the chainage is the distance along it from its start.
+                Assert.Equal(location.Chainage, slope.Chainage);
+                Assert.InRange(slope.Chainage.Value, 230m, 231m);
+                Assert.Equal(30, slope.Angle);
+                Assert.True(await package.ActivitySlopeGeometries.AnyAsync(a => a.Entity == slope.Id));
+            }
+        });
+
+        [Fact]
+        public void AnNrmrAddedToAnInventoryItemIsSavedUnderItAndShown() => AppSession.Run(async session =>
+        {
+            var packageId = await OpenPackageAsync(session, withActivity: false);
+            var asset = await OpenAssetAsync(session, 1001);
+            await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Inventory Items").ViewContentsCommand);
+            var items = await session.WaitForAsync<InventoryItemsViewModel>();
+            Select(items.InventoryItemsGrid, items.InventoryItemsGrid.ItemsSource.Cast<InventoryItemSummary>().Single(i => i.ID == 1));
+            await session.RunAsync((await session.WaitForAsync<InventoryItemContentsViewModel>()).Contents.Single(c => c.ContentTitle == "Non Routine Maintenance Requirements").ViewContentsCommand);
+            var nrmrs = await session.WaitForAsync<NrmrsViewModel>();
+            Assert.True(nrmrs.ShowCreateNrmr);
+            await session.RunAsync(nrmrs.NewNrmrCommand);
+
+            var form = await session.WaitForAsync<NewNrmrDetailsFormViewModel>();
+            var type = Pick(form.FormInputs, "Type", "Vegetation clearance");
+            Set(form.FormInputs, "Details", "Cut back the hedge");
+            Pick(form.FormInputs, "Frequency", null);
+            Pick(form.FormInputs, "Frequency unit", null);
+            await session.RunAsync(form.SubmitCommand);
+
+            await session.WaitForAsync<NrmrDetailsViewModel>();
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
+            {
+                var item = await package.Drainage.SingleAsync(i => i.VisibleId == 1);
+                var nrmr = await package.Nrmrs.SingleAsync(n => n.Details == "Cut back the hedge");
+                Assert.Equal(item.Id, nrmr.InventoryItem);
+                Assert.Equal(type, nrmr.Type);
+            }
+        });
+
+        /// <summary>
+        /// Creates a package and, unless told not to, a data-capture activity in it dated today, which
+        /// the saves offer as the default activity (the confirmation is answered yes); ends on the
+        /// package contents.
+        /// </summary>
+        private static async Task<Guid> OpenPackageAsync(AppSession session, bool withActivity = true)
+        {
+            var packages = await session.CreatePackageAsync("Sets");
+            var packageId = packages.Packages.Single().Package.Id;
+            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
+            var contents = await session.WaitForAsync<PackageContentsViewModel>();
+            if (!withActivity) return packageId;
+            await session.RunAsync(contents.Contents.Single(c => c.ContentTitle == "Activities").ViewContentsCommand);
+            await session.RunAsync((await session.WaitForAsync<ActivitiesViewModel>()).NewActivityCommand);
+            var details = await session.WaitForAsync<NewActivityDetailsViewModel>();
+            Pick(details.FormInputs, "Type", "DataCapture");
+            await session.RunAsync(details.SubmitCommand);
+            var custom = await session.WaitForAsync<NewActivityCustomDetailsViewModel>();
+            Pick(custom.FormInputs, "Data source", "Site survey");
+            await session.RunAsync(custom.SubmitCommand);
+            await session.RunAsync((await session.WaitForAsync<ActivityContentsViewModel>()).ViewPackageCommand);
+            await session.WaitForAsync<PackageContentsViewModel>();
+            return packageId;
+        }
+
+        private static async Task<GeotechnicalAssetContentsViewModel> OpenAssetAsync(AppSession session, int visibleId)
+        {
+            var contents = (PackageContentsViewModel)session.Top;
+            await session.RunAsync(contents.Contents.Single(c => c.ContentTitle == "Geotechnical Assets").ViewContentsCommand);
+            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
+            Select(assets.GeotechnicalAssetsGrid, assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().Single(a => a.ID == visibleId));
+            return await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
+        }
+
+        private static void Set(IEnumerable<IFormInputViewModel> inputs, string name, object value)
+        {
+            var input = inputs.Single(i => i.AttributeName == name);
+            input.GetType().GetProperty("Value").SetValue(input, value);
+        }
+
+        // Picks the named value, or the first one offered.
+        private static Guid Pick(IEnumerable<IFormInputViewModel> inputs, string name, string value)
+        {
+            var input = (FormPicklistViewModel)inputs.Single(i => i.AttributeName == name);
+            input.Value = input.Picklists.First(p => value == null || p.Value == value).Id;
+            return input.Value.Value;
+        }
+
+        // As the grid control does on a row click.
+        private static void Select(GridViewModel grid, object row) => grid.SelectedItems = new ObservableCollection<object> { row };
+    }
+}
