@@ -28,7 +28,7 @@ namespace MvvmCross.Navigation
             _ioCProvider = ioCProvider;
         }
 
-        /// <summary>Raised after a view model has been shown (by Navigate or Close).</summary>
+        /// <summary>Raised when a view model comes on screen (by Navigate or Close), before its ViewAppearing, as a view binds to it.</summary>
         public event EventHandler Navigated;
 
         /// <summary>The view models shown, the first one at index 0 and the one on screen last.</summary>
@@ -86,9 +86,9 @@ namespace MvvmCross.Navigation
                 previous = _stack[_stack.Count - 1];
             }
             viewModel.ViewDisappeared();
+            Navigated?.Invoke(this, EventArgs.Empty);
             previous.ViewAppearing();
             previous.ViewAppeared();
-            Navigated?.Invoke(this, EventArgs.Empty);
             return Task.FromResult(true);
         }
 
@@ -101,9 +101,9 @@ namespace MvvmCross.Navigation
                 _stack.Add(viewModel);
             }
             left?.ViewDisappeared();
+            Navigated?.Invoke(this, EventArgs.Empty);
             viewModel.ViewAppearing();
             viewModel.ViewAppeared();
-            Navigated?.Invoke(this, EventArgs.Empty);
         }
     }
 }

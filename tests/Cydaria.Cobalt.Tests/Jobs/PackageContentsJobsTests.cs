@@ -68,9 +68,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(contents.CanSync);
 
             await session.RunAsync(contents.SyncCommand);
-            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
-            // The page raises its sync result in ViewAppeared, before AppSession listens to it; raise it again as the view would see it.
-            assets.ViewInformationDialog();
+            await session.WaitForAsync<GeotechnicalAssetsViewModel>();
             Assert.True(session.Dialogs.Contains("1/1 assets synced!"), string.Join(" / ", session.Dialogs));
             // The gateway answered the post and holds the asset; the app took its copy back, still closed.
             using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create((await Mvx.IoCProvider.Resolve<IPackagesService>().GetPackagesAsync()).Single().Id))
