@@ -23,6 +23,7 @@ using Cydaria.Cobalt.App.ViewModels.Locations;
 using Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation;
 using Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
+using Cydaria.Cobalt.App.ViewModels.SlopeGeometries;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
@@ -64,6 +65,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.Equal("M40", asset.Road);                                        // from the IAM-IS snap
             Assert.Equal(2, await package.Locations.CountAsync(l => l.Id == asset.StartLocation || l.Id == asset.EndLocation));
             Assert.True(await package.SlopeGeometries.AnyAsync(s => s.GeotechnicalAsset == asset.Id));
+            await session.RunAsync(hub.Contents.First(c => c.ContentTitle == "Slope Geometries").ViewContentsCommand);
+            Assert.Single((await session.WaitForAsync<SlopeGeometriesViewModel>()).SlopeGeometriesGrid.ItemsSource.Cast<object>());
         });
 
         [Fact]
