@@ -137,7 +137,7 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
         /// <summary>
         /// Builds a display summary for each stored asset, keyed by that summary. Each asset must
-        /// have a type and a status present in the TYPE and STATUS picklist groups. Otherwise the
+        /// have a type and a status present in the TYPE and Statuses picklist groups. Otherwise the
         /// indexer or Value throws, and nothing is caught here.
         /// </summary>
         private async Task<Dictionary<GeotechnicalAssetSummary, GeotechnicalAssetExtended>> GetDictionaryAsync(IEnumerable<GeotechnicalAssetExtended> assets)
@@ -146,7 +146,7 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
             // throws.
             var assetTypesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.TYPE.ToString());
 
-            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.STATUS.ToString());
+            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.Statuses.ToString());
 
             var assetTypesPicklists = await _persistenceService.Picklists.Where(picklist => picklist.PicklistGroup == assetTypesGroup.Id)
                 .ToDictionaryAsync(type => type.Id);

@@ -232,7 +232,7 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
             // Both picklist groups are looked up by name. If either is missing, the group is null
             // and the Id access below throws.
             var inventoryItemsTypesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.INVENTORY_ITEMS_TYPES.ToString());
-            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.STATUSES.ToString());
+            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.Statuses.ToString());
             var typesPicklists = await _persistenceService.Picklists.Where(picklist => picklist.PicklistGroup == inventoryItemsTypesGroup.Id).ToDictionaryAsync(type => type.Id);
             var statusesPicklists = await _persistenceService.Picklists.Where(picklist => picklist.PicklistGroup == statusesGroup.Id).ToDictionaryAsync(status => status.Id);
 

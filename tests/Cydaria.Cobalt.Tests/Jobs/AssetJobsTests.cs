@@ -67,6 +67,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(await package.SlopeGeometries.AnyAsync(s => s.GeotechnicalAsset == asset.Id));
             await session.RunAsync(hub.Contents.First(c => c.ContentTitle == "Slope Geometries").ViewContentsCommand);
             Assert.Single((await session.WaitForAsync<SlopeGeometriesViewModel>()).SlopeGeometriesGrid.ItemsSource.Cast<object>());
+            // Its type and status are read back under the groups the asset list reads.
+            await session.RunAsync(hub.ViewGeotechnicalAssetsCommand);
+            Assert.Equal(3, (await session.WaitForAsync<GeotechnicalAssetsViewModel>()).GeotechnicalAssetsGrid.ItemsSource.Cast<object>().Count());
         });
 
         [Fact]

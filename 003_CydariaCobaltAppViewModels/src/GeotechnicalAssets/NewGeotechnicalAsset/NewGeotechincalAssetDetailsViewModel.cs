@@ -288,13 +288,13 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
             // 1 and Status to 2, so Road lands at 3 and the next input at 4.
             FormInputs = new List<IFormInputViewModel>
             {
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.Type.ToString(), _picklistsService, "Type", true)
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.TYPE.ToString(), _picklistsService, "Type", true)
                 {
                     // Type comes in with the navigation parameter. The picker has no setter, so
                     // changing it on this form does not update _geotechnicalAsset.
                     Value = _parameter.GeotechnicalAsset.Type
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.Status.ToString(), _picklistsService, "Status", true)
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.Statuses.ToString(), _picklistsService, "Status", true)
                 {
                     Value = (await _picklistsService.GetPicklistAsync(Statuses.Preliminary.ToString())).Id
                 },

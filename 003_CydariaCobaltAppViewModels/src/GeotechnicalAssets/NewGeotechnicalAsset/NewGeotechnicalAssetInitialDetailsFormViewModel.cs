@@ -114,7 +114,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
 
             FormInputs = new List<IFormInputViewModel>()
             {
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.AssetType.ToString(), _picklistsService, "Asset type", true, (value) =>  { _geotechnicalAsset.Type = value; })
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.TYPE.ToString(), _picklistsService, "Asset type", true, (value) =>  { _geotechnicalAsset.Type = value; })
                 {
                     Value = _geotechnicalAsset.Type
                 },

@@ -526,7 +526,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
                 {
                     Value = _inventoryItem.Type
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.Status.ToString(), _picklistsService, "Status")
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.Statuses.ToString(), _picklistsService, "Status")
                 {
                     Value = _inventoryItem.Status
                 },
