@@ -111,7 +111,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Pick(custom.FormInputs, "Drainage type", "Filter drain");
             await session.RunAsync(custom.SubmitCommand);
 
-            await session.WaitForAsync<InventoryItemContentsViewModel>();
+            var contents = await session.WaitForAsync<InventoryItemContentsViewModel>();
+            // Its type and status are read back under the groups the list reads.
+            await session.RunAsync(contents.ViewInventoryItemsCommand);
+            Assert.Equal(2, (await session.WaitForAsync<InventoryItemsViewModel>()).InventoryItemsGrid.ItemsSource.Cast<object>().Count());
             using (var package = Package(packageId))
             {
                 var added = await package.Drainage.SingleAsync(d => d.IsLocal);
@@ -152,7 +155,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(details.SubmitCommand);
             await session.RunAsync((await session.WaitForAsync<NewConditionItemCustomDetailsViewModel>()).SubmitCommand);
 
-            await session.WaitForAsync<ConditionItemContentsViewModel>();
+            var contents = await session.WaitForAsync<ConditionItemContentsViewModel>();
+            // The asset's condition items (its own and its inventory items'), the new one among them.
+            await session.RunAsync(contents.ViewConditionItemsCommand);
+            Assert.Equal(3, (await session.WaitForAsync<ConditionItemsViewModel>()).ConditionItemsGrid.ItemsSource.Cast<object>().Count());
             using (var package = Package(packageId))
             {
                 var added = await package.Seepage.SingleAsync(c => c.IsLocal);

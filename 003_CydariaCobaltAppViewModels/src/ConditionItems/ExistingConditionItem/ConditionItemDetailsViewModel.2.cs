@@ -81,14 +81,14 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
                     // attribute.
                     Value = _conditionItem.Description
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionItem.ToString(),
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionItemsTypes.ToString(),
                                           _picklistsService,
                                           "Type",
                                           true)
                 {
                     Value = _conditionItem.Type
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionItemStatus.ToString(),
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.Statuses.ToString(),
                                           _picklistsService,
                                           "Status",
                                           false)

@@ -133,7 +133,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         {
             // Create the picklist and take a reference
             _typeFormPicklist = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.Types.ToString(), _picklistsService,
+                GeotechnicalPicklistGroup.ConditionItemsTypes.ToString(), _picklistsService,
                 "Type",
                 true, value => _conditionItem.Type = value);
 

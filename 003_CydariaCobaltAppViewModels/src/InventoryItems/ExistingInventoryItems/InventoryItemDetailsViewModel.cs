@@ -522,7 +522,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
                     Value = _inventoryItem.VisibleId,
                     FractionDigits = 0
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.InventoryItemType.ToString(), _picklistsService, "Type", isReadOnly : true)
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.INVENTORY_ITEMS_TYPES.ToString(), _picklistsService, "Type", isReadOnly : true)
                 {
                     Value = _inventoryItem.Type
                 },

@@ -268,14 +268,14 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             this.FormInputs = new List<IFormInputViewModel>()
             {
                 new FormPicklistViewModel(
-                    GeotechnicalPicklistGroup.ExaCoreCodedValueDomainInventoryItemType.ToString(),
+                    GeotechnicalPicklistGroup.INVENTORY_ITEMS_TYPES.ToString(),
                     this._picklistsService,
                     "Type",
                     true,
                     value => _inventoryItem.Type = value
                 ),
                 new FormPicklistViewModel(
-                    GeotechnicalPicklistGroup.ExaCoreCodedValueDomainStatus.ToString(),
+                    GeotechnicalPicklistGroup.Statuses.ToString(),
                     this._picklistsService,
                     "Status",
                     true

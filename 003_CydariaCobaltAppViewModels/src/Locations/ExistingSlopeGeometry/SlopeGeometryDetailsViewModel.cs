@@ -244,11 +244,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
                     Value = _slopeGeometry.VisibleId,
                     FractionDigits = 0
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.SlopeGeometryType.ToString(), _picklistsService, "Type", true)
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.SlopeTypes.ToString(), _picklistsService, "Type", true)
                 {
                     Value = _slopeGeometry.Type
                 },
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.SlopeGeometryStatus.ToString(), _picklistsService, "Status", true)
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.Statuses.ToString(), _picklistsService, "Status", true)
                 {
                     Value = _slopeGeometry.Status
                 },
