@@ -430,8 +430,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     // Drainage and SGM load the classification code table up front, so the handler
                     // can fill in the Uniclass and ADMM codes as soon as a subtype is chosen.
                     _uniclassAdmmCodes = await _uniclassAdmmCodesService.GetUniclassAdmmCodes();
-                    _drainagePositionForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.DrnPosition.ToString(), _picklistsService, "Drainage position", true, value => _drainage.Position = value);
-                    _drainageTypeForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.DrnType.ToString(), _picklistsService, "Drainage type", true, value => _drainage.DrainageType = value);
+                    _drainagePositionForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.DrainagePosition.ToString(), _picklistsService, "Drainage position", true, value => _drainage.Position = value);
+                    _drainageTypeForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.DrainageType.ToString(), _picklistsService, "Drainage type", true, value => _drainage.DrainageType = value);
                     // The code fields stay editable, but a later change of subtype overwrites
                     // whatever was typed into them.
                     _uniclassCode2015Form = new FormInputViewModel<string>("Uniclass 2015 code", false, value => _drainage.UniclassCode2015 = value);
@@ -443,10 +443,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     FormInputs.Add(_admmCodeForm);
                     break;
                 case "Geology Material":
-                    _informationSourceForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeoInformationSource.ToString(), _picklistsService, "Source of information", true, value => _geologyMaterial.InformationSource = value);
-                    _inSituGeologyForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeoGeologyType.ToString(), _picklistsService, "In situ geology", false, value => _geologyMaterial.InsituGeology = value);
-                    _embankmentGeologyForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeoGeologyType.ToString(), _picklistsService, "Embankment geology", false, value => _geologyMaterial.EmbankmentGeology = value);
-                    _shwFillClassForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeoShwFillClass.ToString(), _picklistsService, "SHW fill class", false, value => _geologyMaterial.ShwFillClass = value);
+                    _informationSourceForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.InformationSource.ToString(), _picklistsService, "Source of information", true, value => _geologyMaterial.InformationSource = value);
+                    _inSituGeologyForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeologyMaterial.ToString(), _picklistsService, "In situ geology", false, value => _geologyMaterial.InsituGeology = value);
+                    _embankmentGeologyForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.GeologyMaterial.ToString(), _picklistsService, "Embankment geology", false, value => _geologyMaterial.EmbankmentGeology = value);
+                    _shwFillClassForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.ShwFillClass.ToString(), _picklistsService, "SHW fill class", false, value => _geologyMaterial.ShwFillClass = value);
                     FormInputs.Add(_informationSourceForm);
                     FormInputs.Add(_inSituGeologyForm);
                     FormInputs.Add(_embankmentGeologyForm);
@@ -455,7 +455,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                 case "SGM":
                     _uniclassAdmmCodes = await _uniclassAdmmCodesService.GetUniclassAdmmCodes();
                     _sgmTypeForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.SgmType.ToString(), _picklistsService, "SGM type", true, value => _sgm.SgmType = value);
-                    _verticalExtentForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.SgmVerticalExtent.ToString(), _picklistsService, "Vertical extent (%)", true, value => _sgm.VerticalExtent = value);
+                    _verticalExtentForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VerticalExtent.ToString(), _picklistsService, "Vertical extent (%)", true, value => _sgm.VerticalExtent = value);
                     _temporaryRepairForm = new FormCheckboxViewModel("Temporary repair?", false, value => _sgm.TemporaryRepair = value);
                     _uniclassCode2015Form = new FormInputViewModel<string>("Uniclass 2015 code", false, value => _sgm.UniclassCode2015 = value);
                     _admmCodeForm = new FormInputViewModel<string>("ADMM code", false, value => _sgm.AdmmCode = value);
@@ -467,10 +467,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     FormInputs.Add(_admmCodeForm);
                     break;
                 case "Vegetation":
-                    _bareGroundForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegDensity.ToString(), _picklistsService, "Bare ground", true, value => _vegetation.BareGround = value);
-                    _grassForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegDensity.ToString(), _picklistsService, "Grass", true, value => _vegetation.Grass = value);
-                    _bramblesForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegDensity.ToString(), _picklistsService, "Brambles", true, value => _vegetation.Brambles = value);
-                    _shrubsForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegDensity.ToString(), _picklistsService, "Shrubs", true, value => _vegetation.Shrubs = value);
+                    _bareGroundForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.Vegetation.ToString(), _picklistsService, "Bare ground", true, value => _vegetation.BareGround = value);
+                    _grassForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.Vegetation.ToString(), _picklistsService, "Grass", true, value => _vegetation.Grass = value);
+                    _bramblesForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.Vegetation.ToString(), _picklistsService, "Brambles", true, value => _vegetation.Brambles = value);
+                    _shrubsForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.Vegetation.ToString(), _picklistsService, "Shrubs", true, value => _vegetation.Shrubs = value);
                     // "None" is the density value that makes the heights optional. While shrubs or
                     // trees are anything other than None, the matching height is required, and the
                     // dependent attribute ties each height to that same density.
@@ -487,8 +487,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     // Both validation attributes take the shrubs' value as it stands at
                     // construction. VegetationAttribute_PropertyChanged refreshes that value on
                     // every change.
-                    _shrubHeightForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegHeight.ToString(), _picklistsService, "Shrub height", false, value => _vegetation.ShrubHeight = value, new List<System.ComponentModel.DataAnnotations.ValidationAttribute> { _shrubHeightRequiredIfShrubsNotNoneAttribute, _shrubHeightDependentOnCertainShrubValueAttribute });
-                    _treesForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegDensity.ToString(), _picklistsService, "Trees", true, value => _vegetation.Trees = value);
+                    _shrubHeightForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegetationHeight.ToString(), _picklistsService, "Shrub height", false, value => _vegetation.ShrubHeight = value, new List<System.ComponentModel.DataAnnotations.ValidationAttribute> { _shrubHeightRequiredIfShrubsNotNoneAttribute, _shrubHeightDependentOnCertainShrubValueAttribute });
+                    _treesForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.Vegetation.ToString(), _picklistsService, "Trees", true, value => _vegetation.Trees = value);
                     _treeHeightRequiredIfHeightNotNoneAttribute = new RequiredIfNotValueAttribute(
                         _treesForm.AttributeName,
                         _treesForm.Value,
@@ -498,7 +498,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                         _treesForm.AttributeName,
                         _treesForm.Value,
                         _densityPicklist);
-                    _treeHeightForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegHeight.ToString(), _picklistsService, "Tree height", false, value => _vegetation.TreeHeight = value, new List<System.ComponentModel.DataAnnotations.ValidationAttribute> { _treeHeightRequiredIfHeightNotNoneAttribute, _treeHeightDependentOnCertainTreeValueAttribute });
+                    _treeHeightForm = new FormPicklistViewModel(GeotechnicalPicklistGroup.VegetationHeight.ToString(), _picklistsService, "Tree height", false, value => _vegetation.TreeHeight = value, new List<System.ComponentModel.DataAnnotations.ValidationAttribute> { _treeHeightRequiredIfHeightNotNoneAttribute, _treeHeightDependentOnCertainTreeValueAttribute });
                     // The height forms are subscribed as well, so editing a height also re-runs
                     // validation against the current density.
                     _shrubsForm.PropertyChanged += VegetationAttribute_PropertyChanged;
