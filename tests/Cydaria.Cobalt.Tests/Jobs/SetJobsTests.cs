@@ -149,7 +149,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Pick(form.FormInputs, "Frequency unit", null);
             await session.RunAsync(form.SubmitCommand);
 
-            await session.WaitForAsync<NrmrDetailsViewModel>();
+            // The item's NRMR list reads the new one's type and frequency back.
+            await session.RunAsync((await session.WaitForAsync<NrmrDetailsViewModel>()).ViewNrmrsCommand);
+            Assert.Equal(2, (await session.WaitForAsync<NrmrsViewModel>()).NrmrsGrid.ItemsSource.Cast<object>().Count());
             using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
             {
                 var item = await package.Drainage.SingleAsync(i => i.VisibleId == 1);

@@ -214,7 +214,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
 
         public override Task InitializeFormInputs()
         {
-            _typeFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NonRoutineMaintenanceRequirementType.ToString(), _picklistsService, "Type", false,
+            _typeFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrType.ToString(), _picklistsService, "Type", false,
             value =>
             {
                 _nrmr.Type = value;
@@ -241,7 +241,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
             _frequencyDependentOnTypeAttribute = new DependentOnAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
             _frequencyRequiredIfTypeNotNullAttribute = new RequiredIfNotNullAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
 
-            _frequencyFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NonRoutineMaintenanceRequirementFrequency.ToString(), _picklistsService, "Frequency", false, 
+            _frequencyFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrFrequency.ToString(), _picklistsService, "Frequency", false, 
             value =>
             {
                 _nrmr.Frequency = value;
@@ -258,7 +258,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
             _frequencyUnitDependentOnTypeAttribute = new DependentOnAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
             _frequencyUnitRequiredIfTypeNotNullAttribute = new RequiredIfNotNullAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
 
-            _frequencyUnitFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.FrequencyUnit.ToString(), _picklistsService, "Frequency unit", false,
+            _frequencyUnitFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrFrequencyUnit.ToString(), _picklistsService, "Frequency unit", false,
             value =>
             {
                 _nrmr.FrequencyUnit = value;

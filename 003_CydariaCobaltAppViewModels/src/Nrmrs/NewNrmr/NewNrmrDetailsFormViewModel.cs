@@ -80,7 +80,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.NewNrmr
 
         public override Task InitializeFormInputs()
         {
-            _typeFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NonRoutineMaintenanceTypes.ToString(), _picklistsService, "Type", false, value => _nrmr.Type = value);
+            _typeFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrType.ToString(), _picklistsService, "Type", false, value => _nrmr.Type = value);
             // Details is optional but capped at 2000 characters.
             _detailsFormViewModel = new FormInputViewModel<string>("Details", false, value => _nrmr.Details = value, new List<ValidationAttribute> { new StringLengthAttribute(2000) });
 
@@ -89,11 +89,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.NewNrmr
             // from setup.
             _frequencyDependentOnTypeAttribute = new DependentOnAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
             _frequencyRequiredIfTypeNotNullAttribute = new RequiredIfNotNullAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
-            _frequencyFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.FrequencyUnits.ToString(), _picklistsService, "Frequency", false, value => _nrmr.Frequency = value, new List<ValidationAttribute> { _frequencyDependentOnTypeAttribute, _frequencyRequiredIfTypeNotNullAttribute });
+            _frequencyFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrFrequency.ToString(), _picklistsService, "Frequency", false, value => _nrmr.Frequency = value, new List<ValidationAttribute> { _frequencyDependentOnTypeAttribute, _frequencyRequiredIfTypeNotNullAttribute });
 
             _frequencyUnitDependentOnTypeAttribute = new DependentOnAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
             _frequencyUnitRequiredIfTypeNotNullAttribute = new RequiredIfNotNullAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
-            _frequencyUnitFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.FrequencyPeriods.ToString(), _picklistsService, "Frequency unit", false, value => _nrmr.FrequencyUnit = value, new List<ValidationAttribute> { _frequencyUnitDependentOnTypeAttribute, _frequencyUnitRequiredIfTypeNotNullAttribute });
+            _frequencyUnitFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.NrmrFrequencyUnit.ToString(), _picklistsService, "Frequency unit", false, value => _nrmr.FrequencyUnit = value, new List<ValidationAttribute> { _frequencyUnitDependentOnTypeAttribute, _frequencyUnitRequiredIfTypeNotNullAttribute });
 
             _isToBeConfirmedDependentOnTypeAttribute = new DependentOnAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
             _isToBeConfirmedRequiredIfTypeNotNullAttribute = new RequiredIfNotNullAttribute(_typeFormViewModel.AttributeName, _typeFormViewModel.Value);
