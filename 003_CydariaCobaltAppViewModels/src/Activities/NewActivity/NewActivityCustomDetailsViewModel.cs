@@ -303,7 +303,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
                     break;
                 case "DataCapture":
                     _dataSourceForm = new FormPicklistViewModel(
-                        GeotechnicalPicklistGroup.DataSource.ToString(),
+                        GeotechnicalPicklistGroup.DataCaptureDataSource.ToString(),
                         _picklistsService,
                         "Data source",
                         true,
@@ -312,7 +312,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
 
                     // FirstOrDefault gives null if the DataSource group has no "Other" entry, and
                     // .Id then throws. This case needs that entry to exist.
-                    var dataSources = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.DataSource.ToString());
+                    var dataSources = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.DataCaptureDataSource.ToString());
                     _otherPicklist =
                         await _picklistsService.GetPicklistAsync(dataSources.FirstOrDefault(p => p.Value == "Other")
                             .Id);

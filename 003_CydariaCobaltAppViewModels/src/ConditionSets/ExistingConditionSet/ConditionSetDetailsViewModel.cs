@@ -152,8 +152,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
 
       // The class and index lists are loaded before the form is built because the order rules in
       // InitializeFormInputs take them as arguments.
-      _classes = _picklistsService.GetPicklists(nameof(GeotechnicalPicklistGroup.Classes));
-      _indexes = _picklistsService.GetPicklists(nameof(GeotechnicalPicklistGroup.Indexes));
+      _classes = _picklistsService.GetPicklists(nameof(GeotechnicalPicklistGroup.ConditionSetLocationClass));
+      _indexes = _picklistsService.GetPicklists(nameof(GeotechnicalPicklistGroup.ConditionSetLocationIndex));
 
       await base.Initialize();
 
@@ -329,7 +329,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       ) { Value = _conditionSet.DefectTriggerTertiary };
 
       _initialClassFormViewModel = new FormPicklistViewModel(
-        nameof(GeotechnicalPicklistGroup.Classes),
+        nameof(GeotechnicalPicklistGroup.ConditionSetLocationClass),
         _picklistsService,
         "Initial feature class",
         false,
@@ -343,7 +343,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       _classOrderAttribute = new ClassIndexOrderAttribute(_initialClassFormViewModel.AttributeName, _initialClassFormViewModel.Value, _classes);
 
       _subsequentClassFormViewModel = new FormPicklistViewModel(
-        nameof(GeotechnicalPicklistGroup.Classes),
+        nameof(GeotechnicalPicklistGroup.ConditionSetLocationClass),
         _picklistsService,
         "Subsequent feature class",
         false,
@@ -357,7 +357,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       _initialIndexDependentOnSubsequentClassAttribute = new DependentOnAttribute(_subsequentClassFormViewModel.AttributeName, _subsequentClassFormViewModel.Value);
 
       _initialLocationIndexFormViewModel = new FormPicklistViewModel(
-        nameof(GeotechnicalPicklistGroup.Indexes),
+        nameof(GeotechnicalPicklistGroup.ConditionSetLocationIndex),
         _picklistsService,
         "Initial feature location index",
         false,
@@ -370,7 +370,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       _indexOrderAttribute = new ClassIndexOrderAttribute(_initialLocationIndexFormViewModel.AttributeName, _initialLocationIndexFormViewModel.Value, _indexes);
 
       _subsequentLocationIndexFormViewModel = new FormPicklistViewModel(
-        nameof(GeotechnicalPicklistGroup.Indexes),
+        nameof(GeotechnicalPicklistGroup.ConditionSetLocationIndex),
         _picklistsService,
         "Subsequent feature location index",
         false,
@@ -382,7 +382,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       {
         new FormNumberViewModel<int>("ID", true) { Value = _conditionSet.VisibleId, FractionDigits = 0 },
         new FormPicklistViewModel(
-          nameof(GeotechnicalPicklistGroup.ConditionSetStatuses),
+          nameof(GeotechnicalPicklistGroup.ConditionSetLocationStatus),
           _picklistsService,
           "Status",
           false)

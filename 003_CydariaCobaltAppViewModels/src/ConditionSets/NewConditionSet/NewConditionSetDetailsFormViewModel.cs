@@ -151,8 +151,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
             _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
             _featureGradesService = _featureGradesServiceFactory.Create(_parameter.PackageId);
 
-            _classes = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.Class.ToString());
-            _indexes = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.Index.ToString());
+            _classes = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString());
+            _indexes = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString());
 
             await base.Initialize();
         }
@@ -164,49 +164,49 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
         /// </summary>
         public override Task InitializeFormInputs()
         {
-            _causalHazardPrimaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazard.ToString(), _picklistsService, "Causal hazard (primary)", false, value => _conditionSet.CausalHazardPrimary = value);
+            _causalHazardPrimaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazards.ToString(), _picklistsService, "Causal hazard (primary)", false, value => _conditionSet.CausalHazardPrimary = value);
             _causalHazardSecondaryDependentOnPrimaryFieldAttribute = new DependentOnAttribute(_causalHazardPrimaryFormViewModel.AttributeName, _causalHazardPrimaryFormViewModel.Value);
             // Secondary must differ from primary, and tertiary must differ from both primary and
             // secondary.
             _causalHazardSecondaryDependentOnPrimaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Causal hazard (secondary)", _causalHazardPrimaryFormViewModel.AttributeName, _causalHazardPrimaryFormViewModel.Value);
-            _causalHazardSecondaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazard.ToString(), _picklistsService, "Causal hazard (secondary)", false, value => _conditionSet.CausalHazardSecondary = value, new List<ValidationAttribute> { _causalHazardSecondaryDependentOnPrimaryFieldAttribute, _causalHazardSecondaryDependentOnPrimaryFieldValueAttribute });
+            _causalHazardSecondaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazards.ToString(), _picklistsService, "Causal hazard (secondary)", false, value => _conditionSet.CausalHazardSecondary = value, new List<ValidationAttribute> { _causalHazardSecondaryDependentOnPrimaryFieldAttribute, _causalHazardSecondaryDependentOnPrimaryFieldValueAttribute });
             _causalHazardTertiaryDependentOnSecondaryFieldAttribute = new DependentOnAttribute(_causalHazardSecondaryFormViewModel.AttributeName, _causalHazardSecondaryFormViewModel.Value);
             _causalHazardTertiaryDependentOnPrimaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Causal hazard (tertiary)", _causalHazardPrimaryFormViewModel.AttributeName, _causalHazardPrimaryFormViewModel.Value);
             _causalHazardTertiaryDependentOnSecondaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Causal hazard (tertiary)", _causalHazardSecondaryFormViewModel.AttributeName, _causalHazardSecondaryFormViewModel.Value);
-            _causalHazardTertiaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazard.ToString(), _picklistsService, "Causal hazard (tertiary)", false, value => _conditionSet.CausalHazardTertiary = value, new List<ValidationAttribute> { _causalHazardTertiaryDependentOnSecondaryFieldAttribute, _causalHazardTertiaryDependentOnPrimaryFieldValueAttribute, _causalHazardTertiaryDependentOnSecondaryFieldValueAttribute });
+            _causalHazardTertiaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.CausalHazards.ToString(), _picklistsService, "Causal hazard (tertiary)", false, value => _conditionSet.CausalHazardTertiary = value, new List<ValidationAttribute> { _causalHazardTertiaryDependentOnSecondaryFieldAttribute, _causalHazardTertiaryDependentOnPrimaryFieldValueAttribute, _causalHazardTertiaryDependentOnSecondaryFieldValueAttribute });
 
-            _defectTriggerPrimaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Trigger.ToString(), _picklistsService, "Defect trigger (primary)", false, value => _conditionSet.DefectTriggerPrimary = value);
+            _defectTriggerPrimaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.DefectTriggers.ToString(), _picklistsService, "Defect trigger (primary)", false, value => _conditionSet.DefectTriggerPrimary = value);
             _defectTriggerSecondaryDependentOnPrimaryFieldAttribute = new DependentOnAttribute(_defectTriggerPrimaryFormViewModel.AttributeName, _defectTriggerPrimaryFormViewModel.Value);
             _defectTriggerSecondaryDependentOnPrimaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Defect trigger (secondary)", _defectTriggerPrimaryFormViewModel.AttributeName, _defectTriggerPrimaryFormViewModel.Value);
-            _defectTriggerSecondaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Trigger.ToString(), _picklistsService, "Defect trigger (secondary)", false, value => _conditionSet.DefectTriggerSecondary = value, new List<ValidationAttribute> { _defectTriggerSecondaryDependentOnPrimaryFieldAttribute, _defectTriggerSecondaryDependentOnPrimaryFieldValueAttribute });
+            _defectTriggerSecondaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.DefectTriggers.ToString(), _picklistsService, "Defect trigger (secondary)", false, value => _conditionSet.DefectTriggerSecondary = value, new List<ValidationAttribute> { _defectTriggerSecondaryDependentOnPrimaryFieldAttribute, _defectTriggerSecondaryDependentOnPrimaryFieldValueAttribute });
             _defectTriggerTertiaryDependentOnSecondaryFieldAttribute = new DependentOnAttribute(_defectTriggerSecondaryFormViewModel.AttributeName, _defectTriggerSecondaryFormViewModel.Value);
             _defectTriggerTertiaryDependentOnPrimaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Defect trigger (tertiary)", _defectTriggerPrimaryFormViewModel.AttributeName, _defectTriggerPrimaryFormViewModel.Value);
             _defectTriggerTertiaryDependentOnSecondaryFieldValueAttribute = new DependentOnDifferentValueAttribute("Defect trigger (tertiary)", _defectTriggerSecondaryFormViewModel.AttributeName, _defectTriggerSecondaryFormViewModel.Value);
-            _defectTriggerTertiaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Trigger.ToString(), _picklistsService, "Defect trigger (tertiary)", false, value => _conditionSet.DefectTriggerTertiary = value, new List<ValidationAttribute> { _defectTriggerTertiaryDependentOnSecondaryFieldAttribute, _defectTriggerTertiaryDependentOnPrimaryFieldValueAttribute, _defectTriggerTertiaryDependentOnSecondaryFieldValueAttribute });
+            _defectTriggerTertiaryFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.DefectTriggers.ToString(), _picklistsService, "Defect trigger (tertiary)", false, value => _conditionSet.DefectTriggerTertiary = value, new List<ValidationAttribute> { _defectTriggerTertiaryDependentOnSecondaryFieldAttribute, _defectTriggerTertiaryDependentOnPrimaryFieldValueAttribute, _defectTriggerTertiaryDependentOnSecondaryFieldValueAttribute });
 
-            _initialClassFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Class.ToString(), _picklistsService, "Initial feature class", false, value => _conditionSet.InitialClass = value);
+            _initialClassFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString(), _picklistsService, "Initial feature class", false, value => _conditionSet.InitialClass = value);
             _subsequentClassRequiredIfInitialClassNotNullAttribute = new RequiredIfNotNullAttribute(_initialClassFormViewModel.AttributeName, _initialClassFormViewModel.Value);
             _subsequentClassDependentOnInitialClassAttribute = new DependentOnAttribute(_initialClassFormViewModel.AttributeName, _initialClassFormViewModel.Value);
             // Subsequent class is checked against initial class using the order of the class
             // picklist.
             _classOrderAttribute = new ClassIndexOrderAttribute(_initialClassFormViewModel.AttributeName, _initialClassFormViewModel.Value, _classes);
-            _subsequentClassFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Class.ToString(), _picklistsService, "Subsequent feature class", false, value => _conditionSet.SubsequentClass = value, new List<ValidationAttribute> { _subsequentClassRequiredIfInitialClassNotNullAttribute, _subsequentClassDependentOnInitialClassAttribute, _classOrderAttribute });
+            _subsequentClassFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString(), _picklistsService, "Subsequent feature class", false, value => _conditionSet.SubsequentClass = value, new List<ValidationAttribute> { _subsequentClassRequiredIfInitialClassNotNullAttribute, _subsequentClassDependentOnInitialClassAttribute, _classOrderAttribute });
 
             // The chain runs initial class, subsequent class, initial index, subsequent index:
             // each field becomes required once the one before it has a value.
             _initialIndexRequiredIfSubsequentClassNotNullAttribute = new RequiredIfNotNullAttribute(_subsequentClassFormViewModel.AttributeName, _subsequentClassFormViewModel.Value);
             _initialIndexDependentOnSubsequentClassAttribute = new DependentOnAttribute(_subsequentClassFormViewModel.AttributeName, _subsequentClassFormViewModel.Value);
-            _initialLocationIndexFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Index.ToString(), _picklistsService, "Initial feature location index", false, value => _conditionSet.InitialLocationIndex = value, new List<ValidationAttribute> { _initialIndexRequiredIfSubsequentClassNotNullAttribute, _initialIndexDependentOnSubsequentClassAttribute });
+            _initialLocationIndexFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString(), _picklistsService, "Initial feature location index", false, value => _conditionSet.InitialLocationIndex = value, new List<ValidationAttribute> { _initialIndexRequiredIfSubsequentClassNotNullAttribute, _initialIndexDependentOnSubsequentClassAttribute });
 
             _subsequentIndexRequiredIfInitialIndexNotNullAttribute = new RequiredIfNotNullAttribute(_initialLocationIndexFormViewModel.AttributeName, _initialLocationIndexFormViewModel.Value);
             _subsequentIndexDependentOnInitialIndexAttribute = new DependentOnAttribute(_initialLocationIndexFormViewModel.AttributeName, _initialLocationIndexFormViewModel.Value);
             _indexOrderAttribute = new ClassIndexOrderAttribute(_initialLocationIndexFormViewModel.AttributeName, _initialLocationIndexFormViewModel.Value, _indexes);
-            _subsequentLocationIndexFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.Index.ToString(), _picklistsService, "Subsequent feature location index", false, value => _conditionSet.SubsequentLocationIndex = value, new List<ValidationAttribute> { _subsequentIndexRequiredIfInitialIndexNotNullAttribute, _subsequentIndexDependentOnInitialIndexAttribute, _indexOrderAttribute });
+            _subsequentLocationIndexFormViewModel = new FormPicklistViewModel(GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString(), _picklistsService, "Subsequent feature location index", false, value => _conditionSet.SubsequentLocationIndex = value, new List<ValidationAttribute> { _subsequentIndexRequiredIfInitialIndexNotNullAttribute, _subsequentIndexDependentOnInitialIndexAttribute, _indexOrderAttribute });
 
             FormInputs = new List<IFormInputViewModel>
             {
                 new FormInputViewModel<string>("Description", false, value => _conditionSet.Description = value, new List<ValidationAttribute>{ new StringLengthAttribute(2000) }),
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.Review.ToString(), _picklistsService, "Review required", false, value => _conditionSet.ReviewRequired = value),
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.ReviewRequiresValues.ToString(), _picklistsService, "Review required", false, value => _conditionSet.ReviewRequired = value),
                 _causalHazardPrimaryFormViewModel,
                 _causalHazardSecondaryFormViewModel,
                 _causalHazardTertiaryFormViewModel,

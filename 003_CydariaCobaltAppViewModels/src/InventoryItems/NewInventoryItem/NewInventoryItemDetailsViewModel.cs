@@ -168,7 +168,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     this._constructionDateFormViewModel.Value
                     );
             this._constructionDateSourceFormViewModel = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.ExaCoreCodedValueDomainConstructionDateSource.ToString(),
+                GeotechnicalPicklistGroup.ConstructionDateSource.ToString(),
                 this._picklistsService,
                 "Construction date source",
                 false,
@@ -187,7 +187,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     this._constructionDateFormViewModel.Value
                 );
             this._constructionDateSourceQualityFormViewModel = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.ExaCoreCodedValueDomainConstructionDateSourceQuality.ToString(),
+                GeotechnicalPicklistGroup.ConstructionDateQuality.ToString(),
                 this._picklistsService,
                 "Quality of construction date source",
                 false,
@@ -213,7 +213,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     this._decommissionDateFormViewModel.Value
                 );
             this._decommissionDateSourceFormViewModel = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.ExaCoreCodedValueDomainDecommissionDateSource.ToString(),
+                GeotechnicalPicklistGroup.DecommissionDateSource.ToString(),
                 this._picklistsService,
                 "Decommission date source",
                 false,
@@ -232,7 +232,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     this._decommissionDateFormViewModel.Value
                 );
             this._decommissionDateSourceQualityFormViewModel = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.ExaCoreCodedValueDomainDecommissionDateSourceQuality.ToString(),
+                GeotechnicalPicklistGroup.DecommissionDateQuality.ToString(),
                 this._picklistsService,
                 "Quality of decommission date source",
                 false,
@@ -251,7 +251,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     this._decommissionDateFormViewModel.Value
                 );
             this._decommissionReasonFormViewModel = new FormPicklistViewModel(
-                GeotechnicalPicklistGroup.ExaCoreCodedValueDomainDecommissionReason.ToString(),
+                GeotechnicalPicklistGroup.DecommissionReason.ToString(),
                 this._picklistsService,
                 "Reason for decommissioning",
                 false,
@@ -293,7 +293,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                     }
                 ),
                 new FormPicklistViewModel(
-                    GeotechnicalPicklistGroup.ExaCoreCodedValueDomainReviewRequired.ToString(),
+                    GeotechnicalPicklistGroup.ReviewRequired.ToString(),
                     this._picklistsService,
                     "Review Required",
                     false,

@@ -220,7 +220,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.SlopeGeometries
 			_heightFormNumber = new FormNumberViewModel<double?>($"{_slopeGeometryType} slope height (m)", true, value => _slopeGeometry.Height = (decimal)value.GetValueOrDefault(), null) { FractionDigits = 1 };
 			// Bearing is limited to 0–359°, so 360 must be entered as 0.
 			_bearingFormNumber = new FormNumberViewModel<double?>($"{_slopeGeometryType} slope bearing (°)", true, value => _slopeGeometry.Bearing = (int)value.GetValueOrDefault(), new List<ValidationAttribute> { new RangeAttribute(0d, 359d) }) { FractionDigits = 0 };
-			_reviewRequiredForm = new FormPicklistViewModel(nameof(GeotechnicalPicklistGroup.DecisionYesNo), _picklistsService, "Review required", false, value => _slopeGeometry.ReviewRequired = value, null, null) { Value = _slopeGeometry.ReviewRequired };
+			_reviewRequiredForm = new FormPicklistViewModel(nameof(GeotechnicalPicklistGroup.SlopeGeometryReviewRequired), _picklistsService, "Review required", false, value => _slopeGeometry.ReviewRequired = value, null, null) { Value = _slopeGeometry.ReviewRequired };
 			_descriptionForm = new FormInputViewModel<string>("Description", false, value => _slopeGeometry.Description = value, new List<ValidationAttribute> { new StringLengthAttribute(2000) }) { Value = _slopeGeometry.Description };
 
 			FormInputs = new List<IFormInputViewModel>();
