@@ -12,6 +12,7 @@ using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
+using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
 namespace Cydaria.Cobalt.Tests.Jobs
 {
@@ -24,7 +25,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             var activity = await CreateInspectionAsync(session);
 
             Assert.Equal("Type: Inspection", activity.ActivityType);
-            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(PackageId(session)))
+            using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(PackageId()))
             {
                 var inspection = await package.Inspections.SingleAsync();
                 Assert.Equal(("Slopes after the storm", "Binoculars", "JS", 2m), (inspection.Description, inspection.Equipment, inspection.InspectorsInitials, inspection.Accuracy));
@@ -58,22 +59,20 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Set(details.FormInputs, "Equipment", "Drone");
             await session.RunAsync(details.SubmitCommand);
             var factory = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>();
-            using (var package = factory.Create(PackageId(session)))
+            using (var package = factory.Create(PackageId()))
                 Assert.Equal("Drone", (await package.Inspections.SingleAsync()).Equipment);
 
             await session.RunAsync(details.DeleteCommand);
             await session.WaitForAsync<PackageContentsViewModel>();
-            using (var package = factory.Create(PackageId(session)))
+            using (var package = factory.Create(PackageId()))
                 Assert.False(await package.Activities.AnyAsync());
         });
 
         /// <summary>Creates an inspection from the package's activities list, as the user does.</summary>
         private static async Task<ActivityContentsViewModel> CreateInspectionAsync(AppSession session)
         {
-            var packages = await session.CreatePackageAsync("Activities");
-            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
-            var contents = await session.WaitForAsync<PackageContentsViewModel>();
-            await session.RunAsync(contents.Contents.Single(c => c.ContentTitle == "Activities").ViewContentsCommand);
+            var contents = await session.OpenPackageAsync("Activities");
+            await session.RunAsync(Row(contents.Contents, "Activities"));
             await session.RunAsync((await session.WaitForAsync<ActivitiesViewModel>()).NewActivityCommand);
 
             var details = await session.WaitForAsync<NewActivityDetailsViewModel>();
@@ -90,16 +89,5 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(custom.SubmitCommand);
             return await session.WaitForAsync<ActivityContentsViewModel>();
         }
-
-        /// <summary>Enters a value as the form's input control does; a picklist takes the entry with that text.</summary>
-        private static void Set(List<IFormInputViewModel> inputs, string name, object value)
-        {
-            var input = inputs.Single(i => i.AttributeName == name);
-            if (input is FormPicklistViewModel picklist) picklist.Value = picklist.Picklists.Single(p => p.Value == (string)value).Id;
-            else input.GetType().GetProperty("Value").SetValue(input, value);
-        }
-
-        private static System.Guid PackageId(AppSession session)
-            => Mvx.IoCProvider.Resolve<App.Services.Packages.IPackagesService>().GetPackagesAsync().Result.Single().Id;
     }
 }

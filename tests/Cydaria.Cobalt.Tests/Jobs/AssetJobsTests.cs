@@ -27,6 +27,7 @@ using Cydaria.Cobalt.App.ViewModels.SlopeGeometries;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
+using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
 namespace Cydaria.Cobalt.Tests.Jobs
 {
@@ -36,11 +37,12 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void LocatingANewAssetOnTheNetworkSavesItWithItsLocationsAndFirstSlopeGeometry() => AppSession.Run(async session =>
         {
-            var (contents, packageId) = await OpenPackageAsync(session, withActivity: true);
+            var contents = await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings"));
+            var packageId = PackageId();
             await session.RunAsync(contents.Contents.First().ViewContentsCommand);
             await session.RunAsync((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).NewGeotechnicalAssetCommand);
             var wizard = await session.WaitForAsync<NewGeotechnicalAssetViewModel>();
-            Pick(wizard.NewGeotechnicalAssetInitialDetailsFormViewModel.FormInputs[0], "Cutting");
+            Pick(wizard.NewGeotechnicalAssetInitialDetailsFormViewModel.FormInputs, "Asset type", "Cutting");
             await session.RunAsync(wizard.NewGeotechnicalAssetInitialDetailsFormViewModel.NextCommand);
             foreach (var point in new[] { new SimplePointGeometry(450110, 199990), new SimplePointGeometry(450390, 199990) })
             {
@@ -75,7 +77,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void TheAssetMapShowsTheAssetAndATapOnItOpensItsPopup() => AppSession.Run(async session =>
         {
-            var (hub, _) = await OpenAssetAsync(session, 1001);
+            var hub = await session.OpenAssetAsync(await session.OpenPackageAsync("M40 cuttings"), 1001);
             await session.RunAsync(hub.MapViewCommand);
             var map = await session.WaitForAsync<GeotechnicalAssetMapViewModel>();
             for (var i = 0; i < 100 && map.Map?.OperationalLayers["Geotechnical"] == null; i++) await Task.Delay(50);
@@ -91,7 +93,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void TheGadgetChartsTheAssetsRecordsAlongItsChainageAndDescribesATappedOne() => AppSession.Run(async session =>
         {
-            var (hub, _) = await OpenAssetAsync(session, 1001);
+            var hub = await session.OpenAssetAsync(await session.OpenPackageAsync("M40 cuttings"), 1001);
             await session.RunAsync(hub.ViewGadgetCommand);
             var gadget = await session.WaitForAsync<GadgetViewModel>();
 
@@ -108,7 +110,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void MovingTheStartLocationOfAnAssetSavesItOnTheLocationAndTheAsset() => AppSession.Run(async session =>
         {
-            var (hub, packageId) = await OpenAssetAsync(session, 1001, withActivity: true);
+            var hub = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(hub.Contents.First(c => c.ContentTitle == "Locations").ViewContentsCommand);
             var locations = await session.WaitForAsync<LocationsViewModel>();
             Assert.Equal(2, locations.LocationsGrid.ItemsSource.Cast<object>().Count());
@@ -133,7 +136,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void AFilePickedForAnAssetIsStoredAsADocumentAndListed() => AppSession.Run(async session =>
         {
-            var (hub, packageId) = await OpenAssetAsync(session, 1001);
+            var hub = await session.OpenAssetAsync(await session.OpenPackageAsync("M40 cuttings"), 1001);
+            var packageId = PackageId();
             await session.RunAsync(hub.Contents.First(c => c.ContentTitle == "Attached Files").ViewContentsCommand);
             var documents = await session.WaitForAsync<DocumentsViewModel>();
             Assert.True(documents.ShowAddDocument);
@@ -152,42 +156,5 @@ namespace Cydaria.Cobalt.Tests.Jobs
             using var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId);
             Assert.Equal("Toelevels.csv", (await package.Files.SingleAsync()).Name);
         });
-
-        // Helpers: the steps a user takes on the way to the screens under test.
-
-        private static async Task<(PackageContentsViewModel, Guid)> OpenPackageAsync(AppSession session, bool withActivity = false)
-        {
-            var row = (await session.CreatePackageAsync("M40 cuttings")).Packages.Single();
-            await session.RunAsync(row.ViewPackageCommand);
-            var contents = await session.WaitForAsync<PackageContentsViewModel>();
-            if (!withActivity) return (contents, row.Package.Id);
-            // A data capture activity of today: the app offers it as the default for the edits.
-            await session.RunAsync(contents.Contents.Last().ViewContentsCommand);
-            await session.RunAsync((await session.WaitForAsync<ActivitiesViewModel>()).NewActivityCommand);
-            var details = await session.WaitForAsync<NewActivityDetailsViewModel>();
-            Pick(details.FormInputs[0], "DataCapture");
-            await session.RunAsync(details.SubmitCommand);
-            var custom = await session.WaitForAsync<NewActivityCustomDetailsViewModel>();
-            Pick(custom.FormInputs[0], "Site survey");
-            await session.RunAsync(custom.SubmitCommand);
-            await session.RunAsync((await session.WaitForAsync<ActivityContentsViewModel>()).ViewPackageCommand);
-            return (await session.WaitForAsync<PackageContentsViewModel>(), row.Package.Id);
-        }
-
-        private static async Task<(GeotechnicalAssetContentsViewModel, Guid)> OpenAssetAsync(AppSession session, int visibleId, bool withActivity = false)
-        {
-            var (contents, packageId) = await OpenPackageAsync(session, withActivity);
-            await session.RunAsync(contents.Contents.First().ViewContentsCommand);
-            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
-            assets.GeotechnicalAssetsGrid.SelectedItems = new ObservableCollection<object>(
-                assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().Where(a => a.ID == visibleId));
-            return (await session.WaitForAsync<GeotechnicalAssetContentsViewModel>(), packageId);
-        }
-
-        private static void Pick(object input, string value)
-        {
-            var picklist = (FormPicklistViewModel)input;
-            picklist.Value = picklist.Picklists.First(p => p.Value == value).Id;
-        }
     }
 }

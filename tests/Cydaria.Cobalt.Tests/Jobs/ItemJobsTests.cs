@@ -25,6 +25,7 @@ using Cydaria.Cobalt.App.ViewModels.Shared.Grids;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
+using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
 namespace Cydaria.Cobalt.Tests.Jobs
 {
@@ -34,7 +35,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void EditingAnInventoryItemSavesItAgainstTheDefaultActivity() => AppSession.Run(async session =>
         {
-            var (packageId, asset) = await OpenAssetWithAnActivityAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(Row(asset.Contents, "Inventory Items"));
             Select((await session.WaitForAsync<InventoryItemsViewModel>()).InventoryItemsGrid, 1);
             await session.RunAsync((await session.WaitForAsync<InventoryItemContentsViewModel>()).ViewDetailsCommand);
@@ -58,7 +60,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void EditingAConditionItemSavesItsTypedRecordAgainstTheDefaultActivity() => AppSession.Run(async session =>
         {
-            var (packageId, asset) = await OpenAssetWithAnActivityAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(Row(asset.Contents, "Condition Items"));
             Select((await session.WaitForAsync<ConditionItemsViewModel>()).ConditionItemsGrid, 1);
             await session.RunAsync((await session.WaitForAsync<ConditionItemContentsViewModel>()).ViewDetailsCommand);
@@ -81,7 +84,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void AddingAnInventoryItemLocatesItOnTheMapAndSavesItWithItsActivityLink() => AppSession.Run(async session =>
         {
-            var (packageId, asset) = await OpenAssetWithAnActivityAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(Row(asset.Contents, "Inventory Items"));
             var items = await session.WaitForAsync<InventoryItemsViewModel>();
             Assert.True(items.ShowCreateItem);
@@ -126,7 +130,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void AddingAConditionItemToAnInventoryItemLocatesItOnTheItemAndSavesItWithItsActivityLink() => AppSession.Run(async session =>
         {
-            var (packageId, asset) = await OpenAssetWithAnActivityAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(Row(asset.Contents, "Inventory Items"));
             Select((await session.WaitForAsync<InventoryItemsViewModel>()).InventoryItemsGrid, 1);
             await session.RunAsync(Row((await session.WaitForAsync<InventoryItemContentsViewModel>()).Contents, "Condition Items"));
@@ -170,7 +175,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void RelocatingAnInventoryItemRewritesItsStartAgainstTheDefaultActivity() => AppSession.Run(async session =>
         {
-            var (packageId, asset) = await OpenAssetWithAnActivityAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(Row(asset.Contents, "Inventory Items"));
             Select((await session.WaitForAsync<InventoryItemsViewModel>()).InventoryItemsGrid, 1);
             await session.RunAsync(Row((await session.WaitForAsync<InventoryItemContentsViewModel>()).Contents, "Locations"));
@@ -200,53 +206,11 @@ namespace Cydaria.Cobalt.Tests.Jobs
             }
         });
 
-        // Creates a package and an activity in it through the app, then opens an asset's contents.
-        private static async Task<(Guid, GeotechnicalAssetContentsViewModel)> OpenAssetWithAnActivityAsync(AppSession session, int assetId)
-        {
-            var packages = await session.CreatePackageAsync("M40 cuttings");
-            var packageId = packages.Packages.Single().Package.Id;
-            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
-            await session.RunAsync(Row((await session.WaitForAsync<PackageContentsViewModel>()).Contents, "Activities"));
-            await session.RunAsync((await session.WaitForAsync<ActivitiesViewModel>()).NewActivityCommand);
-            var details = await session.WaitForAsync<NewActivityDetailsViewModel>();
-            Pick(details.FormInputs, "Type", "DataCapture");
-            await session.RunAsync(details.SubmitCommand);
-            var custom = await session.WaitForAsync<NewActivityCustomDetailsViewModel>();
-            Pick(custom.FormInputs, "Data source", "Site survey");
-            await session.RunAsync(custom.SubmitCommand);
-            await session.RunAsync((await session.WaitForAsync<ActivityContentsViewModel>()).ViewPackageCommand);
-            await session.RunAsync(Row((await session.WaitForAsync<PackageContentsViewModel>()).Contents, "Geotechnical Assets"));
-            Select((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).GeotechnicalAssetsGrid, assetId);
-            return (packageId, await session.WaitForAsync<GeotechnicalAssetContentsViewModel>());
-        }
-
         // Waits for what a dialog's answer sets going in the background.
         private static async Task UntilAsync(Func<bool> condition)
         {
             for (var i = 0; i < 100 && !condition(); i++) await Task.Delay(50);
             Assert.True(condition());
         }
-
-        private static MvvmCross.Commands.IMvxAsyncCommand Row(IEnumerable<ContentsItemViewModel> contents, string title) =>
-            contents.Single(c => c.ContentTitle == title).ViewContentsCommand;
-
-        // Selects the grid row with the given ID, as a tap on the row does.
-        private static void Select(GridViewModel grid, int id) =>
-            grid.SelectedItems = new ObservableCollection<object>(grid.ItemsSource.Cast<object>().Where(r => (int)r.GetType().GetProperty("ID").GetValue(r) == id));
-
-        private static void Set(IEnumerable<IFormInputViewModel> inputs, string name, object value)
-        {
-            var input = inputs.Single(i => i.AttributeName == name);
-            input.GetType().GetProperty("Value").SetValue(input, value);
-        }
-
-        private static void Pick(IEnumerable<IFormInputViewModel> inputs, string name, string value)
-        {
-            var input = (FormPicklistViewModel)inputs.Single(i => i.AttributeName == name);
-            input.Value = input.Picklists.Single(p => p.Value == value).Id;
-        }
-
-        private static PackagePersistenceService Package(Guid packageId) =>
-            Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId);
     }
 }

@@ -18,6 +18,7 @@ using Esri.ArcGISRuntime.Mapping;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
+using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
 namespace Cydaria.Cobalt.Tests.Jobs
 {
@@ -27,7 +28,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void OpeningAPackageSummarisesItsAssetsAndActivities() => AppSession.Run(async session =>
         {
-            var contents = await OpenPackageAsync(session, "A46 slopes");
+            var contents = await session.OpenPackageAsync("A46 slopes");
 
             Assert.Equal("Package A46 slopes", contents.PackageTitle);
             Assert.Equal(new[] { "Geotechnical Assets", "Activities" }, contents.Contents.Select(c => c.ContentTitle));
@@ -39,7 +40,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void ThePackageMapShowsTheGeotechnicalLayersAndATapOnAnAssetOpensIt() => AppSession.Run(async session =>
         {
-            var contents = await OpenPackageAsync(session, "Map");
+            var contents = await session.OpenPackageAsync("Map");
             await session.RunAsync(contents.MapViewCommand);
             var map = await session.WaitForAsync<PackageMapViewModel>();
             for (var i = 0; i < 100 && map.Map?.OperationalLayers["Geotechnical"] == null; i++) await Task.Delay(50);
@@ -60,7 +61,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void SyncingUploadsTheAssetsWhoseInspectionWasCompleted() => AppSession.Run(async session =>
         {
-            var asset = await OpenAssetAsync(session, "Sync", 1002);
+            var asset = await session.OpenAssetAsync(await session.OpenPackageAsync("Sync"), 1002);
             await session.RunAsync(asset.CompleteInspectionCommand);
             await session.RunAsync(asset.ViewGeotechnicalAssetsCommand);
             await session.RunAsync((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).ViewPackageCommand);
@@ -83,7 +84,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void DeletingAPackageNeedsItsTitleRetypedAndRemovesItsData() => AppSession.Run(async session =>
         {
-            var contents = await OpenPackageAsync(session, "Old package");
+            var contents = await session.OpenPackageAsync("Old package");
             await session.RunAsync(contents.DeleteCommand);
             var delete = await session.WaitForAsync<DeletePackageViewModel>();
             ((FormInputViewModel<string>)delete.FormInputs[1]).Value = "Old package";
@@ -98,28 +99,14 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void BrowsingThePackageAssetsListsThemAndOpensTheSelectedOne() => AppSession.Run(async session =>
         {
-            var asset = await OpenAssetAsync(session, "Assets", 1002);
+            var contents = await session.OpenPackageAsync("Assets");
+            await session.RunAsync(Row(contents.Contents, "Geotechnical Assets"));
+            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
+            Assert.Equal(new[] { 1001, 1002 }, assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().Select(a => a.ID).OrderBy(id => id));
+            Select(assets.GeotechnicalAssetsGrid, 1002);
+            var asset = await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
             Assert.Equal("Geotechnical Asset ID 1002", asset.GeotechnicalAssetTitle);
             Assert.Equal("Type: Embankment", asset.GeotechnicalAssetType);
         });
-
-        private static async Task<PackageContentsViewModel> OpenPackageAsync(AppSession session, string title)
-        {
-            var packages = await session.CreatePackageAsync(title);
-            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
-            return await session.WaitForAsync<PackageContentsViewModel>();
-        }
-
-        /// <summary>Opens the package's asset list, checks it holds both downloaded assets, and selects one row.</summary>
-        private static async Task<GeotechnicalAssetContentsViewModel> OpenAssetAsync(AppSession session, string title, int visibleId)
-        {
-            var contents = await OpenPackageAsync(session, title);
-            await session.RunAsync(contents.Contents.First().ViewContentsCommand);
-            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
-            var rows = assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().ToList();
-            Assert.Equal(new[] { 1001, 1002 }, rows.Select(a => a.ID).OrderBy(id => id));
-            assets.GeotechnicalAssetsGrid.SelectedItems = new ObservableCollection<object> { rows.Single(a => a.ID == visibleId) };
-            return await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
-        }
     }
 }

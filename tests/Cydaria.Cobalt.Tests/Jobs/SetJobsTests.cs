@@ -34,6 +34,7 @@ using Cydaria.Cobalt.App.ViewModels.SlopeGeometries.NewSlopeGeometry;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
+using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
 namespace Cydaria.Cobalt.Tests.Jobs
 {
@@ -43,8 +44,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void RemovingAnInventorySetsItemFreesTheItemAndEmptiesTheSetUnderTodaysActivity() => AppSession.Run(async session =>
         {
-            var packageId = await OpenPackageAsync(session);
-            var asset = await OpenAssetAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("Sets")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Inventory Sets").ViewContentsCommand);
             var sets = await session.WaitForAsync<InventorySetsViewModel>();
             Select(sets.InventorySetsGrid, sets.InventorySetsGrid.ItemsSource.Cast<InventorySetSummary>().Single(s => s.ID == 1));
@@ -72,8 +73,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void CreatingAConditionSetMovesThePickedItemIntoItUnderTodaysActivity() => AppSession.Run(async session =>
         {
-            var packageId = await OpenPackageAsync(session);
-            var asset = await OpenAssetAsync(session, 1002);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("Sets")), 1002);
+            var packageId = PackageId();
             await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Condition Sets").ViewContentsCommand);
             await session.RunAsync((await session.WaitForAsync<ConditionSetsViewModel>()).NewConditionSetCommand);
             var details = await session.WaitForAsync<NewConditionSetDetailsFormViewModel>();
@@ -99,8 +100,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void AnIntermediateSlopeGeometryLocatedOnTheAssetIsSavedWithItsLocationUnderTodaysActivity() => AppSession.Run(async session =>
         {
-            var packageId = await OpenPackageAsync(session);
-            var asset = await OpenAssetAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("Sets")), 1001);
+            var packageId = PackageId();
             await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Slope Geometries").ViewContentsCommand);
             var slopes = await session.WaitForAsync<SlopeGeometriesViewModel>();
             Assert.True(slopes.ShowCreateIntermSlope);
@@ -132,8 +133,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void AnNrmrAddedToAnInventoryItemIsSavedUnderItAndShown() => AppSession.Run(async session =>
         {
-            var packageId = await OpenPackageAsync(session, withActivity: false);
-            var asset = await OpenAssetAsync(session, 1001);
+            var asset = await session.OpenAssetAsync(await session.OpenPackageAsync("Sets"), 1001);
+            var packageId = PackageId();
             await session.RunAsync(asset.Contents.Single(c => c.ContentTitle == "Inventory Items").ViewContentsCommand);
             var items = await session.WaitForAsync<InventoryItemsViewModel>();
             Select(items.InventoryItemsGrid, items.InventoryItemsGrid.ItemsSource.Cast<InventoryItemSummary>().Single(i => i.ID == 1));
@@ -160,56 +161,5 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 Assert.Equal(type, nrmr.Type);
             }
         });
-
-        /// <summary>
-        /// Creates a package and, unless told not to, a data-capture activity in it dated today, which
-        /// the saves offer as the default activity (the confirmation is answered yes); ends on the
-        /// package contents.
-        /// </summary>
-        private static async Task<Guid> OpenPackageAsync(AppSession session, bool withActivity = true)
-        {
-            var packages = await session.CreatePackageAsync("Sets");
-            var packageId = packages.Packages.Single().Package.Id;
-            await session.RunAsync(packages.Packages.Single().ViewPackageCommand);
-            var contents = await session.WaitForAsync<PackageContentsViewModel>();
-            if (!withActivity) return packageId;
-            await session.RunAsync(contents.Contents.Single(c => c.ContentTitle == "Activities").ViewContentsCommand);
-            await session.RunAsync((await session.WaitForAsync<ActivitiesViewModel>()).NewActivityCommand);
-            var details = await session.WaitForAsync<NewActivityDetailsViewModel>();
-            Pick(details.FormInputs, "Type", "DataCapture");
-            await session.RunAsync(details.SubmitCommand);
-            var custom = await session.WaitForAsync<NewActivityCustomDetailsViewModel>();
-            Pick(custom.FormInputs, "Data source", "Site survey");
-            await session.RunAsync(custom.SubmitCommand);
-            await session.RunAsync((await session.WaitForAsync<ActivityContentsViewModel>()).ViewPackageCommand);
-            await session.WaitForAsync<PackageContentsViewModel>();
-            return packageId;
-        }
-
-        private static async Task<GeotechnicalAssetContentsViewModel> OpenAssetAsync(AppSession session, int visibleId)
-        {
-            var contents = (PackageContentsViewModel)session.Top;
-            await session.RunAsync(contents.Contents.Single(c => c.ContentTitle == "Geotechnical Assets").ViewContentsCommand);
-            var assets = await session.WaitForAsync<GeotechnicalAssetsViewModel>();
-            Select(assets.GeotechnicalAssetsGrid, assets.GeotechnicalAssetsGrid.ItemsSource.Cast<GeotechnicalAssetSummary>().Single(a => a.ID == visibleId));
-            return await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
-        }
-
-        private static void Set(IEnumerable<IFormInputViewModel> inputs, string name, object value)
-        {
-            var input = inputs.Single(i => i.AttributeName == name);
-            input.GetType().GetProperty("Value").SetValue(input, value);
-        }
-
-        // Picks the named value, or the first one offered.
-        private static Guid Pick(IEnumerable<IFormInputViewModel> inputs, string name, string value)
-        {
-            var input = (FormPicklistViewModel)inputs.Single(i => i.AttributeName == name);
-            input.Value = input.Picklists.First(p => value == null || p.Value == value).Id;
-            return input.Value.Value;
-        }
-
-        // As the grid control does on a row click.
-        private static void Select(GridViewModel grid, object row) => grid.SelectedItems = new ObservableCollection<object> { row };
     }
 }
