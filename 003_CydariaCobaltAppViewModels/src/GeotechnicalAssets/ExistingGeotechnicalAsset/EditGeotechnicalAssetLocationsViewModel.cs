@@ -33,6 +33,7 @@ using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset;
 using Cydaria.Cobalt.App.ViewModels.Shared.Legend;
 using Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations;
 using Cydaria.Cobalt.App.ViewModels.Shared.Locations;
+using Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation;
 using Cydaria.Cobalt.App.ViewModels.Shared.Popup;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Activities;
 using Cydaria.Cobalt.SDK.Models.Network.Points;
@@ -40,7 +41,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using NetTopologySuite.Geometries;
 using Windows.UI.Core;
 
 namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset
@@ -692,11 +692,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
                 if (!conditionItem.GeotechnicalAsset.HasValue)
                 {
                     var parent = await newInventoryItemsService.GetInventoryItemAsync(conditionItem.InventoryItem.Value);
-                    bool isFlipped = parent.StartChainage > parent.EndChainage;
-                    chainageToAdd = (int)((isFlipped ? parent.EndChainage : parent.StartChainage) ?? 0);
-                    parentGeometry = isFlipped
-                        ? conversionsService.ReverseLineString((LineString)conversionsService.GetGeometryFromString(parent.Geometry)).ToString()
-                        : parent.Geometry;
+                    (parentGeometry, chainageToAdd) = EditLocationViewModel.GetItemLine(parent, conversionsService);
                 }
                 await geometryRecalculationsService.UpdateItem(conditionItem.Id, EntityType.ConditionItem, parentGeometry, chainageToAdd);
                 await activitiesService.AddLinkActivityAsync(activity.Id, conditionItem.Id, EntityType.ConditionItem);

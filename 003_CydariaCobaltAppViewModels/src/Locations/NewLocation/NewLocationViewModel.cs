@@ -32,6 +32,7 @@ using Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem;
 using Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems;
 using Cydaria.Cobalt.App.ViewModels.Shared.Legend;
 using Cydaria.Cobalt.App.ViewModels.Shared.Locations;
+using Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation;
 using Cydaria.Cobalt.App.ViewModels.Shared.Popup;
 using Cydaria.Cobalt.App.ViewModels.Shared.SlopeGeometries;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Activities;
@@ -42,7 +43,6 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
-using NetTopologySuite.Geometries;
 using Windows.UI.Core;
 
 namespace Cydaria.Cobalt.App.ViewModels.Locations.NewLocation
@@ -467,11 +467,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.NewLocation
                 if (!_conditionItem.GeotechnicalAsset.HasValue)
                 {
                     InventoryItem parent = await _inventoryItemsService.GetInventoryItemAsync(_conditionItem.InventoryItem.Value);
-                    bool isFlipped = parent.StartChainage > parent.EndChainage;
-                    _chainageToAdd = (int)((isFlipped ? parent.EndChainage : parent.StartChainage) ?? 0);
-                    _parentGeometry = isFlipped
-                        ? _conversionsService.ReverseLineString((LineString)_conversionsService.GetGeometryFromString(parent.Geometry)).ToString()
-                        : parent.Geometry;
+                    (_parentGeometry, _chainageToAdd) = EditLocationViewModel.GetItemLine(parent, _conversionsService);
                     _newGraphics.parentType = EntityType.InventoryItem;
                     _newGraphics.parentGeometry = parent.Offset;
                     assetId = parent.GeotechnicalAsset.Value;
