@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Cydaria.Cobalt.App.Models.Activities;
 using Cydaria.Cobalt.App.Models.ConditionItems;
+using Cydaria.Cobalt.App.Models.ConditionSets;
 using Cydaria.Cobalt.App.Models.Geometries;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
 using Cydaria.Cobalt.App.Models.InventoryItems;
@@ -13,6 +14,7 @@ using Cydaria.Cobalt.App.Services.Persistence;
 using Cydaria.Cobalt.App.ViewModels.Activities;
 using Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity;
 using Cydaria.Cobalt.App.ViewModels.Activities.NewActivity;
+using Cydaria.Cobalt.App.ViewModels.ConditionItems;
 using Cydaria.Cobalt.App.ViewModels.ConditionSets;
 using Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet;
 using Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet;
@@ -60,7 +62,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(composition.CanSave);
             await session.RunAsync(composition.SaveCommand);
 
-            await session.WaitForAsync<InventorySetContentsViewModel>();
+            // The set list reads the status the save gave the set in the set status group.
+            await session.RunAsync((await session.WaitForAsync<InventorySetContentsViewModel>()).ViewInventorySetsCommand);
+            Assert.Equal("Active", (await session.WaitForAsync<InventorySetsViewModel>()).InventorySetsGrid.ItemsSource.Cast<InventorySetSummary>().Single(s => s.ID == 1).Status);
             using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
             {
                 var set = await package.InventorySets.SingleAsync(s => s.VisibleId == 1);
@@ -87,7 +91,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(items.CanSave);
             await session.RunAsync(items.SaveCommand);
 
-            await session.WaitForAsync<ConditionSetContentsViewModel>();
+            await session.RunAsync((await session.WaitForAsync<ConditionSetContentsViewModel>()).ViewConditionSetsCommand);
+            var sets = await session.WaitForAsync<ConditionSetsViewModel>();
+            var summary = sets.ConditionSetsGrid.ItemsSource.Cast<ConditionSetSummary>().Single(s => s.Description == "Slip zone");
+            Assert.Equal("ServiceAvailable", summary.Status);
             using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
             {
                 var set = await package.ConditionSets.SingleAsync(s => s.Description == "Slip zone");
@@ -95,6 +102,17 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 Assert.Equal(1400, set.StartChainage);
                 Assert.True(await package.ActivityConditionSets.AnyAsync(a => a.Entity == set.Id));
             }
+
+            // A membership change marks the set for recalculation, in the set status group the list reads.
+            Select(sets.ConditionSetsGrid, summary);
+            await session.RunAsync(Row((await session.WaitForAsync<ConditionSetContentsViewModel>()).Contents, "Condition Items"));
+            await session.RunAsync((await session.WaitForAsync<ConditionItemsViewModel>()).EditSetCompositionCommand);
+            var composition = await session.WaitForAsync<ConditionSetEditSetCompositionViewModel>();
+            Select(composition.CurrentItemsGrid, composition.CurrentItemsGrid.ItemsSource.Cast<ConditionItemSummary>().Single(i => i.ID == 3));
+            await session.RunAsync(composition.RemoveItemCommand);
+            await session.RunAsync(composition.SaveCommand);
+            await session.RunAsync((await session.WaitForAsync<ConditionSetContentsViewModel>()).ViewConditionSetsCommand);
+            Assert.Equal("RequiresRecalculation", (await session.WaitForAsync<ConditionSetsViewModel>()).ConditionSetsGrid.ItemsSource.Cast<ConditionSetSummary>().Single(s => s.ID == summary.ID).Status);
         });
 
         [Fact]

@@ -558,7 +558,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 			}
 
 			// get 'requires recalculation' status
-			var reqRecalculation = await _picklistsService.GetPicklistAsync(Statuses.RequiresRecalculation.ToString());
+			var reqRecalculation = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString()).First(p => p.Value == Statuses.RequiresRecalculation.ToString());
 			_parameter.ConditionSet.Status = reqRecalculation.Id;
 
             // add activities

@@ -422,7 +422,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
         /// </summary>
         private async Task<ConditionSetExtended> SetCalculatedAttributes(ConditionSetExtended conditionSet)
         {
-            var status = await _picklistsService.GetPicklistAsync(Models.Picklists.Statuses.ServiceAvailable.ToString());
+            var status = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString()).First(p => p.Value == Models.Picklists.Statuses.ServiceAvailable.ToString());
             // This writes the field rather than the argument; both refer to the same object at the
             // only call site, which passes _conditionSet.
             _conditionSet.Status = status.Id;

@@ -587,7 +587,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             }
 
             // Every save marks the set Active, whatever its status was before.
-            var activeStatus = await _picklistsService.GetPicklistAsync(Statuses.Active.ToString());
+            var activeStatus = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.InventorySetStatus.ToString()).First(p => p.Value == Statuses.Active.ToString());
             _parameter.InventorySet.Status = activeStatus.Id;
 
             // With a default activity the user chooses between linking it directly and picking

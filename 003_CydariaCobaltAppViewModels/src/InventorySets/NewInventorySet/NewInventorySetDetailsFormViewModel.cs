@@ -6,6 +6,7 @@ using Cydaria.Cobalt.App.ViewModels.Shared.Form;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using MvvmCross.Navigation;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Threading.Tasks;
 
@@ -83,7 +84,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
         {
             await base.SubmitAsync();
 
-            var status = await _picklistsService.GetPicklistAsync(Models.Picklists.Statuses.ServiceAvailable.ToString());
+            var status = _picklistsService.GetPicklists(GeotechnicalPicklistGroup.InventorySetStatus.ToString()).First(p => p.Value == Models.Picklists.Statuses.ServiceAvailable.ToString());
             _inventorySet.Status = status.Id;
             _inventorySet.GeotechnicalAsset = _parameter.GeotechnicalAssetId;
 
