@@ -31,7 +31,7 @@ namespace Cydaria.Cobalt.Host
 {
     public static class Program
     {
-        private const string Help = "Commands: show | run <command path> | set <property path> <value> | call <method path> <args> | back | quit;"
+        private const string Help = "Commands: show [path] | run <command path> | set <property path> <value> | call <method path> <args> | back | quit;"
             + " a dialog is answered with ok, yes or no. Paths: Name.Name[index]...; values: text, null, Esri JSON geometry (e.g. {\"x\":1,\"y\":2}),"
             + " or @path of an object on screen (several, or a list, make a collection: a grid selection).";
         private const int MaxDepth = 2;
@@ -83,7 +83,14 @@ namespace Cydaria.Cobalt.Host
                 {
                     if (verb == "show")
                     {
-                        Show();
+                        // A path prints the object there with its rows' properties, as the view's grid columns show them.
+                        if (rest.Length == 0)
+                            Show();
+                        else
+                        {
+                            Console.Write(rest + ": ");
+                            PrintValue(Resolve(_navigation.CurrentViewModel, rest), 0);
+                        }
                         continue;
                     }
                     if (_dialog != null && verb != "ok" && verb != "yes" && verb != "no")

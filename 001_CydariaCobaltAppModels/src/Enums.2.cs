@@ -52,7 +52,6 @@ namespace Cydaria.Cobalt.App.Models
         ConstructionDateSource,
         ConstructionDateSourceQuality,
         DataCaptureDataSource,
-        DataCaptureType,
         DecommissionDateQuality,
         DecommissionDateSource,
         DecommissionDateSourceQuality,

@@ -54,6 +54,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(contents.ViewDetailsCommand);
             var details = await session.WaitForAsync<ActivityDetailsViewModel>();
             Assert.True(details.ShowDelete);
+            // Its type picker reads the group the type is written under, so it shows the type.
+            var type = (FormPicklistViewModel)details.FormInputs.Single(i => i.AttributeName == "Type");
+            Assert.Equal("Inspection", type.Picklists.Single(p => p.Id == type.Value).Value);
 
             await session.RunAsync(details.EditCommand);
             Set(details.FormInputs, "Equipment", "Drone");

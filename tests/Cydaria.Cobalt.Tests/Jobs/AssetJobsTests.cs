@@ -5,12 +5,16 @@ using System.Threading.Tasks;
 using Cydaria.Cobalt.App.Models;
 using Cydaria.Cobalt.App.Models.Documents;
 using Cydaria.Cobalt.App.Models.Geometries;
+using Cydaria.Cobalt.App.Models.Graphics;
 using Cydaria.Cobalt.App.Models.GeotechnicalAssets;
 using Cydaria.Cobalt.App.Models.Locations;
 using Cydaria.Cobalt.App.Services.Persistence;
 using Cydaria.Cobalt.App.ViewModels.Activities;
 using Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity;
 using Cydaria.Cobalt.App.ViewModels.Activities.NewActivity;
+using Cydaria.Cobalt.App.ViewModels.ConditionItems;
+using Cydaria.Cobalt.App.ViewModels.ConditionSets;
+using Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet;
 using Cydaria.Cobalt.App.ViewModels.Documents;
 using Cydaria.Cobalt.App.ViewModels.Documents.ExistingDocument;
 using Cydaria.Cobalt.App.ViewModels.Documents.NewDocument;
@@ -26,6 +30,7 @@ using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Cydaria.Cobalt.App.ViewModels.SlopeGeometries;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
+using NetTopologySuite.IO;
 using Xunit;
 using static Cydaria.Cobalt.Tests.Jobs.JobSteps;
 
@@ -75,9 +80,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
         });
 
         [Fact]
-        public void TheAssetMapShowsTheAssetAndATapOnItOpensItsPopup() => AppSession.Run(async session =>
+        public void TheAssetMapShowsTheAssetAndATapOnItOpensItsPopup_AndOpensOnAConditionSet() => AppSession.Run(async session =>
         {
-            var hub = await session.OpenAssetAsync(await session.OpenPackageAsync("M40 cuttings"), 1001);
+            var hub = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
             await session.RunAsync(hub.MapViewCommand);
             var map = await session.WaitForAsync<GeotechnicalAssetMapViewModel>();
             for (var i = 0; i < 100 && map.Map?.OperationalLayers["Geotechnical"] == null; i++) await Task.Delay(50);
@@ -87,7 +92,25 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.Equal("Geotechnical Asset", map.PopupViewModel.Title);
             Assert.Equal("1001", map.PopupViewModel.Values[0].Text);
             await session.RunAsync(map.PopupViewModel.ViewCommand);
-            Assert.Equal("Geotechnical Asset ID 1001", (await session.WaitForAsync<GeotechnicalAssetContentsViewModel>()).GeotechnicalAssetTitle);
+            var asset = await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
+            Assert.Equal("Geotechnical Asset ID 1001", asset.GeotechnicalAssetTitle);
+
+            // From the contents of a condition set left without items, so without an outline, the map opens on the asset.
+            await session.RunAsync(Row(asset.Contents, "Condition Sets"));
+            Select((await session.WaitForAsync<ConditionSetsViewModel>()).ConditionSetsGrid, 1);
+            await session.RunAsync(Row((await session.WaitForAsync<ConditionSetContentsViewModel>()).Contents, "Condition Items"));
+            await session.RunAsync((await session.WaitForAsync<ConditionItemsViewModel>()).EditSetCompositionCommand);
+            var composition = await session.WaitForAsync<ConditionSetEditSetCompositionViewModel>();
+            Select(composition.CurrentItemsGrid, 1);
+            await session.RunAsync(composition.RemoveItemCommand);
+            await session.RunAsync(composition.SaveCommand);
+            NewObjectGraphics drawn = null;
+            session.Navigation.Navigated += (sender, e) => { if (session.Top is GeotechnicalAssetMapViewModel setMap) setMap.DisplayGraphicsEvent += graphics => drawn = graphics; };
+            await session.RunAsync((await session.WaitForAsync<ConditionSetContentsViewModel>()).MapViewCommand);
+            for (var i = 0; i < 100 && drawn == null && session.Failure == null; i++) await Task.Delay(50);
+            await session.WaitForAsync<GeotechnicalAssetMapViewModel>();
+            Assert.Equal(EntityType.ConditionSet, drawn.objectType);
+            Assert.Null(drawn.objectOffset);
         });
 
         [Fact]
@@ -97,7 +120,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(hub.ViewGadgetCommand);
             var gadget = await session.WaitForAsync<GadgetViewModel>();
 
-            Assert.Equal(400, gadget.Chainage);
+            // The asset's end chainage: its length along its own line.
+            using (var package = Package(PackageId()))
+                Assert.Equal((int)Math.Round(new WKTReader().Read((await package.GeotechnicalAssets.SingleAsync(a => a.VisibleId == 1001)).Geometry).Length), gadget.Chainage);
             var ditch = Assert.Single(gadget.InventoryItems);
             Assert.Equal(2, gadget.SlopeGeometries.Count());
             await gadget.OnObjectClicked(ditch.Id, EntityType.InventoryItem);        // a tap on its rectangle

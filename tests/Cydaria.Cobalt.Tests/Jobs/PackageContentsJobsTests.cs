@@ -9,6 +9,7 @@ using Cydaria.Cobalt.App.Services.Packages;
 using Cydaria.Cobalt.App.Services.Persistence;
 using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets;
 using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset;
+using Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems;
 using Cydaria.Cobalt.App.ViewModels.Packages;
 using Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
@@ -56,6 +57,14 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(map.PopupViewModel.ViewCommand);
             var asset = await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
             Assert.Equal("Geotechnical Asset ID 1001", asset.GeotechnicalAssetTitle);
+
+            // Back on the map, a tap on the toe ditch's outline, south of the asset, opens that inventory item.
+            await session.Navigation.Close(asset);
+            for (var i = 0; i < 100 && map.Map?.OperationalLayers["Geotechnical"] == null; i++) await Task.Delay(50);
+            await map.DisplayPopup(new SimplePointGeometry(450175m, 199968.5m));
+            Assert.Equal("Inventory Item", map.PopupViewModel.Title);
+            await session.RunAsync(map.PopupViewModel.ViewCommand);
+            Assert.Equal("Inventory Item ID 1", (await session.WaitForAsync<InventoryItemContentsViewModel>()).InventoryItemTitle);
         });
 
         [Fact]

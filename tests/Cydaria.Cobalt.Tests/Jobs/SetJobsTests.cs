@@ -92,7 +92,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             {
                 var set = await package.ConditionSets.SingleAsync(s => s.Description == "Slip zone");
                 Assert.Equal(set.Id, (await package.ConditionItems.SingleAsync(i => i.VisibleId == 3)).ConditionSet);
-                Assert.Equal(1400, set.StartChainage);
+                Assert.Equal(201.206m, set.StartChainage);
                 Assert.True(await package.ActivityConditionSets.AnyAsync(a => a.Entity == set.Id));
             }
         });

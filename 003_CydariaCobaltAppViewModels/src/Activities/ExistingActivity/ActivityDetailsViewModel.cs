@@ -168,7 +168,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
         {
             FormInputs = new List<IFormInputViewModel>
             {
-                new FormPicklistViewModel(GeotechnicalPicklistGroup.DataCaptureType.ToString(), _picklistsService, "Type",
+                new FormPicklistViewModel(GeotechnicalPicklistGroup.ActivityTypes.ToString(), _picklistsService, "Type",
                     true)
                 {
                     // The type is shown here, but no setter is passed, so a change of type is

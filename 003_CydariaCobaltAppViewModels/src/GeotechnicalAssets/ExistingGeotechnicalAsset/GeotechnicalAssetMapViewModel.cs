@@ -513,7 +513,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
             if (_parameter.ConditionSet != null)
             {
                 objectGraphics.objectType = EntityType.ConditionSet;
-                if (_parameter.ConditionSet != null)
+                if (_parameter.ConditionSet.Offset != null)
                     objectGraphics.objectOffset = _conversionsService.GetGeometryFromString(_parameter.ConditionSet.Offset);
             }
             // Identify the object coordinates and edited (snapped) coordinates in edit
