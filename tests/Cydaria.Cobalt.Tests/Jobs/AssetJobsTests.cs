@@ -80,7 +80,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
         });
 
         [Fact]
-        public void TheAssetMapShowsTheAssetAndATapOnItOpensItsPopup_AndOpensOnAConditionSet() => AppSession.Run(async session =>
+        public void TheAssetMapShowsTheAssetOpensItsPopupOnATapAndOpensOnAConditionSet() => AppSession.Run(async session =>
         {
             var hub = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
             await session.RunAsync(hub.MapViewCommand);
