@@ -36,14 +36,14 @@ namespace Cydaria.Cobalt.App.Models
         ConditionSet,
         Activity,
         Package,
-        WorkPlan,
-        Investigation,
         // Other names the callers use for the members above. ToString() picks one of the names of a
         // value by sorting them; this order makes it the name above (documents store the parent
         // type's name), so check ((EntityType)i).ToString() after any change here.
-        Inspection = ConditionItem,
         Set = ConditionSet,
+        Inspection = ConditionItem,
+        WorkPlan = InventoryItem,
         CONDITION_SET = ConditionSet,
+        Investigation = ConditionItem,
         Asset = GeotechnicalAsset,
         SlopeItem = ConditionItem,
         PACKAGE = GeotechnicalAsset,

@@ -22,6 +22,8 @@ using Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage;
 using Cydaria.Cobalt.App.ViewModels.Shared.Contents;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Cydaria.Cobalt.App.ViewModels.Shared.Grids;
+using Cydaria.Cobalt.App.ViewModels.Shared.Locations;
+using Cydaria.Cobalt.App.ViewModels.Shared.SlopeGeometries;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
@@ -92,18 +94,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(items.NewInventoryItemCommand);
             var map = await session.WaitForAsync<NewInventoryItemViewModel>();
 
-            // Located by its mid point: details, mid location (tapped, snapped), IAM-IS, slope geometry, link.
-            Set(map.NewInventoryItemInitialDetailsFormViewModel.FormInputs, "Mid point and length", true);
+            // Located by its start and end: details, start (tapped, snapped to the asset's line), IAM-IS, start slope
+            // geometry with a temporary end, end, IAM-IS, no end slope geometry, link.
             await session.RunAsync(map.NewInventoryItemInitialDetailsFormViewModel.NextCommand);
-            map.OnPickedPointChange(new SimplePointGeometry(450200, 199990));
-            await session.RunAsync(map.LocationFormViewModel.SnapCommand);
-            await session.RunAsync(map.LocationFormViewModel.NextCommand);
-            await session.RunAsync(map.LocationIamsViewModel.NextCommand);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope angle (°)", 30d);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope length (m)", 10d);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope bearing (°)", 180d);
-            await session.RunAsync(map.SlopeGeometryFormViewModel.NextCommand);
-            Set(map.LinkLocationsFormViewModel.SecondaryFormInputs, "Length", 40d);
+            await PlaceByStartAndEndAsync(session, map, new SimplePointGeometry(450160, 199985), new SimplePointGeometry(450340, 199985));
             await session.RunAsync(map.LinkLocationsFormViewModel.LinkCommand);
             await session.RunAsync(map.LinkLocationsFormViewModel.SaveCommand);
 
@@ -124,6 +118,13 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 var added = await package.Drainage.SingleAsync(d => d.IsLocal);
                 Assert.Equal((await package.GeotechnicalAssets.SingleAsync(a => a.VisibleId == 1001)).Id, added.GeotechnicalAsset);
                 Assert.True(await package.ActivityInventoryItems.AnyAsync(l => l.Entity == added.Id));
+                // Both ends, at their chainages along the asset's line from its start, the length between them, and
+                // the start slope geometry.
+                Assert.Equal(450340m, (await package.Locations.SingleAsync(l => l.Id == added.EndLocation)).GpsEasting);
+                Assert.Equal(59.8m, added.StartChainage);
+                Assert.Equal(240.367m, added.EndChainage);
+                Assert.Equal(added.EndChainage - added.StartChainage, added.ItemLength);
+                Assert.Equal(added.StartChainage, (await package.SlopeGeometries.SingleAsync(g => g.IsLocal && g.Angle == 30)).Chainage);
             }
         });
 
@@ -140,18 +141,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(items.NewConditionItemCommand);
             var map = await session.WaitForAsync<NewConditionItemViewModel>();
 
-            // Located by its mid point on the toe ditch, snapped to the ditch's line.
-            Set(map.NewConditionItemInitialDetailsFormViewModel.FormInputs, "Mid point and length", true);
+            // Located by its start and end on the toe ditch, snapped to the ditch's line, with a temporary end.
             await session.RunAsync(map.NewConditionItemInitialDetailsFormViewModel.NextCommand);
-            map.OnPickedPointChange(new SimplePointGeometry(450250, 199972));
-            await session.RunAsync(map.LocationFormViewModel.SnapCommand);
-            await session.RunAsync(map.LocationFormViewModel.NextCommand);
-            await session.RunAsync(map.LocationIamsViewModel.NextCommand);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope angle (°)", 30d);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope length (m)", 10d);
-            Set(map.SlopeGeometryFormViewModel.FormInputs, "Mid slope bearing (°)", 180d);
-            await session.RunAsync(map.SlopeGeometryFormViewModel.NextCommand);
-            Set(map.LinkLocationsFormViewModel.SecondaryFormInputs, "Length", 2d);
+            await PlaceByStartAndEndAsync(session, map, new SimplePointGeometry(450180, 199972), new SimplePointGeometry(450265, 199972));
             await session.RunAsync(map.LinkLocationsFormViewModel.LinkCommand);
             await session.RunAsync(map.LinkLocationsFormViewModel.SaveCommand);
 
@@ -169,6 +161,12 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 var added = await package.Seepage.SingleAsync(c => c.IsLocal);
                 Assert.Equal(Guid.Parse("17e70000-0000-4000-8000-000000000001"), added.InventoryItem);
                 Assert.True(await package.ActivityConditionItems.AnyAsync(l => l.Entity == added.Id));
+                // Chainages along the ditch, which starts at 120.
+                Assert.Equal(450265m, (await package.Locations.SingleAsync(l => l.Id == added.EndLocation)).GpsEasting);
+                Assert.Equal(180m, added.StartChainage);
+                Assert.Equal(265m, added.EndChainage);
+                Assert.Equal(85m, added.ItemLength);
+                Assert.Equal(180m, (await package.SlopeGeometries.SingleAsync(g => g.IsLocal && g.Angle == 30)).Chainage);
             }
         });
 
@@ -205,6 +203,35 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 Assert.True(await package.ActivityInventoryItems.AnyAsync(l => l.Entity == item.Id));
             }
         });
+
+        /// <summary>
+        /// The location steps of a new inventory or condition item placed by its start and end: the start tapped on the
+        /// map and snapped, its IAM-IS page, its slope geometry created with "Create temporary end" ticked; the end
+        /// likewise, without an end slope geometry. The wizard swaps its pages (properties named after their types).
+        /// </summary>
+        private static async Task PlaceByStartAndEndAsync(AppSession session, object map, SimplePointGeometry start, SimplePointGeometry end)
+        {
+            T Page<T>() => (T)map.GetType().GetProperty(typeof(T).Name).GetValue(map);
+            foreach (var (point, isStart) in new[] { (start, true), (end, false) })
+            {
+                map.GetType().GetMethod("OnPickedPointChange").Invoke(map, new object[] { point });
+                await session.RunAsync(Page<LocationFormViewModel>().SnapCommand);
+                await session.RunAsync(Page<LocationFormViewModel>().NextCommand);
+                await session.RunAsync(Page<LocationIamsViewModel>().NextCommand);
+                var slope = Page<SlopeGeometryFormViewModel>();
+                if (isStart)
+                {
+                    Set(slope.FormInputs, "Create temporary end", true);
+                    Set(slope.FormInputs, "Create start slope geometry", true);
+                    Set(slope.FormInputs, "Start slope angle (°)", 30d);
+                    Set(slope.FormInputs, "Start slope length (m)", 10d);
+                    Set(slope.FormInputs, "Start slope bearing (°)", 180d);
+                }
+                else
+                    Set(slope.FormInputs, "Create end slope geometry", false);
+                await session.RunAsync(slope.NextCommand);
+            }
+        }
 
         // Waits for what a dialog's answer sets going in the background.
         private static async Task UntilAsync(Func<bool> condition)

@@ -456,7 +456,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             // _pageIndex is passed by value, so each child form keeps its own page counter.
             // OnNextPage and OnPreviousPage must step every one of them together with this one.
             _startLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
-                _startLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "Start location", _subtitle,
+                _startLocationViewModel, EntityType.InventoryItem, _newGraphics, _pageIndex, "Start location", _subtitle,
                 _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _startLocationIamsFormViewModel = new LocationIamsViewModel(_startLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
                 "Start location IAM-IS", _subtitle) { Type = LocationTypes.START };
@@ -465,13 +465,13 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
 
             _startSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _startSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _startSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationTypes.START, "Start slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.InventoryItem, LocationTypes.START, "Start slope geometry ", _subtitle, _parametersViewModel);
             await _startSlopeGeometryFormViewModel.Initialize();
 
             _midLocation = new LocationExtended();
             _midLocationViewModel = new LocationViewModel(_midLocation) { Type = LocationTypes.MID };
             _midLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
-                _midLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "Mid location", _subtitle,
+                _midLocationViewModel, EntityType.InventoryItem, _newGraphics, _pageIndex, "Mid location", _subtitle,
                 _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _midLocationIamsFormViewModel = new LocationIamsViewModel(_midLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
                 "Mid location IAM-IS", _subtitle) { Type = LocationTypes.MID };
@@ -480,13 +480,13 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
 
             _midSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _midSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _midSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationTypes.MID, "Mid slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.InventoryItem, LocationTypes.MID, "Mid slope geometry ", _subtitle, _parametersViewModel);
             await _midSlopeGeometryFormViewModel.Initialize();
 
             _endLocation = new LocationExtended();
             _endLocationViewModel = new LocationViewModel(_endLocation) { Type = LocationTypes.END };
             _endLocationFormViewModel = new LocationFormViewModel(_snapsService, _picklistsService, _messenger,
-                _endLocationViewModel, EntityType.GeotechnicalAsset, _newGraphics, _pageIndex, "End location", _subtitle,
+                _endLocationViewModel, EntityType.InventoryItem, _newGraphics, _pageIndex, "End location", _subtitle,
                 _geotechnicalAsset.Geometry, isOffNetwork: _geotechnicalAsset.IsOffNetwork);
             _endLocationIamsFormViewModel = new LocationIamsViewModel(_endLocation, _messenger, _snapsService, _newGraphics, _pageIndex,
                 "End location IAM-IS", _subtitle) { Type = LocationTypes.END };
@@ -495,7 +495,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
 
             _endSlopeGeometry = new SlopeGeometryExtended { Type = intermediateSlopeType.Id };
             _endSlopeGeometryFormViewModel = new SlopeGeometryFormViewModel(_messenger, _picklistsService, _endSlopeGeometry,
-                EntityType.GeotechnicalAsset, LocationTypes.END, "End slope geometry ", _subtitle, _parametersViewModel);
+                EntityType.InventoryItem, LocationTypes.END, "End slope geometry ", _subtitle, _parametersViewModel);
             await _endSlopeGeometryFormViewModel.Initialize();
 
             // Start by showing the start instances. The PageIndex setter did not assign them at
