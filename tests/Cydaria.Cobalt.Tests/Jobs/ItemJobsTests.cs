@@ -161,12 +161,12 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 var added = await package.Seepage.SingleAsync(c => c.IsLocal);
                 Assert.Equal(Guid.Parse("17e70000-0000-4000-8000-000000000001"), added.InventoryItem);
                 Assert.True(await package.ActivityConditionItems.AnyAsync(l => l.Entity == added.Id));
-                // Chainages along the ditch, which starts at 120.
+                // Chainages along the ditch, which starts 20 m along the asset.
                 Assert.Equal(450265m, (await package.Locations.SingleAsync(l => l.Id == added.EndLocation)).GpsEasting);
-                Assert.Equal(180m, added.StartChainage);
-                Assert.Equal(265m, added.EndChainage);
+                Assert.Equal(80m, added.StartChainage);
+                Assert.Equal(165m, added.EndChainage);
                 Assert.Equal(85m, added.ItemLength);
-                Assert.Equal(180m, (await package.SlopeGeometries.SingleAsync(g => g.IsLocal && g.Angle == 30)).Chainage);
+                Assert.Equal(80m, (await package.SlopeGeometries.SingleAsync(g => g.IsLocal && g.Angle == 30)).Chainage);
             }
         });
 
