@@ -89,6 +89,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
         private ConditionSetsService _conditionSetsService;
         private LocationsService _locationsService;
         private GeometryRecalculationsService _geometryRecalculationsService;
+        private bool _servicesDisposed;
 
         private SelectActivityNavParam _parameter;
         private IDictionary<ActivitySummary, Activity> _activityDictionary;
@@ -141,21 +142,23 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
         {
             await base.Initialize();
 
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
-            _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
-            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             // Listed as ActivitiesViewModel lists them: every activity of the package, newest
             // first, sorted by ID by default.
             _activityDictionary = await _activitiesService.GetActivitiesDictionaryAsync();
             ActivitiesGrid.ItemsSource = new System.Collections.ObjectModel.ObservableCollection<ActivitySummary>(_activityDictionary.Keys.ToList());
             ActivitiesGrid.DefaultSortColumn = "ID";
+        }
+
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
         }
 
         public override void ViewAppeared()
@@ -175,7 +178,25 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
             _conditionSetsService.Dispose();
             _locationsService.Dispose();
             _geometryRecalculationsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
+            _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public async Task Cancel()

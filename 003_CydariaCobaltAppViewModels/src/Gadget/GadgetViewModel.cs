@@ -95,6 +95,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Gadget
         private SlopeGeometriesService _slopeGeometriesService;
         private LocationsService _locationsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         /// <summary>
         /// Set in Prepare, which runs before Initialize.
@@ -243,13 +244,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Gadget
 
             // All services are created for the package passed in Prepare, so Prepare must run
             // before Initialize.
-            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _inventorySetsService   = _inventorySetsServiceFactory.Create(_parameter.PackageId);
-            _conditionSetsService   = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _locationsService       = _locationsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             var asset = _parameter.GeotechnicalAsset;
 
@@ -285,6 +280,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Gadget
 
             await UpdateGpsChainage();
         }
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -308,10 +313,26 @@ namespace Cydaria.Cobalt.App.ViewModels.Gadget
             _slopeGeometriesService.Dispose();
             _locationsService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
 
             _geolocatorService.Unsubscribe(GetType().FullName);
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _inventorySetsService   = _inventorySetsServiceFactory.Create(_parameter.PackageId);
+            _conditionSetsService   = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _locationsService       = _locationsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         #endregion Lifecycle Events

@@ -45,6 +45,16 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(details.ShowEdit);
             await session.RunAsync(details.EditCommand);
             Set(details.FormInputs, "Description", "Toe ditch, silted up");
+            // First the user declines the default activity and picks it from the list, which saves and
+            // closes: the same details screen comes back and is saved again.
+            session.Answer = false;
+            await session.RunAsync(details.SubmitCommand);
+            session.Answer = true;
+            var select = await session.WaitForAsync<SelectActivityViewModel>();
+            Select(select.ActivitiesGrid, select.ActivitiesGrid.ItemsSource.Cast<object>().Single());
+            await session.RunAsync(select.SelectCommand);
+            Assert.Same(details, await session.WaitForAsync<InventoryItemDetailsViewModel>());
+            Set(details.FormInputs, "Description", "Toe ditch, cleared");
             await session.RunAsync(details.SubmitCommand);
 
             // The activity made today is the default one; the user applies it.
@@ -52,7 +62,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await UntilAsync(() => !details.IsEditing);
             using (var package = Package(packageId))
             {
-                Assert.Equal("Toe ditch, silted up", (await package.Drainage.SingleAsync(d => d.VisibleId == 1)).Description);
+                Assert.Equal("Toe ditch, cleared", (await package.Drainage.SingleAsync(d => d.VisibleId == 1)).Description);
                 Assert.Equal(1, await package.ActivityInventoryItems.CountAsync());
             }
         });

@@ -67,6 +67,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).ViewPackageCommand);
             var contents = await session.WaitForAsync<PackageContentsViewModel>();
             Assert.True(contents.CanSync);
+            // To the asset list and back: the same screen comes back, its services created again.
+            await session.RunAsync(Row(contents.Contents, "Geotechnical Assets"));
+            await session.Navigation.Close(await session.WaitForAsync<GeotechnicalAssetsViewModel>());
+            Assert.Same(contents, await session.WaitForAsync<PackageContentsViewModel>());
 
             await session.RunAsync(contents.SyncCommand);
             await session.WaitForAsync<GeotechnicalAssetsViewModel>();
@@ -85,6 +89,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
         public void DeletingAPackageNeedsItsTitleRetypedAndRemovesItsData() => AppSession.Run(async session =>
         {
             var contents = await session.OpenPackageAsync("Old package");
+            await session.RunAsync(Row(contents.Contents, "Geotechnical Assets"));
+            await session.Navigation.Close(await session.WaitForAsync<GeotechnicalAssetsViewModel>());
+            Assert.Same(contents, await session.WaitForAsync<PackageContentsViewModel>());
             await session.RunAsync(contents.DeleteCommand);
             var delete = await session.WaitForAsync<DeletePackageViewModel>();
             ((FormInputViewModel<string>)delete.FormInputs[1]).Value = "Old package";

@@ -33,6 +33,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
         readonly IPicklistsServiceFactory _picklistsServiceFactory;
         ActivitiesService _activitiesService;
         PicklistsService _picklistsService;
+        bool _servicesDisposed;
 
         /// <summary>
         /// These start empty and are replaced by the loaded subtype in InitializeFormInputs, so
@@ -107,8 +108,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
         {
             // The services are created here and disposed in ViewDisappeared, so each Initialize,
             // including the one from CancelAsync, makes new instances.
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             // base.Initialize must run after the services exist, because building the form inputs
             // reads picklists and subtype data through them.
@@ -119,12 +119,33 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
             await InitFlags();
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
-            // After this, the commands must not run again unless Initialize makes new services.
+            // ViewAppearing creates the services again when the view comes back.
             _activitiesService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -45,6 +45,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
         /// </summary>
         private ActivitiesService _activitiesService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         private NewActivityDetailsNavParam _parameter;
 
@@ -220,8 +221,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
         {
             // The services are created before base.Initialize, because base initialisation is
             // expected to build the form inputs, and those read _picklistsService.
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
 
@@ -393,13 +393,34 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.NewActivity
             }
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
-            // The services are disposed whenever the view disappears. They are not recreated
-            // unless Initialize runs again.
+            // The services are disposed whenever the view disappears. ViewAppearing creates them
+            // again when the view comes back.
             _activitiesService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         private void DataCaptureAttribute_PropertyChanged(object sender, PropertyChangedEventArgs e)

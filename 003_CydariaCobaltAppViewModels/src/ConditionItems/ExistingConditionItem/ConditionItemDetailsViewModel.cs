@@ -37,6 +37,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
         private ConditionItemsService _conditionItemsService;
         private PicklistsService _picklistsService;
         private GeometryRecalculationsService _geometryRecalculationsService;
+        private bool _servicesDisposed;
 
         private ConditionItemDetailsNavParam _parameter;
 
@@ -173,12 +174,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
         {
             // Every service is built for the package on the navigation parameter, so Prepare must
             // have run before Initialize; a null parameter fails here.
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             // The base initialisation runs after the services exist, in case it or the form inputs
             // it sets up call into them.
@@ -204,19 +200,43 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
         /// </summary>
         public string Subtitle => $"Condition Item ID {_conditionItem.VisibleId}";
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
-            // The services are disposed whenever the view disappears, yet they are only recreated
-            // by Initialize; a view that reappears without a new Initialize would be left holding
-            // disposed services.
+            // The services are disposed whenever the view disappears; ViewAppearing creates them
+            // again when the view comes back.
             _activitiesService.Dispose();
             _assetsService.Dispose();
             _inventoryItemsService.Dispose();
             _conditionItemsService.Dispose();
             _picklistsService.Dispose();
             _geometryRecalculationsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -58,6 +58,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         private ConditionItemsService _conditionItemsService;
         private LocationsService _locationsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         /// <summary>
         /// Kept whole because its flags (CreateEnd, IsLocatedByMidPoint, ParentHasEndLocation,
@@ -190,12 +191,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         /// </summary>
         public override async Task Initialize()
         {
-            _activitiesService = _activitiesServiceFactory.Create(_parameters.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameters.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameters.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameters.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameters.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
+            CreateServices();
 
             await base.Initialize();
         }
@@ -212,8 +208,23 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
             _conditionItemsService.Dispose();
             _locationsService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameters.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameters.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameters.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameters.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameters.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
+            _servicesDisposed = false;
         }
 
         /// <summary>
@@ -1035,6 +1046,16 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                     FormInputs.Add(_depthForm);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
         }
 
         /// <summary>

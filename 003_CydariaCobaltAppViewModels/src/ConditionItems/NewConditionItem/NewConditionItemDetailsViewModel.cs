@@ -29,6 +29,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         private readonly IPicklistsServiceFactory _picklistsServiceFactory;
 
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         // Form inputs
         private FormPicklistViewModel _typeFormPicklist;
@@ -77,16 +78,36 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         {
             // The service is created per package and must exist before base.Initialize, which is
             // expected to call InitializeFormInputs and load picklists through it.
-            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
+            CreateServices();
             await base.Initialize();
+        }
+
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
         }
 
         public override void ViewDisappeared()
         {
             // The service is disposed of whenever the view disappears, so after that it must not
-            // be used until Initialize creates a new one.
+            // be used until ViewAppearing creates a new one.
             _picklistsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -45,6 +45,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
     ConditionSetsService _conditionSetsService;
     PicklistsService _picklistsService;
     FeatureGradesService _featureGradesService;
+    bool _servicesDisposed;
 
     ConditionSetDetailsNavParam _parameter;
 
@@ -144,11 +145,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
     }
 
     public override async Task Initialize() {
-      _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-      _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-      _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-      _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-      _featureGradesService = _featureGradesServiceFactory.Create(_parameter.PackageId);
+      CreateServices();
 
       // The class and index lists are loaded before the form is built because the order rules in
       // InitializeFormInputs take them as arguments.
@@ -173,6 +170,15 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
 
 
     /// <summary>
+    /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+    /// the services that ViewDisappeared disposed are created again before a command uses them.
+    /// </summary>
+    public override void ViewAppearing() {
+      if (_servicesDisposed) CreateServices();
+      base.ViewAppearing();
+    }
+
+    /// <summary>
     /// The services are created in Initialize and disposed here, so they are recreated whenever
     /// Initialize runs again.
     /// </summary>
@@ -182,8 +188,21 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet {
       _conditionSetsService.Dispose();
       _picklistsService.Dispose();
       _featureGradesService.Dispose();
+      _servicesDisposed = true;
 
       base.ViewDisappeared();
+    }
+
+    /// <summary>
+    /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+    /// </summary>
+    private void CreateServices() {
+      _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+      _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+      _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+      _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+      _featureGradesService = _featureGradesServiceFactory.Create(_parameter.PackageId);
+      _servicesDisposed = false;
     }
 
     /// <summary>

@@ -58,6 +58,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 		private LocationsService _locationsService;
 		private PicklistsService _picklistsService;
 		private GeometryRecalculationsService _geometryRecalculationsService;
+		private bool _servicesDisposed;
 		private ConditionSetDetailsNavParam _parameter;
 		private IDictionary<ConditionItemSummary, Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems.ConditionItem> _allConditionItemDictionary;
 		private IDictionary<ConditionItemSummary, Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems.ConditionItem> _currentConditionItemDictionary;
@@ -149,14 +150,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 
 		public override async Task Initialize()
 		{
-			_activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-			_assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-			_conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-			_inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-			_conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-			_locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
-			_picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+			CreateServices();
 
             await base.Initialize();
 
@@ -185,6 +179,16 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 			CurrentItemsGrid.PropertyChanged += SelectCurrentItems;
 		}
 
+		/// <summary>
+		/// Back on this page (Back, or the page above closed): Initialize does not run again, so
+		/// the services that ViewDisappeared disposed are created again before a command uses them.
+		/// </summary>
+		public override void ViewAppearing()
+		{
+			if (_servicesDisposed) CreateServices();
+			base.ViewAppearing();
+		}
+
 		public override void ViewAppeared()
 		{
 			base.ViewAppeared();
@@ -205,7 +209,24 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 			_locationsService.Dispose();
 			_picklistsService.Dispose();
             _geometryRecalculationsService.Dispose();
+            _servicesDisposed = true;
 			base.ViewDisappeared();
+		}
+
+		/// <summary>
+		/// The services of the package passed in Prepare, which ViewDisappeared disposes.
+		/// </summary>
+		private void CreateServices()
+		{
+			_activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+			_assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+			_conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+			_inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+			_conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+			_locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+			_picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+			_geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+			_servicesDisposed = false;
 		}
 
 		private void SelectAllItems(object sender, System.ComponentModel.PropertyChangedEventArgs e)

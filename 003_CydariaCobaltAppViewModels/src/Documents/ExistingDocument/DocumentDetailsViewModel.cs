@@ -27,6 +27,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.ExistingDocument
         private readonly IDocumentsServiceFactory _documentsServiceFactory;
         private readonly IFilesServiceFactory _filesServiceFactory;
         private DocumentsService _documentsService;
+        private bool _servicesDisposed;
         private IFilesService _filesService;
         private DocumentExtended _document;
         private DocumentDetailsNavParam _parameter;
@@ -138,7 +139,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.ExistingDocument
 
         public override async Task Initialize()
         {
-            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             _filesService = _filesServiceFactory.Create(_parameter.PackageId);
 
             await base.Initialize();
@@ -173,11 +174,31 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.ExistingDocument
             InitFlags();
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
             _documentsService.Dispose();
+            _servicesDisposed = true;
             
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -22,6 +22,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.NewDocument
         private readonly IDocumentsServiceFactory _documentsServiceFactory;
         private readonly IFilesServiceFactory _filesServiceFactory;
         private DocumentsService _documentsService;
+        private bool _servicesDisposed;
         private IFilesService _filesService;
         private NewDocumentDetailsNavParam _parameter;
 
@@ -52,7 +53,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.NewDocument
         {
             // Both services are bound to the package from the navigation parameter, so Prepare
             // must run before Initialize.
-            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             _filesService = _filesServiceFactory.Create(_parameter.PackageId);
             await base.Initialize();
         }
@@ -72,12 +73,32 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.NewDocument
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
             // The documents service is disposed when the view goes away, so no call to it may run
-            // after this.
+            // after this until ViewAppearing creates it again.
             _documentsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task CancelAsync()

@@ -66,6 +66,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         private ConditionSetsService _conditionSetsService;
         private DocumentsService _documentsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         /// <summary>
         /// Set in Prepare, which runs before Initialize.
@@ -170,14 +171,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
 
             // All services are created for the package passed in Prepare, so Prepare must run
             // before Initialize.
-            _assetsService          = _assetsServiceFactory.Create(_parameter.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _inventorySetsService   = _inventorySetsServiceFactory.Create(_parameter.PackageId);
-            _conditionSetsService   = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-            _documentsService       = _documentsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             _asset = await _assetsService.GetAssetAsync(_parameter.GeotechnicalAssetId);
 
@@ -206,6 +200,16 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
                 new ContentsItemViewModel("Attached Files", new MvxAsyncCommand(() => ViewAttachedFiles()), await _documentsService.GetDocumentsCountAsync(_asset.Id, EntityType.GeotechnicalAsset)),
             };
         }
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -227,8 +231,25 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
             _conditionSetsService.Dispose();
             _documentsService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _assetsService          = _assetsServiceFactory.Create(_parameter.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _inventorySetsService   = _inventorySetsServiceFactory.Create(_parameter.PackageId);
+            _conditionSetsService   = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+            _documentsService       = _documentsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         #endregion Lifecycle Events

@@ -54,6 +54,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
         private PicklistsService _picklistsService;
         private OffNetworkReasonsService _offNetworkReasonsService;
         private UniclassAdmmCodesService _uniclassAdmmCodesService;
+        private bool _servicesDisposed;
 
         private NewGeotechnicalAssetDetailsNavParam _parameter;
         private Package _package;
@@ -136,14 +137,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
             // Every service is tied to the package id from Prepare, so Prepare must run before
             // Initialize. They are created here, before base.Initialize, which may build the form
             // inputs that use them.
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
-            _areasService = _areasServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _offNetworkReasonsService = _offNetworkReasonsServiceFactory.Create(_parameter.PackageId);
-            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
 
@@ -156,8 +150,18 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
         }
 
         /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
+        /// <summary>
         /// All package-scoped services are disposed when the view goes away. If the view is shown
-        /// again, Initialize must run again to create them.
+        /// again, ViewAppearing creates them again.
         /// </summary>
         public override void ViewDisappeared()
         {
@@ -169,8 +173,25 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.NewGeotechnicalAsset
             _picklistsService.Dispose();
             _offNetworkReasonsService.Dispose();
             _uniclassAdmmCodesService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            _areasService = _areasServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _offNetworkReasonsService = _offNetworkReasonsServiceFactory.Create(_parameter.PackageId);
+            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -74,6 +74,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         private DocumentsService _documentsService;
         private PicklistsService _picklistsService;
         private ActivitiesService _activitiesService;
+        private bool _servicesDisposed;
 
         /// <summary>
         /// Set in Prepare, which runs before Initialize.
@@ -190,15 +191,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
 
             // All services are created for the package passed in Prepare, so Prepare must run
             // before Initialize.
-            _assetsService          = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             _inventorySetService    = _inventorySetServiceFactory.Create(_parameter.PackageId);
-            _nrmrsService           = _nrmrsServiceFactory.Create(_parameter.PackageId);
-            _locationsService       = _locationsServiceFactory.Create(_parameter.PackageId);
-            _documentsService       = _documentsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _activitiesService      = _activitiesServiceFactory.Create(_parameter.PackageId);
 
             _inventoryItem = await _inventoryItemsService.GetInventoryItemAsync(_parameter.InventoryItemId);
 
@@ -235,6 +229,16 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
                 new ContentsItemViewModel("Attached Files", new MvxAsyncCommand(() => ViewAttachedFiles()), await _documentsService.GetDocumentsCountAsync(_inventoryItem.Id, EntityType.InventoryItem), null, null),
             };
         }
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -244,8 +248,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         }
         /// <summary>
         /// Disposes the services created in Initialize. The inventory set service is not disposed
-        /// here. Because this runs each time the view disappears, a view that reappears would reuse
-        /// services that have already been disposed.
+        /// here. Because this runs each time the view disappears, ViewAppearing creates them again
+        /// when the view reappears.
         /// </summary>
         public override void ViewDisappeared()
         {
@@ -257,8 +261,25 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
             _locationsService.Dispose();
             _picklistsService.Dispose();
             _documentsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _assetsService          = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService  = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService  = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _nrmrsService           = _nrmrsServiceFactory.Create(_parameter.PackageId);
+            _locationsService       = _locationsServiceFactory.Create(_parameter.PackageId);
+            _documentsService       = _documentsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService       = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _activitiesService      = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         #endregion Lifecycle Events

@@ -51,6 +51,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         private PicklistsService _picklistsService;
         private GeometryRecalculationsService _geometryRecalculationsService;
         private UniclassAdmmCodesService _uniclassAdmmCodesService;
+        private bool _servicesDisposed;
 
         private InventoryItemDetailsNavParam _parameter;
         private SDK.Models.Geotechnical.InventoryItems.InventoryItem _inventoryItem;
@@ -222,13 +223,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         /// </summary>
         public override async Task Initialize()
         {
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
-            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             await base.Initialize();
             FormSubtitle = Subtitle;
             // This assumes the item always has a parent asset id. A null GeotechnicalAsset throws
@@ -243,8 +238,18 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         }
 
         /// <summary>
-        /// Every service is disposed when the view disappears. Reusing this view model after that
-        /// requires Initialize to run again to create new services.
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
+        /// <summary>
+        /// Every service is disposed when the view disappears. ViewAppearing creates new ones when
+        /// the view comes back.
         /// </summary>
         public override void ViewDisappeared()
         {
@@ -255,7 +260,23 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
             _picklistsService.Dispose();
             _geometryRecalculationsService.Dispose();
             _uniclassAdmmCodesService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         /// <summary>

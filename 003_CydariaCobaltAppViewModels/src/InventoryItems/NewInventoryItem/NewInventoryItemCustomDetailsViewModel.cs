@@ -47,6 +47,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
         private LocationsService _locationsService;
         private PicklistsService _picklistsService;
         private UniclassAdmmCodesService _uniclassAdmmCodesService;
+        private bool _servicesDisposed;
 
         private NewInventoryItemDetailsNavParam _parameters;
         private InventoryItem _inventoryItem;
@@ -159,14 +160,19 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
         /// </summary>
         public override async Task Initialize()
         {
-            _activitiesService = _activitiesServiceFactory.Create(_parameters.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameters.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameters.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameters.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
-            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameters.PackageId);
+            CreateServices();
 
             await base.Initialize();
+        }
+
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
         }
 
         /// <summary>
@@ -182,7 +188,22 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             _locationsService.Dispose();
             _picklistsService.Dispose();
             _uniclassAdmmCodesService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameters.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameters.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameters.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameters.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameters.PackageId);
+            _uniclassAdmmCodesService = _uniclassAdmmCodesServiceFactory.Create(_parameters.PackageId);
+            _servicesDisposed = false;
         }
 
         /// <summary>

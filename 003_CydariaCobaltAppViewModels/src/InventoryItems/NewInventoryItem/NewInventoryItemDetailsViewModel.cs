@@ -36,6 +36,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
         public IMvxInteraction<ConfirmationMessage> ConfirmationInteraction => this._confirmationInteraction;
         private readonly MvxInteraction<ConfirmationMessage> _confirmationInteraction = new MvxInteraction<ConfirmationMessage>();
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
         private NewInventoryItemDetailsNavParam _parameters;
         
         private InventoryItem _inventoryItem;
@@ -87,16 +88,36 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             // The picklist service is created per package and must exist before base.Initialize,
             // because InitializeFormInputs hands it to every picklist input and reads the Proposed
             // status from it.
-            this._picklistsService = this._picklistsServiceFactory.Create(this._parameters.PackageId);
+            this.CreateServices();
             await base.Initialize();
+        }
+
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (this._servicesDisposed) this.CreateServices();
+            base.ViewAppearing();
         }
 
         public override void ViewDisappeared()
         {
-            // Disposed whenever the view disappears, yet Initialize is the only place it is
-            // created, so it belongs to this view model for that one appearance.
+            // Disposed whenever the view disappears; ViewAppearing creates it again when the view
+            // comes back.
             this._picklistsService.Dispose();
+            this._servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            this._picklistsService = this._picklistsServiceFactory.Create(this._parameters.PackageId);
+            this._servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

@@ -33,6 +33,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
         private GeotechnicalAssetsService _assetsService;
         private InventorySetsService _inventorySetsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         // init
         private InventorySetDetailsNavParam _parameter;
@@ -78,10 +79,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
         {
             // Every service is scoped to the package, so they must be created before
             // base.Initialize, which builds form inputs that use _picklistsService.
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
             FormSubtitle = Subtitle;
@@ -101,6 +99,16 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             ShowConfirm = (linkedActivities == 0 && ShowEdit);
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
             // Services are created in Initialize, so a second Initialize (from CancelAsync)
@@ -110,7 +118,20 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             _assetsService.Dispose();
             _inventorySetsService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

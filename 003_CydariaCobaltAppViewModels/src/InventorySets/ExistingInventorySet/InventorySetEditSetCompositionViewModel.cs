@@ -62,6 +62,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
         private LocationsService _locationsService;
         private PicklistsService _picklistsService;
         private GeometryRecalculationsService _geometryRecalculationsService;
+        private bool _servicesDisposed;
 
         private readonly MvxInteraction<ConfirmationMessage> _confirmationInteraction = new MvxInteraction<ConfirmationMessage>();
         public IMvxInteraction<ConfirmationMessage> ConfirmationInteraction => _confirmationInteraction;
@@ -168,13 +169,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
         {
             // All services are scoped to the package and created before base.Initialize.
             // ViewDisappeared disposes every one of them.
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
 
@@ -222,6 +217,16 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             CurrentItemsGrid.PropertyChanged += SelectCurrentItems;
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -240,8 +245,24 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             _locationsService.Dispose();
             _picklistsService.Dispose();
             _geometryRecalculationsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _inventorySetsService = _inventorySetsServiceFactory.Create(_parameter.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _geometryRecalculationsService = _geometryRecalculationsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         private void SelectAllItems(object sender, PropertyChangedEventArgs e)

@@ -78,6 +78,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
         /// A service for interacting with Condition Items.
         /// </summary>
         private ConditionItemsService _conditionItemsService;
+        private bool _servicesDisposed;
 
         /// <summary>
         /// A service for interacting with Picklists.
@@ -203,11 +204,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
             // Every service is bound to the package id, so all reads and writes on this screen
             // stay inside that package. They are created here, before the base initialization,
             // because the form inputs need _picklistsService.
-            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
 
             // The base initialization comes before the subtitle and edit checks, and the services
@@ -225,6 +222,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
         }
 
         /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
+        /// <summary>
         /// A method to run on view disappeared.
         /// </summary>
         public override void ViewDisappeared()
@@ -235,7 +242,21 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
             _slopeGeometriesService.Dispose();
             _inventoryItemsService.Dispose();
             _conditionItemsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         /// <summary>

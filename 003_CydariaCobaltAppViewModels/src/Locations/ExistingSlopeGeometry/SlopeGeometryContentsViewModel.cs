@@ -44,6 +44,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
         private PicklistsService _picklistsService;
         private DocumentsService _documentsService;
         private LocationsService _locationsService;
+        private bool _servicesDisposed;
 
         private SlopeGeometryContentsNavParam _parameter;
         private SlopeGeometryExtended _slopeGeometry;
@@ -110,11 +111,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
         public override async Task Initialize()
         {
             await base.Initialize();
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
-            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
-            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
             _slopeGeometry = await _slopeGeometriesService.GetSlopeGeometryAsync(_parameter.SlopeGeometryId);
 
             // The parent asset is loaded here, not on demand, because OpenSlopeGeometriesView,
@@ -138,6 +135,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
             };
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -148,16 +155,29 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
 
         public override void ViewDisappeared()
         {
-            // The services are created in Initialize and disposed on every disappearance, but are
-            // not recreated in ViewAppeared. If this view model is shown again without Initialize
-            // running, later commands use disposed services.
+            // The services are created in Initialize and disposed on every disappearance; if this
+            // view model is shown again without Initialize running, ViewAppearing creates them again.
             _slopeGeometriesService.Dispose();
             _assetsService.Dispose();
             _picklistsService.Dispose();
             _documentsService.Dispose();
             _locationsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_parameter.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _documentsService = _documentsServiceFactory.Create(_parameter.PackageId);
+            _locationsService = _locationsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public async Task OpenParentView()

@@ -37,6 +37,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
         private GeotechnicalAssetsService _assetsService;
         private SlopeGeometriesService _slopeGeometriesService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         private SlopeGeometryDetailsNavParam _params;
         private SlopeGeometryExtended _slopeGeometry;
@@ -114,10 +115,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
         {
             // Services are tied to the package in the navigation parameter, so Prepare must run
             // before Initialize.
-            _activitiesService = _activitiesServiceFactory.Create(_params.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_params.PackageId);
-            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_params.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_params.PackageId);
+            CreateServices();
 
             // The services must exist before the base initialization, which may build the form
             // inputs that use the picklist service.
@@ -138,16 +136,39 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
             ShowConfirm = links == 0 && ShowEdit;
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
-            // Services are disposed whenever the view disappears, and only Initialize creates them
-            // again; a command run after this uses disposed services.
+            // Services are disposed whenever the view disappears, and ViewAppearing creates them
+            // again when the view comes back.
             _activitiesService.Dispose();
             _assetsService.Dispose();
             _slopeGeometriesService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _activitiesService = _activitiesServiceFactory.Create(_params.PackageId);
+            _assetsService = _assetsServiceFactory.Create(_params.PackageId);
+            _slopeGeometriesService = _slopeGeometriesServiceFactory.Create(_params.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_params.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

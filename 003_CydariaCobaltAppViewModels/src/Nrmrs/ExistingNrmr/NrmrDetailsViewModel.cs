@@ -53,6 +53,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
         private ConditionSetsService _conditionSetsService;
         private NrmrsService _nrmrsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
 
         #endregion
 
@@ -157,12 +158,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
         {
             // The services must exist before base.Initialize, because that call is expected to
             // reach InitializeFormInputs, and the picklist inputs there take _picklistsService.
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
-            _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
-            _nrmrsService = _nrmrsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
 
@@ -176,6 +172,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
             InitFlags();
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
             _nrmrsService.Dispose();
@@ -184,8 +190,23 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.ExistingNrmr
             _conditionItemsService.Dispose();
             _conditionSetsService.Dispose();
             _picklistsService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionItemsService = _conditionItemsServiceFactory.Create(_parameter.PackageId);
+            _conditionSetsService = _conditionSetsServiceFactory.Create(_parameter.PackageId);
+            _nrmrsService = _nrmrsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override async Task SubmitAsync()

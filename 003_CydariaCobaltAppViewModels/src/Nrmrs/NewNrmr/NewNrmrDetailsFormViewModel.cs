@@ -22,6 +22,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.NewNrmr
         private readonly IPicklistsServiceFactory _picklistsServiceFactory;
         private NrmrsService _nrmrsService;
         private PicklistsService _picklistsService;
+        private bool _servicesDisposed;
         private NewNrmrDetailsNavParam _parameter;
         private NrmrExtended _nrmr;
 
@@ -63,19 +64,39 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs.NewNrmr
         {
             // The services are bound to the package from Prepare, so Prepare must run before
             // Initialize; both are disposed when the view disappears.
-            _nrmrsService = _nrmrsServiceFactory.Create(_parameter.PackageId);
-            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             await base.Initialize();
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewDisappeared()
         {
-            // After this the services are unusable, so a view that reappears needs Initialize to
-            // run again before any input or submit touches them.
+            // After this the services are unusable until ViewAppearing creates them again for a
+            // view that reappears.
             _picklistsService.Dispose();
             _nrmrsService.Dispose();
+            _servicesDisposed = true;
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _nrmrsService = _nrmrsServiceFactory.Create(_parameter.PackageId);
+            _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public override Task InitializeFormInputs()

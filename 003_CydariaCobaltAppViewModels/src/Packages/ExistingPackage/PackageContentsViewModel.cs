@@ -31,6 +31,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
         private readonly IInternetConnectionService _internetConnectionService;
         private GeotechnicalAssetsService _assetsService;
         private ActivitiesService _activitiesService;
+        private bool _servicesDisposed;
         private PackageContentsNavParam _parameter;
         private List<GeotechnicalAssetExtended> _syncedAssets = new List<GeotechnicalAssetExtended>();
         private readonly MvxInteraction<ConfirmationMessage> _confirmationInteraction = new MvxInteraction<ConfirmationMessage>();
@@ -113,8 +114,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
             await base.Initialize();
             // Initialize reads _parameter, so it depends on Prepare having run first.
             _package = await _packagesService.GetPackageAsync(_parameter.PackageId);
-            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
-            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            CreateServices();
 
             // Get all assets. Check if any inspection status is finished.
             var assets = await _assetsService.GetAssetsAsync();
@@ -138,6 +138,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
             Contents = contents;
         }
 
+        /// <summary>
+        /// Back on this page (Back, or the page above closed): Initialize does not run again, so
+        /// the services that ViewDisappeared disposed are created again before a command uses them.
+        /// </summary>
+        public override void ViewAppearing()
+        {
+            if (_servicesDisposed) CreateServices();
+            base.ViewAppearing();
+        }
+
         public override void ViewAppeared()
         {
             base.ViewAppeared();
@@ -154,8 +164,19 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
         {
             _assetsService.Dispose();
             _activitiesService.Dispose();
+            _servicesDisposed = true;
 
             base.ViewDisappeared();
+        }
+
+        /// <summary>
+        /// The services of the package passed in Prepare, which ViewDisappeared disposes.
+        /// </summary>
+        private void CreateServices()
+        {
+            _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);
+            _activitiesService = _activitiesServiceFactory.Create(_parameter.PackageId);
+            _servicesDisposed = false;
         }
 
         public async Task OpenHomeView()
