@@ -108,7 +108,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             await session.RunAsync(Row((await session.WaitForAsync<ConditionSetContentsViewModel>()).Contents, "Condition Items"));
             await session.RunAsync((await session.WaitForAsync<ConditionItemsViewModel>()).EditSetCompositionCommand);
             var composition = await session.WaitForAsync<ConditionSetEditSetCompositionViewModel>();
-            Select(composition.CurrentItemsGrid, composition.CurrentItemsGrid.ItemsSource.Cast<ConditionItemSummary>().Single(i => i.ID == 3));
+            Select(composition.CurrentItemsGrid, 3);
             await session.RunAsync(composition.RemoveItemCommand);
             await session.RunAsync(composition.SaveCommand);
             await session.RunAsync((await session.WaitForAsync<ConditionSetContentsViewModel>()).ViewConditionSetsCommand);
