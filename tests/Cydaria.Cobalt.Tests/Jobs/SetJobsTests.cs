@@ -23,6 +23,8 @@ using Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalAsset
 using Cydaria.Cobalt.App.ViewModels.InventoryItems;
 using Cydaria.Cobalt.App.ViewModels.InventorySets;
 using Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet;
+using Cydaria.Cobalt.App.ViewModels.Locations;
+using Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation;
 using Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry;
 using Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems;
 using Cydaria.Cobalt.App.ViewModels.Nrmrs;
@@ -135,7 +137,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Set(map.SlopeGeometryFormViewModel.FormInputs, "Intermediate slope bearing (°)", 180d);
             await session.RunAsync(map.SlopeGeometryFormViewModel.SaveCommand);
 
-            await session.WaitForAsync<SlopeGeometryContentsViewModel>();
+            var contents = await session.WaitForAsync<SlopeGeometryContentsViewModel>();
             using (var package = Mvx.IoCProvider.Resolve<IPackagePersistenceServiceFactory>().Create(packageId))
             {
                 var slope = await package.SlopeGeometries.SingleAsync(s => s.IsLocal);
@@ -146,6 +148,20 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 Assert.Equal(30, slope.Angle);
                 Assert.True(await package.ActivitySlopeGeometries.AnyAsync(a => a.Entity == slope.Id));
             }
+
+            // The start slope geometry lies at the asset's start location: its Locations row and its Map open.
+            await session.RunAsync(contents.ViewSlopeGeometriesCommand);
+            Select((await session.WaitForAsync<SlopeGeometriesViewModel>()).SlopeGeometriesGrid, 1);
+            var start = await session.WaitForAsync<SlopeGeometryContentsViewModel>();
+            await session.RunAsync(Row(start.Contents, "Locations"));
+            var locations = await session.WaitForAsync<LocationsViewModel>();
+            Select(locations.LocationsGrid, locations.LocationsGrid.ItemsSource.Cast<object>().Single());
+            var details = await session.WaitForAsync<LocationDetailsViewModel>();
+            Assert.Equal(450100, details.FormInputs.OfType<FormNumberViewModel<int>>().Single(i => i.AttributeName == "Easting").Value);
+            await session.Navigation.Close(details);
+            await session.Navigation.Close(locations);
+            await session.RunAsync(start.MapViewCommand);
+            Assert.Equal("GA_1001", (await session.WaitForAsync<GeotechnicalAssetMapViewModel>()).Title);
         });
 
         [Fact]
