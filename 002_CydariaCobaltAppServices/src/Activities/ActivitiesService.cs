@@ -89,7 +89,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
         {
             IEnumerable<Activity> activities = await _persistenceService.Activities.ToListAsync();
             // Filtering and sorting happen in memory after every activity has been loaded.
-            activities = activities.Where(a => a.Date.Value.Day == DateTime.UtcNow.Day).OrderByDescending(a => a.Date);
+            activities = activities.Where(a => a.Date.Value.Date == DateTime.UtcNow.Date).OrderByDescending(a => a.Date);
             return await GetDictionary(activities);
         }
 
@@ -122,26 +122,26 @@ namespace Cydaria.Cobalt.App.Services.Activities
             // so it has at most six entries.
             var acNow = new Dictionary<DateTime, Guid>();
             var latestAssetActivity = activityAssets.OrderByDescending(x => x.Date).FirstOrDefault();
-            if (latestAssetActivity != null && latestAssetActivity.Date.Value.Day == DateTime.UtcNow.Day)
+            if (latestAssetActivity != null && latestAssetActivity.Date.Value.Date == DateTime.UtcNow.Date)
                 acNow.Add(latestAssetActivity.Date.Value, latestAssetActivity.Activity);
             var latestSlopeActivity = activitySlopeGeometries.OrderByDescending(x => x.Date).FirstOrDefault();
             // When two tables have a newest link with exactly the same time, the first one added
             // is kept. The order is asset, slope, inventory item, condition item, inventory set,
             // condition set. This usually happens after one AddLinkActivityAsync call, which
             // stamps the same time.
-            if (latestSlopeActivity != null && latestSlopeActivity.Date.Value.Day == DateTime.UtcNow.Day && !acNow.ContainsKey(latestSlopeActivity.Date.Value))
+            if (latestSlopeActivity != null && latestSlopeActivity.Date.Value.Date == DateTime.UtcNow.Date && !acNow.ContainsKey(latestSlopeActivity.Date.Value))
                 acNow.Add(latestSlopeActivity.Date.Value, latestSlopeActivity.Activity);
             var latestInvItemActivity = activityInventoryItems.OrderByDescending(x => x.Date).FirstOrDefault();
-            if (latestInvItemActivity != null && latestInvItemActivity.Date.Value.Day == DateTime.UtcNow.Day && !acNow.ContainsKey(latestInvItemActivity.Date.Value))
+            if (latestInvItemActivity != null && latestInvItemActivity.Date.Value.Date == DateTime.UtcNow.Date && !acNow.ContainsKey(latestInvItemActivity.Date.Value))
                 acNow.Add(latestInvItemActivity.Date.Value, latestInvItemActivity.Activity);
             var latestCondItemActivity = activityConditionItems.OrderByDescending(x => x.Date).FirstOrDefault();
-            if (latestCondItemActivity != null && latestCondItemActivity.Date.Value.Day == DateTime.UtcNow.Day && !acNow.ContainsKey(latestCondItemActivity.Date.Value))
+            if (latestCondItemActivity != null && latestCondItemActivity.Date.Value.Date == DateTime.UtcNow.Date && !acNow.ContainsKey(latestCondItemActivity.Date.Value))
                 acNow.Add(latestCondItemActivity.Date.Value, latestCondItemActivity.Activity);
             var latestInvSetActivity = activityInventorySets.OrderByDescending(x => x.Date).FirstOrDefault();
-            if (latestInvSetActivity != null && latestInvSetActivity.Date.Value.Day == DateTime.UtcNow.Day && !acNow.ContainsKey(latestInvSetActivity.Date.Value))
+            if (latestInvSetActivity != null && latestInvSetActivity.Date.Value.Date == DateTime.UtcNow.Date && !acNow.ContainsKey(latestInvSetActivity.Date.Value))
                 acNow.Add(latestInvSetActivity.Date.Value, latestInvSetActivity.Activity);
             var latestCondSetActivity = activityConditionSets.OrderByDescending(x => x.Date).FirstOrDefault();
-            if (latestCondSetActivity != null && latestCondSetActivity.Date.Value.Day == DateTime.UtcNow.Day && !acNow.ContainsKey(latestCondSetActivity.Date.Value))
+            if (latestCondSetActivity != null && latestCondSetActivity.Date.Value.Date == DateTime.UtcNow.Date && !acNow.ContainsKey(latestCondSetActivity.Date.Value))
                 acNow.Add(latestCondSetActivity.Date.Value, latestCondSetActivity.Activity);
             if (acNow.Any())
             {
@@ -154,7 +154,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
             var defaultLast = await _persistenceService.Activities.OrderByDescending(x => x.Date).FirstOrDefaultAsync();
             if (defaultLast is not null)
             {
-                if (defaultLast.Date.Value.Day == DateTime.UtcNow.Day)
+                if (defaultLast.Date.Value.Date == DateTime.UtcNow.Date)
                 {
                     return defaultLast;
                 }
@@ -610,7 +610,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLink = assetLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLink != null)
                     {
-                        if (defaultLink.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLink.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLink.Activity);
                         }
@@ -621,7 +621,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLinkSlope = slopeLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLinkSlope != null)
                     {
-                        if (defaultLinkSlope.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLinkSlope.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLinkSlope.Activity);
                         }
@@ -632,7 +632,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLinkInventoryItem = invLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLinkInventoryItem != null)
                     {
-                        if (defaultLinkInventoryItem.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLinkInventoryItem.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLinkInventoryItem.Activity);
                         }
@@ -643,7 +643,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLinkInventorySet = locationLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLinkInventorySet != null)
                     {
-                        if (defaultLinkInventorySet.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLinkInventorySet.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLinkInventorySet.Activity);
                         }
@@ -654,7 +654,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLinkConditionItem = conditionLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLinkConditionItem != null)
                     {
-                        if (defaultLinkConditionItem.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLinkConditionItem.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLinkConditionItem.Activity);
                         }
@@ -665,7 +665,7 @@ namespace Cydaria.Cobalt.App.Services.Activities
                     var defaultLinkConditionSet = defectLink.OrderByDescending(x => x.Date).FirstOrDefault();
                     if (defaultLinkConditionSet != null)
                     {
-                        if (defaultLinkConditionSet.Date.Value.Day == DateTime.UtcNow.Day)
+                        if (defaultLinkConditionSet.Date.Value.Date == DateTime.UtcNow.Date)
                         {
                             return await _persistenceService.Activities.FirstOrDefaultAsync(x => x.Id == defaultLinkConditionSet.Activity);
                         }
