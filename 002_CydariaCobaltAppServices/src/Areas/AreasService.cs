@@ -76,13 +76,22 @@ namespace Cydaria.Cobalt.App.Services.Areas
 
                 _persistenceService.Areas.AddRange(areas);
 
-                await _persistenceService.SaveChangesAsync();
+                try
+                {
+                    await _persistenceService.SaveChangesAsync();
+                }
+                catch
+                {
+                    // Stop tracking the added areas so a later save does not retry them.
+                    _persistenceService.Areas.RemoveRange(areas);
+                    throw;
+                }
             }
             catch (Exception ex)
             {
-                // Failures are logged but not rethrown, so callers cannot tell whether the areas
-                // were stored.
+                // Failures are logged and rethrown, so callers can tell the areas were not stored.
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add areas: {ex.Message}");
+                throw;
             }
         }
 
