@@ -871,8 +871,8 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
             {
                 if (conditionItems != null && conditionItems.Any())
                 {
-                    // If AddRange or the save throws, the error is only logged. The download loop
-                    // then moves on to the next type as if these items had been stored.
+                    // If AddRange or the save throws, the error is logged, the items are no longer
+                    // tracked and the error is passed on to the caller.
                     _persistenceService.AddRange(conditionItems);
                     await _persistenceService.SaveChangesAsync();
                 }
@@ -880,6 +880,11 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add condition items: {ex.Message}");
+                foreach (var conditionItem in conditionItems)
+                {
+                    _persistenceService.Entry(conditionItem).State = EntityState.Detached;
+                }
+                throw;
             }
         }
 
