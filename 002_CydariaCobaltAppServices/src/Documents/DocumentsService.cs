@@ -190,8 +190,8 @@ namespace Cydaria.Cobalt.App.Services.Documents
                             (c, i) => c);
 
                     // A condition item linked both directly to the asset and through one of its
-                    // inventory items appears twice, so its documents are added twice.
-                    conditionItems.AddRange(linkedConditionItems);
+                    // inventory items is already in the list, so it is not added again.
+                    conditionItems.AddRange(linkedConditionItems.AsEnumerable().Where(c => c.GeotechnicalAsset != entityId));
 
                     var inventorySets = await this._persistenceService.InventorySets
                         .Where(x => x.GeotechnicalAsset == entityId)
@@ -467,6 +467,7 @@ namespace Cydaria.Cobalt.App.Services.Documents
         private string FormatFileSize(long? fileSize)
         {
             string suffix;
+            fileSize = fileSize ?? 0;
             // The cast takes the value out of the nullable, so it needs fileSize to have a value.
             var newFileSize = (double)fileSize;
 
