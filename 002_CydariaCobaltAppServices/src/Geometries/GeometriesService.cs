@@ -109,8 +109,8 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                             Geometry = snappedStart,
                             Length = 0
                         },
-                        StartChainage = GetLocationChainage(snappedStart, snappedStart),
-                        EndChainage = GetLocationChainage(snappedEnd, snappedStart)
+                        StartChainage = GetLocationChainage(snappedStart, parameters.Geometry.Geometry),
+                        EndChainage = GetLocationChainage(snappedEnd, parameters.Geometry.Geometry)
                     };
                 }
 
