@@ -113,9 +113,9 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                         //Get the locations
                         if (hasMidLocation)
                         {
-                            startLocation = await _locationsService.GetLocationAsync(inventoryItem.StartLocation.Value);
+                            startLocation = inventoryItem.StartLocation != null ? await _locationsService.GetLocationAsync(inventoryItem.StartLocation.Value) : null;
                             midLocation = await _locationsService.GetLocationAsync(inventoryItem.MidLocation.Value);
-                            endLocation = await _locationsService.GetLocationAsync(inventoryItem.EndLocation.Value);
+                            endLocation = inventoryItem.EndLocation != null ? await _locationsService.GetLocationAsync(inventoryItem.EndLocation.Value) : null;
                         }          
                         else
                         {
@@ -589,9 +589,15 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
         {
             inventoryItem.Geometry = result.CenterOffset.Geometry.ToString();
             inventoryItem.Offset = result.BufferOffset.Geometry.ToString();
+            //Only set the location id when it is missing
+            if (inventoryItem.StartLocation == null)
+                inventoryItem.StartLocation = result.StartLocation.Id;
             inventoryItem.StartEasting = result.StartLocation.GpsEasting;
             inventoryItem.StartNorthing = result.StartLocation.GpsNorthing;
             inventoryItem.StartChainage = result.StartLocation.Chainage;
+            //Only set the location id when it is missing
+            if (inventoryItem.EndLocation == null)
+                inventoryItem.EndLocation = result.EndLocation.Id;
             inventoryItem.EndEasting = result.EndLocation.GpsEasting;
             inventoryItem.EndNorthing = result.EndLocation.GpsNorthing;
             inventoryItem.EndChainage = result.EndLocation.Chainage;
