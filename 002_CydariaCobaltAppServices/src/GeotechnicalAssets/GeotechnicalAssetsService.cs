@@ -337,7 +337,7 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
         /// <summary>
         /// Removes the asset and every record hanging off it, then saves once at the end, so
         /// nothing is deleted from the database unless the whole graph was staged. A failure is
-        /// only logged, leaving the context with whatever removals were already staged.
+        /// only logged, and the removals staged so far are undone in the context.
         /// </summary>
         public async Task DeleteAssetAsync(GeotechnicalAssetExtended asset)
         {
@@ -347,7 +347,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 var asgmrLink = await _persistenceService.ActivityAssets.FirstOrDefaultAsync(a => a.Entity == asset.Id);
 
-                _persistenceService.Remove(asgmrLink);
+                if (asgmrLink != null)
+                {
+                    _persistenceService.Remove(asgmrLink);
+                }
 
                 var documents = await _persistenceService.Documents.Where(x => x.Entity.Value == asset.Id).ToListAsync();
 
@@ -362,7 +365,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
                 {
                     var sgLink = await _persistenceService.ActivitySlopeGeometries.FirstOrDefaultAsync(a => a.Entity == slopeGeometry.Id);
 
-                    _persistenceService.Remove(sgLink);
+                    if (sgLink != null)
+                    {
+                        _persistenceService.Remove(sgLink);
+                    }
                     
                     locationIds.Add(slopeGeometry.Location.Value);
 
@@ -388,7 +394,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
                 {
                     var iiLink = await _persistenceService.ActivityInventoryItems.FirstOrDefaultAsync(a => a.Entity == inventoryItem.Id);
 
-                    _persistenceService.Remove(iiLink);
+                    if (iiLink != null)
+                    {
+                        _persistenceService.Remove(iiLink);
+                    }
 
                     // The same condition item can be both linked to the asset and to one of its
                     // inventory items. It then appears twice in the list and is staged for removal
@@ -418,7 +427,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
                 {
                     var ciLink = await _persistenceService.ActivityConditionItems.FirstOrDefaultAsync(a => a.Entity == conditionItem.Id);
 
-                    _persistenceService.Remove(ciLink);
+                    if (ciLink != null)
+                    {
+                        _persistenceService.Remove(ciLink);
+                    }
 
                     nrmrs.AddRange(await _persistenceService.Nrmrs.Where(n => n.ConditionItem == conditionItem.Id).ToListAsync());
 
@@ -452,7 +464,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
                 {
                     var cosLink = await _persistenceService.ActivityConditionSets.FirstOrDefaultAsync(a => a.Entity == conditionSet.Id);
 
-                    _persistenceService.Remove(cosLink);
+                    if (cosLink != null)
+                    {
+                        _persistenceService.Remove(cosLink);
+                    }
 
                     nrmrs.AddRange(await _persistenceService.Nrmrs.Where(n => n.ConditionSet == conditionSet.Id).ToListAsync());
 
@@ -469,7 +484,10 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
                 {
                     var isLink = await _persistenceService.ActivityInventorySets.FirstOrDefaultAsync(a => a.Entity == inventorySet.Id);
 
-                    _persistenceService.Remove(isLink);
+                    if (isLink != null)
+                    {
+                        _persistenceService.Remove(isLink);
+                    }
                     
                     documents.AddRange(await _persistenceService.Documents.Where(x => x.Entity.Value == inventorySet.Id).ToListAsync());
                     
@@ -497,6 +515,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
             }
             catch (Exception ex)
             {
+                foreach (var entry in _persistenceService.ChangeTracker.Entries().Where(e => e.State == EntityState.Deleted).ToList())
+                {
+                    entry.State = EntityState.Unchanged;
+                }
+
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to delete asset: {ex.Message}");
             }
         }
