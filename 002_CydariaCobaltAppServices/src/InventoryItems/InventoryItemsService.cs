@@ -344,6 +344,7 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
             catch (Exception e)
             {
                 _log.Error(e, $"Package ID: {_packageId}. Failed to add inventory items: {e.Message}");
+                throw;
             }
         }
 
@@ -450,7 +451,8 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 // Only the first activity link for the item is removed, along with the first link
                 // for each condition item.
                 var activityLink = await _persistenceService.ActivityInventoryItems.FirstOrDefaultAsync(a => a.Entity == inventoryItem.Id);
-                _persistenceService.Remove(activityLink);
+                if (activityLink != null)
+                    _persistenceService.Remove(activityLink);
                 // Remove NRMRReqs
                 var nrmrs = await _persistenceService.Nrmrs.Where(n => n.InventoryItem == inventoryItem.Id).ToListAsync();
                 var documents = await _persistenceService.Documents.Where(x => x.Entity == inventoryItem.Id).ToListAsync();
@@ -465,7 +467,8 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 foreach (var conditionItem in conditionItems)
                 {
                     var activityConditionLink = await _persistenceService.ActivityConditionItems.FirstOrDefaultAsync(a => a.Entity == conditionItem.Id);
-                    _persistenceService.Remove(activityConditionLink);
+                    if (activityConditionLink != null)
+                        _persistenceService.Remove(activityConditionLink);
                     // Remove NRMRReqs
                     var nrmrCondition = await _persistenceService.Nrmrs.Where(n => n.ConditionItem == conditionItem.Id).ToListAsync();
                     nrmrs.AddRange(nrmrCondition);
