@@ -50,9 +50,8 @@ namespace Cydaria.Cobalt.App.Services.InventorySets
                 }
                 // Task.WhenAll waits for every download; if any fails, the first failure is
                 // rethrown here, logged below and rethrown again, so no partial list comes back. A
-                // null Results from one asset would make SelectMany throw only when the result is
-                // enumerated, outside this try.
-                return (await Task.WhenAll(inventorySets)).SelectMany(x => x);
+                // null Results from one asset is treated as an empty list.
+                return (await Task.WhenAll(inventorySets)).SelectMany(x => x ?? Enumerable.Empty<InventorySet>());
             }
             catch (Exception ex)
             {
@@ -76,7 +75,7 @@ namespace Cydaria.Cobalt.App.Services.InventorySets
             };
             var inventorySets = await _inventorySetsDataService.GetInventorySetsAsync(getInventorySetsParameters);
             // Returns null when the data service gives no response, which the overload above
-            // flattens without a null check.
+            // treats as an empty list.
             return inventorySets?.Results;
         }
 
@@ -331,9 +330,11 @@ namespace Cydaria.Cobalt.App.Services.InventorySets
                 // Delete link between activity and inventory set
                 ActivityInventorySet activityInventorySet = await _persistenceService.ActivityInventorySets
                     .FirstOrDefaultAsync(a => a.Entity == inventorySet.Id);
-                // Remove throws when no activity link exists for the set, so deleting an unlinked
-                // set fails and is only logged.
-                _persistenceService.Remove(activityInventorySet);
+                // An unlinked set has no activity link to remove.
+                if (activityInventorySet != null)
+                {
+                    _persistenceService.Remove(activityInventorySet);
+                }
                 List<InventoryItem> inventoryItems = await _persistenceService.InventoryItems
                     .Where(i => i.InventorySet == inventorySet.Id).ToListAsync();
                 // Inventory items are kept and only detached from the set, so they remain after
