@@ -398,6 +398,11 @@ namespace Cydaria.Cobalt.App.Services.Locations
                 // The flag is set before Update, so it is saved in the same call as the other
                 // changes.
                 locationExtended.HasBeenEdited = true;
+                var trackedLocation = _persistenceService.Locations.Local.FirstOrDefault(x => x.Id == locationExtended.Id);
+                if (trackedLocation != null && !ReferenceEquals(trackedLocation, locationExtended))
+                {
+                    _persistenceService.Entry(trackedLocation).State = EntityState.Detached;
+                }
                 _persistenceService.Update(locationExtended);
                 await _persistenceService.SaveChangesAsync();
             }
