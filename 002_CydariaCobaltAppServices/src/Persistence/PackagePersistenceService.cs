@@ -442,11 +442,15 @@ namespace Cydaria.Cobalt.App.Services.Persistence
                     foreach (var slope in slopeGeometries)
                     {
                         // Slopes without a location are skipped. A slope whose location id matches
-                        // no row, or whose location has no GPS easting or northing, will throw
-                        // here and abort the whole layer.
+                        // no row, or whose location has no GPS easting or northing, is skipped
+                        // too.
                         if (slope.Location.HasValue)
                         {
                             var location = Locations.FirstOrDefault(l => l.Id == slope.Location);
+                            if (location == null || !location.GpsEasting.HasValue || !location.GpsNorthing.HasValue)
+                            {
+                                continue;
+                            }
 
                             var feature = table.CreateFeature();
                             var geometry = new SimplePointGeometry(location.GpsEasting.Value, location.GpsNorthing.Value);
