@@ -92,10 +92,9 @@ namespace Cydaria.Cobalt.App.Services.Picklists
             }
             catch (Exception ex)
             {
-                // Errors are logged and not rethrown, so a failed save looks like success to the
-                // caller, unlike the download methods.
+                // Errors are logged and rethrown, as with the download methods.
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add picklists: {ex.Message}");
-                return;
+                throw;
             }
         }
 
@@ -136,9 +135,9 @@ namespace Cydaria.Cobalt.App.Services.Picklists
             }
             catch (Exception ex)
             {
-                // As with pick lists, a failure here is only logged and the caller continues.
+                // As with pick lists, a failure here is logged and rethrown to the caller.
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add picklist groups: {ex.Message}");
-                return;
+                throw;
             }
         }
 
