@@ -66,8 +66,8 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
 
                 foreach (var slopes in slopeGeometriesResult)
                 {
-                    // AddSlopeGeometriesAsync logs its own errors and does not rethrow them. A
-                    // save that fails here still lets the ids be counted as persisted.
+                    // AddSlopeGeometriesAsync logs its own errors and rethrows them, so a save
+                    // that fails here stops the ids from being counted as persisted.
                     await AddSlopeGeometriesAsync(slopes.ToList());
 
                     slopeGeometriesIds.AddRange(slopes.Select(s => s.Id));
@@ -206,6 +206,8 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
             {
                 _log.Error(e,
                     $"Package ID: {_packageId}. Failed to add slope geometries: {e.Message}");
+
+                throw;
             }
         }
 
@@ -268,6 +270,8 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
                     if (count == 0) await AddSlopeGeometryAsync(slopeGeometryExtended);
                     else
                     {
+                        SetCalculatedFields(slopeGeometryExtended);
+
                         _persistenceService.Update(slopeGeometryExtended);
 
                         // This receives the whole sequence, not just the current item. Each
@@ -364,12 +368,11 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
                 // Delete slope geometry
                 _persistenceService.Remove(slopeGeometry);
 
-                // Only the first activity link is removed. If there is no link, the value is null
-                // and Remove throws, which aborts the whole delete before anything is saved.
+                // Only the first activity link is removed. If there is no link, nothing is removed.
                 var activitySlopeGeometry = await _persistenceService.ActivitySlopeGeometries.FirstOrDefaultAsync(a =>
                     a.Entity == slopeGeometry.Id);
 
-                _persistenceService.Remove(activitySlopeGeometry);
+                if (activitySlopeGeometry != null) _persistenceService.Remove(activitySlopeGeometry);
 
                 // Delete slope geometry location
                 var location = await _persistenceService.Locations
@@ -459,16 +462,16 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
 
             foreach (var slopeGeometry in slopeGeometries)
             {
-                // Both the type and the status must resolve to picklist entries, or reading .Value
-                // throws. These lookups run one query per slope against the filtered picklists.
+                // A type or status that does not resolve to a picklist entry leaves that value
+                // empty. These lookups run one query per slope against the filtered picklists.
                 var slopeGeometryType = slopeGeometryTypes.FirstOrDefault(t => t.Id == slopeGeometry.Type);
                 var slopeGeometryStatus = slopeGeometryStatuses.FirstOrDefault(t => t.Id == slopeGeometry.Status);
 
                 var slopeGeometrySummary = new SlopeGeometrySummary
                 {
                     ID = slopeGeometry.VisibleId,
-                    Type = slopeGeometryType.Value,
-                    Status = slopeGeometryStatus.Value,
+                    Type = slopeGeometryType?.Value,
+                    Status = slopeGeometryStatus?.Value,
                     Description = slopeGeometry.Description
                 };
 
