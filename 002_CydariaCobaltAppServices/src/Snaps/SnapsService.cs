@@ -212,10 +212,10 @@ namespace Cydaria.Cobalt.App.Services.Snaps
                     var nearestPoints = DistanceOp.NearestPoints(currentGeometry, pickedPoint);
                     var snappedLineString = new LineString(nearestPoints);
 
-                    // If another nearby segment touches that line, geo is dropped. Segments that
-                    // share an endpoint where the snapped point lands also intersect, so at a
-                    // junction both can be dropped.
-                    if (snappedLineString.Intersects(comparedGeometry))
+                    // If another nearby segment touches that line, geo is dropped. Touching only at
+                    // the snapped point itself, as at a shared junction endpoint, does not count.
+                    var crossing = snappedLineString.Intersection(comparedGeometry);
+                    if (!crossing.IsEmpty && !snappedLineString.StartPoint.Covers(crossing))
                     {
                         noIntersections = false;
                     }
