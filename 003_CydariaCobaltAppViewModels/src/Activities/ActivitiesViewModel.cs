@@ -100,13 +100,14 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
 
 		public override void ViewDisappeared()
 		{
-			_activitiesService.Dispose();
+			_activitiesService?.Dispose();
 			base.ViewDisappeared();
 		}
 
 		private void ViewActivityContents(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == "SelectedItems")
+			var selected = ActivitiesGrid.SelectedItems?.Cast<ActivitySummary>().FirstOrDefault();
+			if (e.PropertyName == "SelectedItems" && selected != null)
 			{
 				// Fires on every change of the grid's SelectedItems; the selected summary is
 				// looked up in the dictionary to get the activity Id passed to the contents view.
@@ -115,7 +116,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
 				_navigationService.Navigate<ActivityContentsViewModel, ActivityContentsNavParam>(new ActivityContentsNavParam
 				{
 					PackageId = _parameter.PackageId,
-					ActivityId = _activityDictionary[ActivitiesGrid.SelectedItems?.Cast<ActivitySummary>().First()].Id
+					ActivityId = _activityDictionary[selected].Id
 				});
 			}
 		}
