@@ -69,10 +69,10 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
         #region Bindable Properties
 
         /// <summary>
-        /// This reads _activity directly and throws if it is bound before Initialize has loaded the
+        /// This reads _activity directly and shows no ID if it is bound before Initialize has loaded the
         /// activity.
         /// </summary>
-        public string ActivityTitle => $"Activity ID {_activity.VisibleId}";
+        public string ActivityTitle => $"Activity ID {_activity?.VisibleId}";
 
         public IEnumerable<ContentsItemViewModel> Contents
         {
@@ -124,9 +124,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities.ExistingActivity
             await base.Initialize();
 
             // Every later step and every navigation method reads _activity, so this load must
-            // finish before the type and counts are fetched; until then ActivityTitle would fail
-            // on a null activity.
+            // finish before the type and counts are fetched; until then ActivityTitle shows no ID.
             _activity = await _activitiesService.GetActivityAsync(_parameter.ActivityId);
+            RaisePropertyChanged(nameof(ActivityTitle));
 
             // The activity stores only a picklist key for its type, so the readable name is looked
             // up here; Type.Value throws if the activity has no type set.
