@@ -147,12 +147,17 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems
         {
             if (e.PropertyName == "SelectedItems")
             {
+                var selected = ConditionItemsGrid.SelectedItems?.Cast<ConditionItemSummary>().FirstOrDefault();
+                if (selected == null)
+                {
+                    return;
+                }
                 // The first selected summary is the dictionary key. ParentType is passed on so the
                 // contents view knows what kind of record owns the item.
                 _navigationService.Navigate<ConditionItemContentsViewModel, ConditionItemContentsNavParam>(new ConditionItemContentsNavParam()
                 {
                     PackageId = _parameter.PackageId,
-                    ConditionItemId = _conditionItemDictionary[ConditionItemsGrid.SelectedItems?.Cast<ConditionItemSummary>().First()].Id,
+                    ConditionItemId = _conditionItemDictionary[selected].Id,
                     ParentType = _parameter.ParentType
                 });
             }
