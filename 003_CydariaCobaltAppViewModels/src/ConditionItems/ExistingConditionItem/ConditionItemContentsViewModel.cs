@@ -240,10 +240,10 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
             var conditionItemType = await _picklistsService.GetPicklistAsync(_conditionItem.Type.Value);
             ConditionItemType = "Type: " + conditionItemType.Value;
 
-            // _parentAsset is dereferenced unconditionally. This requires the item to link to an
-            // asset, either directly or through an inventory item. Warnings and errors are only
+            // _parentAsset is null when the item links to no asset, either directly or through an
+            // inventory item. Warnings and errors are only
             // computed while the parent asset is being inspected.
-            if (_parentAsset.InspectionStatus == InspectionStatus.Inspecting)
+            if (_parentAsset?.InspectionStatus == InspectionStatus.Inspecting)
             {
                 await InitializeWarningsAndErrors();
             }
