@@ -813,8 +813,9 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
         public void OnPickedPointChange(SimplePointGeometry pickedPoint)
         {
             if (PageIndex == 1 ||
-                PageIndex == 3 && !_parentGeotechnicalAsset.IsOffNetwork ||
-                PageIndex == 2 && _parentGeotechnicalAsset.IsOffNetwork)
+                !ParametersViewModel.Parameters.IsLocatedByMidPoint &&
+                (PageIndex == 3 && !_parentGeotechnicalAsset.IsOffNetwork ||
+                 PageIndex == 2 && _parentGeotechnicalAsset.IsOffNetwork))
             {
                 // Coordinates are rounded to 5 decimal places, so 523456.1234567 becomes
                 // 523456.12346. A null point clears them.
