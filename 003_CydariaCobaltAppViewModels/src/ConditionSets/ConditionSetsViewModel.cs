@@ -133,10 +133,15 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets
         // Fires on every "SelectedItems" change and opens the first selected summary; the summary
         // is the dictionary key, so the grid's items must be the same instances the service
         // returned.
+        var selectedSummary = ConditionSetsGrid.SelectedItems?.Cast<ConditionSetSummary>().FirstOrDefault();
+        if (selectedSummary == null)
+        {
+          return;
+        }
         _navigationService.Navigate<ConditionSetContentsViewModel, ConditionSetContentsNavParam>(new ConditionSetContentsNavParam()
         {
           PackageId = _parameter.PackageId,
-          ConditionSetId = _conditionSetDictionary[ConditionSetsGrid.SelectedItems?.Cast<ConditionSetSummary>().First()].Id
+          ConditionSetId = _conditionSetDictionary[selectedSummary].Id
         });
       }
     }
