@@ -534,7 +534,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
                     locationIds.Add(conditionItem.EndLocation.Value);
                 }
 
-                if (conditionItem.ConditionSet.HasValue)
+                if (conditionItem.ConditionSet.HasValue && conditionItem.ConditionSet.Value != conditionSet.Id)
                 {
                     _setIdsToRecalculate.Add(conditionItem.ConditionSet.Value);
                 }
