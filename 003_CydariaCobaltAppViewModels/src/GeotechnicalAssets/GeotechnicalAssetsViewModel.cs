@@ -131,9 +131,9 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets
 
         public override void ViewDisappeared()
         {
-            // _assetsService is created in Initialize, so this assumes Initialize ran before the
-            // view disappears; otherwise it is still null here.
-            _assetsService.Dispose();
+            // _assetsService is created in Initialize, so it may still be null here if the view
+            // disappears before Initialize has finished.
+            _assetsService?.Dispose();
             base.ViewDisappeared();
         }
         #endregion
@@ -202,16 +202,18 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets
         {
             if (e.PropertyName == nameof(_geotechnicalAssetsGrid.SelectedItems))
             {
+                var selectedAsset = _geotechnicalAssetsGrid.SelectedItems?.Cast<GeotechnicalAssetSummary>().FirstOrDefault();
+                if (selectedAsset == null)
+                    return;
                 var geotechnicalAssetContentsParam = new GeotechnicalAssetContentsNavParam
                 {
                     PackageId = _parameter.PackageId,
-                    GeotechnicalAssetId = _assetDictionary[_geotechnicalAssetsGrid.SelectedItems?.Cast<GeotechnicalAssetSummary>().First()].Id
+                    GeotechnicalAssetId = _assetDictionary[selectedAsset].Id
                 };
                 // Selecting an asset opens its details page keyed by the asset's own Id, looked up
                 // through the summary-to-asset dictionary. The navigation task is not awaited,
-                // because a property-changed handler cannot await. SelectedItems must hold at
-                // least one summary that is a key of _assetDictionary; if it is empty, First
-                // throws, and a summary not in the dictionary throws KeyNotFoundException.
+                // because a property-changed handler cannot await. An empty or null selection is
+                // ignored, and a summary not in the dictionary throws KeyNotFoundException.
                 _navigationService.Navigate<GeotechnicalAssetContentsViewModel, GeotechnicalAssetContentsNavParam>(geotechnicalAssetContentsParam);
             }
         }
