@@ -728,8 +728,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
         {
             // only when start, mid or end step display popup
             if (PageIndex == 1 ||
-                PageIndex == 3 && !_parentGeotechnicalAsset.IsOffNetwork ||
-                PageIndex == 2 && _parentGeotechnicalAsset.IsOffNetwork)
+                !ParametersViewModel.Parameters.IsLocatedByMidPoint && PageIndex == 3 && !_parentGeotechnicalAsset.IsOffNetwork ||
+                !ParametersViewModel.Parameters.IsLocatedByMidPoint && PageIndex == 2 && _parentGeotechnicalAsset.IsOffNetwork)
             {
                 // Coordinates are rounded to 5 decimal places, e.g. 412345.678912 becomes
                 // 412345.67891.
