@@ -200,7 +200,13 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems
                 // Fires on any change of SelectedItems and opens the first selected summary; the
                 // summary is used as a dictionary key, so it must be the same instance the service
                 // returned, not an equal copy.
-                _navigationService.Navigate<InventoryItemContentsViewModel, InventoryItemContentsNavParam>(new InventoryItemContentsNavParam() { InventoryItemId = _inventoryItemDictionary[InventoryItemsGrid.SelectedItems?.Cast<InventoryItemSummary>().First()].Id, ParentType = _parameter.ParentType, PackageId = _parameter.PackageId });
+                var selected = InventoryItemsGrid.SelectedItems?.Cast<InventoryItemSummary>().FirstOrDefault();
+                if (selected == null)
+                {
+                    return;
+                }
+
+                _navigationService.Navigate<InventoryItemContentsViewModel, InventoryItemContentsNavParam>(new InventoryItemContentsNavParam() { InventoryItemId = _inventoryItemDictionary[selected].Id, ParentType = _parameter.ParentType, PackageId = _parameter.PackageId });
             }
         }
 
