@@ -646,8 +646,8 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
             // Picked coordinates are written only on location pages: page 1 in either mode, or the
             // end location page (4 on network, 3 off). They are rounded to 5 decimals.
             if (PageIndex == 1 ||
-                (PageIndex == 4 && !_geotechnicalAsset.IsOffNetwork) ||
-                (PageIndex == 3 && _geotechnicalAsset.IsOffNetwork))
+                (PageIndex == 4 && !_geotechnicalAsset.IsOffNetwork && !ParametersViewModel.Parameters.IsLocatedByMidPoint) ||
+                (PageIndex == 3 && _geotechnicalAsset.IsOffNetwork && !ParametersViewModel.Parameters.IsLocatedByMidPoint))
             {
                 LocationViewModel.GpsEasting = pickedPoint == null ? (decimal?)null : Math.Round(pickedPoint.x, 5);
                 LocationViewModel.GpsNorthing = pickedPoint == null ? (decimal?)null : Math.Round(pickedPoint.y, 5);
@@ -940,7 +940,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.NewInventoryItem
                         new InventoryItemsNavParam
                         {
                             PackageId = _parametersViewModel.Parameters.PackageId,
-                            ParentType = EntityType.InventoryItem,
+                            ParentType = EntityType.GeotechnicalAsset,
                             ParentVisibleId = _geotechnicalAsset.VisibleId,
                             ParentId = _parametersViewModel.Parameters.GeotechnicalAssetId
                         });
