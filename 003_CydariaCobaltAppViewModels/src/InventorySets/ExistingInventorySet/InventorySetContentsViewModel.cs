@@ -61,9 +61,9 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
         public IMvxAsyncCommand ViewDetailsCommand { get; private set; }
         /// <summary>
         /// Reads _inventorySet, which is null until Initialize has loaded it. A binding read before
-        /// that point throws.
+        /// that point shows no ID, and a change is raised once the set is loaded.
         /// </summary>
-        public string InventorySetTitle => $"Inventory Set ID {_inventorySet.VisibleId}";
+        public string InventorySetTitle => $"Inventory Set ID {_inventorySet?.VisibleId}";
 
         public IEnumerable<ContentsItemViewModel> Contents
         {
@@ -129,6 +129,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
 
             _inventorySet = await _inventorySetsService.GetInventorySetAsync(_parameter.InventorySetId);
+            RaisePropertyChanged(nameof(InventorySetTitle));
 
             // Assumes the set always has a status. A null Status throws here, before any contents
             // are shown, and so does a null GeotechnicalAsset below.
