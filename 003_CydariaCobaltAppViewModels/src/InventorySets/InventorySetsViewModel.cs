@@ -109,13 +109,17 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets
             if (e.PropertyName == nameof(GridViewModel.SelectedItems))
             {
                 // Fires for every SelectedItems change, including a change that leaves the
-                // selection empty; First() then throws, so any selection change must leave at
-                // least one item selected. The chosen summary is looked up in the dictionary to
-                // get the Id of its extended set.
+                // selection empty; an empty or null selection does not navigate. The chosen
+                // summary is looked up in the dictionary to get the Id of its extended set.
+                var selected = InventorySetsGrid.SelectedItems?.Cast<InventorySetSummary>().FirstOrDefault();
+                if (selected == null)
+                {
+                    return;
+                }
                 _navigationService.Navigate<InventorySetContentsViewModel, InventorySetContentsNavParam>(new InventorySetContentsNavParam()
                 {
                     PackageId = _parameter.PackageId,
-                    InventorySetId = _inventorySetDictionary[InventorySetsGrid.SelectedItems?.Cast<InventorySetSummary>().First()].Id
+                    InventorySetId = _inventorySetDictionary[selected].Id
                 });
             }
         }
