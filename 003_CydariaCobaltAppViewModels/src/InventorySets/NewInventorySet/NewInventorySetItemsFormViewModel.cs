@@ -503,7 +503,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
                 {
                     locationIds.Add(item.EndLocation.Value);
                 }
-                if (item.InventorySet.HasValue)
+                if (item.InventorySet.HasValue && item.InventorySet.Value != inventorySet.Id)
                 {
                     // The previous set id has to be captured before the next line overwrites it.
                     // Otherwise the set the item is leaving would never be recalculated.
