@@ -309,12 +309,12 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
                 },
                 new FormNumberViewModel<int>("Easting", true)
                 {
-                    Value = (double)_location.GpsEasting!,
+                    Value = (double?)_location.GpsEasting,
                     FractionDigits = 0
                 },
                 new FormNumberViewModel<int>("Northing", true)
                 {
-                    Value = (double)_location.GpsNorthing!,
+                    Value = (double?)_location.GpsNorthing,
                     FractionDigits = 0
                 },
                 new FormInputViewModel<string>(nameof(_location.Description))
