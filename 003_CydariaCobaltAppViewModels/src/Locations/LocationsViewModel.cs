@@ -84,7 +84,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
         private IDictionary<LocationSummary, LocationExtended> _locationsDictionary;
         private GridViewModel _locationsGrid = new GridViewModel();
         /// <summary>
-        /// Set only while loading an Asset parent, so it stays false for every other parent type.
+        /// Set once the parent asset has loaded, whatever the parent type.
         /// </summary>
         private bool isAssetApproved;
 
@@ -205,8 +205,8 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
                             if (_locationsDictionary.Keys.All(l => l.Chainage != null) && _parentAsset != null
                                     && _parentAsset.InspectionStatus == Models.InspectionStatus.Inspected)
                             {
-                                // IsAssetApproved is only set for Asset parents, so for item
-                                // parents this returns true whenever the earlier checks pass.
+                                // IsAssetApproved follows the parent asset for every parent
+                                // type.
                                 return !IsAssetApproved;
                             }
                         }
@@ -289,6 +289,14 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
             // Also creates _assetsService and the parent's own service, and sets IsAssetApproved,
             // so it must finish before ViewDisappeared disposes them.
             _parentAsset = await GetParentAsset();
+            // The parent asset's approval applies to every parent type, not only to assets.
+            if (_parentAsset != null && (await _picklistsService.GetPicklistAsync(_parentAsset.Status.Value)).Value ==
+                Models.Picklists.Statuses.Approved.ToString())
+            {
+                IsAssetApproved = true;
+            }
+            await RaisePropertyChanged(nameof(ShowCreateEndLocation));
+            await RaisePropertyChanged(nameof(ShowEditLocations));
 
             // With no keys an empty list is used, so the grid always gets a non-null source.
             var locations = _locationsDictionary.Keys.Any() ? _locationsDictionary.Keys.ToList() : new List<LocationSummary>();
@@ -327,8 +335,10 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
 
         private void ViewLocationDetails(object sender, PropertyChangedEventArgs e)
         {
-            // Any change to SelectedItems opens the details page, using the first selected row.
-            if (e.PropertyName == nameof(LocationsGrid.SelectedItems))
+            // A change to SelectedItems that leaves a selection opens the details page, using the
+            // first selected row.
+            if (e.PropertyName == nameof(LocationsGrid.SelectedItems)
+                && LocationsGrid.SelectedItems?.Cast<LocationSummary>().Any() == true)
             {
                 _navigationService.Navigate<LocationDetailsViewModel, LocationDetailsNavParam>(
                     new LocationDetailsNavParam
@@ -630,8 +640,8 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
                     _conditionSet = await _conditionSetsService.GetConditionSetAsync(_parameter.ParentId);
                     return await _assetsService.GetAssetAsync(_conditionSet.GeotechnicalAsset.Value);
                 }
-                // Any other parent type treats ParentId as an asset id but does not check
-                // approval, so IsAssetApproved stays false.
+                // Any other parent type treats ParentId as an asset id; its approval is checked
+                // in Initialize.
                 default:
                 {
                     return await _assetsService.GetAssetAsync(_parameter.ParentId);
