@@ -230,7 +230,13 @@ namespace Cydaria.Cobalt.App.ViewModels.Nrmrs
         {
             if (e.PropertyName == nameof(NrmrsGrid.SelectedItems))
             {
-                _navigationService.Navigate<NrmrDetailsViewModel, NrmrDetailsNavParam>(new NrmrDetailsNavParam { PackageId = _parameter.PackageId, Nrmr = _nrmrDictionary[NrmrsGrid.SelectedItems?.Cast<NrmrSummary>().First()], ParentType = _parameter.ParentType, ParentId = _parameter.ParentId, ParentVisibleId = _parameter.ParentVisibleId });
+                var selected = NrmrsGrid.SelectedItems?.Cast<NrmrSummary>().FirstOrDefault();
+                if (selected == null)
+                {
+                    return;
+                }
+
+                _navigationService.Navigate<NrmrDetailsViewModel, NrmrDetailsNavParam>(new NrmrDetailsNavParam { PackageId = _parameter.PackageId, Nrmr = _nrmrDictionary[selected], ParentType = _parameter.ParentType, ParentId = _parameter.ParentId, ParentVisibleId = _parameter.ParentVisibleId });
             }
         }
 
