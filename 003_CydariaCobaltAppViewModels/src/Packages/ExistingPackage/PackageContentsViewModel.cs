@@ -226,35 +226,49 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
                     if (ok)
                     {
                         IsLoading = true;
-                        var assets = await _assetsService.GetAssetsAsync();
-                        // Deferred query over the list fetched before upload. It is counted only
-                        // after syncing, so the count reflects the assets that were Finished when
-                        // the user confirmed.
-                        _closedAssets = assets.Where(a => a.InspectionStatus == InspectionStatus.Finished);
+                        // Each confirmed run starts undisposed, so a later run on this page still
+                        // ends, saves and navigates.
+                        _disposed = false;
+                        try
+                        {
+                            var assets = await _assetsService.GetAssetsAsync();
+                            // Deferred query over the list fetched before upload. It is counted only
+                            // after syncing, so the count reflects the assets that were Finished when
+                            // the user confirmed.
+                            _closedAssets = assets.Where(a => a.InspectionStatus == InspectionStatus.Finished);
 
-                        // Starts network change tracking just before upload, so a lost connection
-                        // during SyncData can raise ThrowErrorMessage and end the sync through
-                        // OnThrowNoInternetConnection.
-                        _internetConnectionService.NetworkConnectionChanged();
+                            // Starts network change tracking just before upload, so a lost connection
+                            // during SyncData can raise ThrowErrorMessage and end the sync through
+                            // OnThrowNoInternetConnection.
+                            _internetConnectionService.NetworkConnectionChanged();
 
-                        _syncedAssets = await _packagesService.SyncData(_package);
+                            _syncedAssets = await _packagesService.SyncData(_package);
 
-                        // When syncing has finished, download data from feature service and update local sqlite database with new data.
-                        if(_syncedAssets.Count > 0)
-                            await _packagesService.DownloadSyncedData(_package, _syncedAssets);
+                            // When syncing has finished, download data from feature service and update local sqlite database with new data.
+                            if(_syncedAssets.Count > 0)
+                                await _packagesService.DownloadSyncedData(_package, _syncedAssets);
 
-                        // A completed run clears any interruption message left by an earlier
-                        // failed sync.
-                        _package.ErrorMessage = null;
-                        await _packagesService.UpdatePackageAsync(_package);
-                        // Ends both message subscriptions and network tracking before navigating
-                        // away. Both tokens are readonly and set only in the constructor, so after
-                        // this the view model no longer receives progress text or connection
-                        // errors.
-                        Dispose();
-                        // Passes the Finished count and the synced count, so the assets page can
-                        // compare how many were meant to sync with how many did.
-                        await ViewAssets(_closedAssets.Count(), _syncedAssets.Count);
+                            if (_disposed)
+                                return;
+
+                            // A completed run clears any interruption message left by an earlier
+                            // failed sync.
+                            _package.ErrorMessage = null;
+                            await _packagesService.UpdatePackageAsync(_package);
+                            // Ends both message subscriptions and network tracking before navigating
+                            // away. Both tokens are readonly and set only in the constructor, so after
+                            // this the view model no longer receives progress text or connection
+                            // errors.
+                            Dispose();
+                            // Passes the Finished count and the synced count, so the assets page can
+                            // compare how many were meant to sync with how many did.
+                            await ViewAssets(_closedAssets.Count(), _syncedAssets.Count);
+                        }
+                        catch
+                        {
+                            if (!_disposed)
+                                OnThrowNoInternetConnection(null);
+                        }
                     }
                 }
             };
@@ -284,6 +298,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
         /// </summary>
         private void Dispose()
         {
+            if (_disposed)
+                return;
+            _disposed = true;
             IsLoading = false;
             _throwErrorMessageToken.Dispose();
             _updateTextMessageToken.Dispose();
@@ -329,5 +346,6 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
         private IEnumerable<ContentsItemViewModel> _contents;
         private bool _canSync;
         private bool _isLoading;
+        private bool _disposed;
     }
 }
