@@ -189,8 +189,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 			PopupViewModel = new PopupViewModel(_navigationService, _parameter.PackageId);
 
 			// Every later step depends on _package and the package-scoped services created here.
-			// ViewDisappeared disposes those same services, so they must exist before the view can
-			// disappear.
+			// ViewDisappeared disposes those same services if they have been created by then.
 			_package = await _packagessService.GetPackageAsync(_parameter.PackageId);
 			// PackageTitle is a plain field, not a SetProperty-backed property, so the change has
 			// to be raised by hand.
@@ -280,8 +279,8 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 		/// ones.
 		/// </summary>
 		public override void ViewDisappeared() {
-			_picklistsService.Dispose();
-			_persistenceService.Dispose();
+			_picklistsService?.Dispose();
+			_persistenceService?.Dispose();
 			_geolocatorService.Unsubscribe(GetType().FullName);
 
 			base.ViewDisappeared();
