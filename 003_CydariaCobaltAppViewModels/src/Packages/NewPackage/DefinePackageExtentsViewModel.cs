@@ -256,12 +256,15 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.NewPackage
         {
             // Start map base position
             var mapLayer = new ArcGISTiledLayer(new Uri("https://tiles.arcgis.com/tiles/qHLhLQrcvEnxjtPr/arcgis/rest/services/OS_Open_Background_2/MapServer"));
-            // A new Map is created each time the view appears, so layers added in Initialize
-            // belong to the first Map only and are missing after a return to this screen.
-            Map = new Map(new Basemap(mapLayer))
+            // The Map is created once and kept, so layers added in Initialize stay on it after a
+            // return to this screen.
+            if (Map == null)
             {
-                InitialViewpoint = new Viewpoint(52.9550, -2.5900, 7000000)
-            };
+                Map = new Map(new Basemap(mapLayer))
+                {
+                    InitialViewpoint = new Viewpoint(52.9550, -2.5900, 7000000)
+                };
+            }
 
             // Any previously drawn area is cleared, and submit is disabled until the user draws a
             // new one.
