@@ -21,9 +21,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs
             {
                 if (value.HasValue)
                 {
-                    // Positive values keep FractionDigits decimals, but zero and negatives are
-                    // rounded to whole numbers: 2.34567 becomes 2.3457, and -2.6 becomes -3.
-                    value = value > 0 ? Math.Round(value.Value, FractionDigits) : Math.Round(value.Value);
+                    // Values keep FractionDigits decimals:
+                    // 2.34567 becomes 2.3457, and -2.34567 becomes -2.3457.
+                    value = Math.Round(value.Value, FractionDigits);
                     RaisePropertyChanged(nameof(Value));
                 }
 
