@@ -557,14 +557,13 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Locations
             if (defaultSnapPoint != null)
             {
                 // When an edit starts with a stored manual override, the saved segment is
-                // reselected instead of the default. This assumes a candidate with that
-                // NetworkSegmentOS is still returned; otherwise chosenSnapPoint is null and the
-                // call throws. That exception is then shown through InformationInteraction.
+                // reselected instead of the default. If no candidate with that NetworkSegmentOS
+                // is still returned, the default point is used instead.
                 if (isInitialSnap && LocationViewModel.Location.ManualOverrideOS)
                 {
                     // Manual override exists for this location - set the chosen snap point
                     var chosenSnapPoint = SnappedPointsOs.Find(s =>
-                        s.NetworkSegmentOS == LocationViewModel.Location.NetworkSegmentOS);
+                        s.NetworkSegmentOS == LocationViewModel.Location.NetworkSegmentOS) ?? defaultSnapPoint;
 
                     chosenSnapPoint.CurrentSnapPoint = true;
                     AssignOsDetails(chosenSnapPoint);
