@@ -141,14 +141,18 @@ namespace Cydaria.Cobalt.App.ViewModels.SlopeGeometries
             }
             #endregion
 
+            var selected = SlopeGeometriesGrid.SelectedItems?.Cast<SlopeGeometrySummary>().FirstOrDefault();
+            if (selected == null)
+            {
+                return;
+            }
+
             // The navigation task is discarded, so this event handler does not wait for the page
             // change and any failure it raises is not observed here.
             _ = _navigationService.Navigate<SlopeGeometryContentsViewModel, SlopeGeometryContentsNavParam>(new SlopeGeometryContentsNavParam()
             {
                 PackageId = _parameter.PackageId,
-                SlopeGeometryId = _slopeGeometryDictionary[SlopeGeometriesGrid.SelectedItems
-                    ?.Cast<SlopeGeometrySummary>()
-                    .First()].Id
+                SlopeGeometryId = _slopeGeometryDictionary[selected].Id
             });
         }
 
