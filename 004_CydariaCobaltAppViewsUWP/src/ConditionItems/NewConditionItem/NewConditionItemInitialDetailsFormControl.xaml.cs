@@ -58,18 +58,18 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
 
         // Using a DependencyProperty as the backing store for FormContent.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty FormContentProperty =
-            DependencyProperty.Register("FormContent", typeof(object), typeof(FormControl), new PropertyMetadata(null));
+            DependencyProperty.Register("FormContent", typeof(object), typeof(NewConditionItemInitialDetailsFormControl), new PropertyMetadata(null));
 
         // Using a DependencyProperty as the backing store for FormButtons.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty FormButtonsProperty =
-            DependencyProperty.Register("FormButtons", typeof(object), typeof(FormControl), new PropertyMetadata(null));
+            DependencyProperty.Register("FormButtons", typeof(object), typeof(NewConditionItemInitialDetailsFormControl), new PropertyMetadata(null));
 
         // Using a DependencyProperty as the backing store for FormTitle.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty FormTitleProperty =
-            DependencyProperty.Register("FormTitleProperty", typeof(object), typeof(FormControl), new PropertyMetadata(null));
+            DependencyProperty.Register("FormTitleProperty", typeof(object), typeof(NewConditionItemInitialDetailsFormControl), new PropertyMetadata(null));
 
         // Using a DependencyProperty as the backing store for FormSubitle.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty FormSubitleProperty =
-            DependencyProperty.Register("FormSubitleProperty", typeof(object), typeof(FormControl), new PropertyMetadata(null));
+            DependencyProperty.Register("FormSubitleProperty", typeof(object), typeof(NewConditionItemInitialDetailsFormControl), new PropertyMetadata(null));
     }
 }
