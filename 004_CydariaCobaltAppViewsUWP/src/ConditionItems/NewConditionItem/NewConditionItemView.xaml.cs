@@ -20,7 +20,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
     [MvvmCross.ViewModels.MvxViewFor(typeof(NewConditionItemViewModel))]
     public sealed partial class NewConditionItemView
     {
-        private readonly GraphicsOverlay _sketchOverlay;
+        private readonly GraphicsOverlay _sketchOverlay = new GraphicsOverlay();
 
         //**These are just for displaying graphics. They are not used as part of asset or condition item.**
 
@@ -76,6 +76,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
             if (MapView != null)
             {
                 SetupUiComponents();
+
+                MapView.GraphicsOverlays.Add(_sketchOverlay);
 
                 MapView.GeoViewTapped += OnMapViewTapped;
 
