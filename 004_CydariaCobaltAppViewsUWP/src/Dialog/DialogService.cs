@@ -49,14 +49,19 @@ namespace Cydaria.Cobalt.App.Views.UWP.Dialog
             };
 
             // Show dialog
-            await dialog.ShowAsync();
+            try
+            {
+                await dialog.ShowAsync();
 
-            // Implement any method to be called
-            callBack?.Invoke();
-
-            // Cleared only after the callback has run, so a dialog requested from inside the
-            // callback is ignored.
-            _alreadyShowingDialog = false;
+                // Implement any method to be called
+                callBack?.Invoke();
+            }
+            finally
+            {
+                // Cleared only after the callback has run, so a dialog requested from inside the
+                // callback is ignored.
+                _alreadyShowingDialog = false;
+            }
         }
 
         /// <summary>
@@ -91,14 +96,19 @@ namespace Cydaria.Cobalt.App.Views.UWP.Dialog
             };
 
             // Show dialog
-            var response = await dialog.ShowAsync();
+            try
+            {
+                var response = await dialog.ShowAsync();
 
-            // Implement response method with result
-            responseCallback?.Invoke(response == ContentDialogResult.Primary);
-
-            // If ShowAsync or the callback throws, this line is not reached and every later dialog
-            // request returns without showing anything.
-            _alreadyShowingDialog = false;
+                // Implement response method with result
+                responseCallback?.Invoke(response == ContentDialogResult.Primary);
+            }
+            finally
+            {
+                // Cleared even if ShowAsync or the callback throws, so later dialog requests can
+                // still be shown.
+                _alreadyShowingDialog = false;
+            }
         }
 
         private static Task TryHideInputPane()
