@@ -183,9 +183,9 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
             {
                 var fullPath = GetAbsolutePath(filePath);
 
-                // OpenOrCreate does not truncate, so writing a shorter stream over an existing
-                // file leaves the old trailing bytes in place.
-                using var output = File.Open(fullPath, FileMode.OpenOrCreate, System.IO.FileAccess.Write);
+                // Create truncates an existing file, so the stored content matches the stream
+                // exactly.
+                using var output = File.Open(fullPath, FileMode.Create, System.IO.FileAccess.Write);
 
                 await stream.CopyToAsync(output);
 
