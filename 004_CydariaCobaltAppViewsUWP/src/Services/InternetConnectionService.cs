@@ -37,9 +37,9 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
         private void NetworkInformation_NetworkStatusChanged(object sender)
         {
             ConnectionProfile cp = NetworkInformation.GetInternetConnectionProfile();
-            // A null profile (no connection at all) publishes nothing; the error is sent only when
+            // The error is sent when there is no profile (no connection at all) or when
             // a profile exists that is neither Wi-Fi nor mobile data.
-            if (cp != null && !cp.IsWlanConnectionProfile && !cp.IsWwanConnectionProfile)
+            if (cp == null || (!cp.IsWlanConnectionProfile && !cp.IsWwanConnectionProfile))
             {
                 _messenger.Publish(new ThrowErrorMessage(this));
             }
