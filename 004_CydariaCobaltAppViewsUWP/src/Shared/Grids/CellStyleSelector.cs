@@ -5,6 +5,7 @@ using Telerik.UI.Xaml.Controls.Grid;
 using Windows.UI;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Shapes;
 
 namespace Cydaria.Cobalt.App.Views.UWP.Shared.Grids
@@ -25,13 +26,13 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.Grids
         public CellStyleSelector()
         {
             _redStyle = new Style(typeof(Rectangle));
-            _redStyle.Setters.Add(new Setter(Shape.FillProperty, Colors.Tomato));
+            _redStyle.Setters.Add(new Setter(Shape.FillProperty, new SolidColorBrush(Colors.Tomato)));
             _orangeStyle = new Style(typeof(Rectangle));
-            _orangeStyle.Setters.Add(new Setter(Shape.FillProperty, Colors.Orange));
+            _orangeStyle.Setters.Add(new Setter(Shape.FillProperty, new SolidColorBrush(Colors.Orange)));
             _blueStyle = new Style(typeof(Rectangle));
-            _blueStyle.Setters.Add(new Setter(Shape.FillProperty, Colors.LightBlue));
+            _blueStyle.Setters.Add(new Setter(Shape.FillProperty, new SolidColorBrush(Colors.LightBlue)));
             _greenStyle = new Style(typeof(Rectangle));
-            _greenStyle.Setters.Add(new Setter(Shape.FillProperty, Colors.LightGreen));
+            _greenStyle.Setters.Add(new Setter(Shape.FillProperty, new SolidColorBrush(Colors.LightGreen)));
         }
 
         /// <summary>
