@@ -10,7 +10,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.Location
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormButtonsProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormButtons", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Location.LocationIams),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.Location
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormTitleProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormTitleProperty", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Location.LocationIams),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.Location
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormSubitleProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormSubitleProperty", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Location.LocationIams),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
