@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Assets;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Filters;
@@ -29,8 +30,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.Assets
         public async Task<GeotechnicalAsset> GetAssetAsync(Guid assetId, DateTime? asOfDate = null)
         {
             // The trailing slash stays even without asOfDate; when set, the date is written with
-            // the current culture's default DateTime format and is not URL-encoded.
-            return await _httpService.GetAsync<GeotechnicalAsset>($"{_assetsUrl}/{assetId}/{(asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty)}");
+            // the invariant round-trip (ISO 8601) form and is URL-encoded.
+            return await _httpService.GetAsync<GeotechnicalAsset>($"{_assetsUrl}/{assetId}/{(asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty)}");
         }
 
         public async Task<PagedResult<GeotechnicalAsset>> GetAssetsAsync(GetAssetsParameters parameters = null)
