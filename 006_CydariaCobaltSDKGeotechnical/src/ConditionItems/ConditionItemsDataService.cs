@@ -47,8 +47,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.ConditionItems
             string itemRoute = route ?? typeof(T).Name + "s";
             string itemUrl = _apiUrl + "/" + itemRoute;
             // A slash always follows the id. A date is appended as "?asOfDate=" in the DateTime's
-            // default string form.
-            return await _httpService.GetAsync<T>(string.Format("{0}/{1}/{2}", itemUrl, conditionItemId, asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty));
+            // round-trip (ISO 8601) form, URL-encoded.
+            return await _httpService.GetAsync<T>(string.Format("{0}/{1}/{2}", itemUrl, conditionItemId, asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o"))}" : string.Empty));
         }
 
         /// <summary>
