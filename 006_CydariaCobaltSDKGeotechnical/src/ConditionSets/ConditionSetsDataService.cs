@@ -4,6 +4,7 @@ using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 using Cydaria.Cobalt.Utilities.Http;
 using Microsoft.AspNetCore.JsonPatch;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Filters;
 
@@ -41,8 +42,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.ConditionSets
         public async Task<ConditionSet> GetConditionSetAsync(Guid conditionSetId, DateTime? asOfDate = null)
         {
             // Without a date the URL ends in "/" after the id. With one, "?asOfDate=" follows in
-            // the DateTime's default string form.
-            return await _httpService.GetAsync<ConditionSet>(string.Format("{0}/{1}/{2}", _conditionSetsUrl, conditionSetId, asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty));
+            // ISO 8601 round-trip form, culture-invariant and escaped for the query string.
+            return await _httpService.GetAsync<ConditionSet>(string.Format("{0}/{1}/{2}", _conditionSetsUrl, conditionSetId, asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty));
         }
 
         /// <summary>
