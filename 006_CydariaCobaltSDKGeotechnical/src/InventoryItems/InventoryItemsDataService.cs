@@ -4,6 +4,7 @@ using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 using Cydaria.Cobalt.Utilities.Http;
 using Microsoft.AspNetCore.JsonPatch;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Cydaria.Cobalt.SDK.Geotechnical.InventoryItems
@@ -45,8 +46,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.InventoryItems
             // talks to.
             string itemUrl = _apiUrl + "/" + typeof(T).Name + "s";
             // A slash always follows the id. A date, when given, is added as "?asOfDate=" in the
-            // DateTime's default string form.
-            return await _httpService.GetAsync<T>(string.Format("{0}/{1}/{2}", itemUrl, inventoryItemId, asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty));
+            // DateTime's invariant round-trip (ISO 8601) form, URL-encoded.
+            return await _httpService.GetAsync<T>(string.Format("{0}/{1}/{2}", itemUrl, inventoryItemId, asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty));
         }
 
         /// <summary>
