@@ -5,6 +5,7 @@ using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 using Cydaria.Cobalt.Utilities.Http;
 using Microsoft.AspNetCore.JsonPatch;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Cydaria.Cobalt.SDK.Geotechnical.InventorySets
@@ -42,8 +43,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.InventorySets
         public async Task<InventorySet> GetInventorySetAsync(Guid inventorySetId, DateTime? asOfDate = null)
         {
             // With no date the URL still ends in "/" after the id. A date is appended as
-            // "?asOfDate=" plus the DateTime's default string form.
-            return await _httpService.GetAsync<InventorySet>(string.Format("{0}/{1}/{2}", _inventorySetsUrl, inventorySetId, asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty));
+            // "?asOfDate=" plus the DateTime's URL-encoded round-trip (ISO 8601) string form.
+            return await _httpService.GetAsync<InventorySet>(string.Format("{0}/{1}/{2}", _inventorySetsUrl, inventorySetId, asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty));
         }
 
         /// <summary>
