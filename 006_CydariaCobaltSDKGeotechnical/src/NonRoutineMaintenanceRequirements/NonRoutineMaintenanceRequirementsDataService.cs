@@ -3,6 +3,7 @@ using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 using Cydaria.Cobalt.Utilities.Http;
 using Microsoft.AspNetCore.JsonPatch;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Filters;
 
@@ -42,9 +43,9 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.NonRoutineMaintenanceRequirements
         {
             // The format always puts a slash after the id, so a call with no date requests
             // ".../{id}/". With a date the query string follows that slash, as in
-            // ".../{id}/?asOfDate=...". The date is written with DateTime's default string
-            // conversion, so the current culture decides its text.
-            return await _httpService.GetAsync<NonRoutineMaintenanceRequirement>(string.Format("{0}/{1}/{2}", _nonRoutineMaintenanceRequirementsUrl, nonRoutineMaintenanceRequirementId, asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty));
+            // ".../{id}/?asOfDate=...". The date is written in the invariant round-trip format
+            // and escaped for use in the query string.
+            return await _httpService.GetAsync<NonRoutineMaintenanceRequirement>(string.Format("{0}/{1}/{2}", _nonRoutineMaintenanceRequirementsUrl, nonRoutineMaintenanceRequirementId, asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty));
         }
 
         /// <summary>
