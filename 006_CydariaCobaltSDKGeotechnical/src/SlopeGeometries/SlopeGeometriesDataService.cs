@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using JetBrains.Annotations;
 using Cydaria.Cobalt.SDK.Models.Geotechnical.Filters;
@@ -38,9 +39,9 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.SlopeGeometries
         public async Task<SlopeGeometry> GetSlopeGeometryAsync(Guid slopeGeometryId, DateTime? asOfDate = null)
         {
             // The path always ends in a slash after the id, so with no date the URL ends "/{id}/",
-            // and with a date it becomes "/{id}/?asOfDate=...", using the DateTime's default
-            // string form.
-            return await _httpService.GetAsync<SlopeGeometry>($"{_slopeGeometriesUrl}/{slopeGeometryId}/{(asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty)}");
+            // and with a date it becomes "/{id}/?asOfDate=...", using the DateTime's invariant
+            // round-trip form, escaped for the query string.
+            return await _httpService.GetAsync<SlopeGeometry>($"{_slopeGeometriesUrl}/{slopeGeometryId}/{(asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty)}");
         }
 
         /// <summary>
