@@ -13,8 +13,8 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Filtering
         public IEnumerable<Filter<TModel>> Filters { get; set; }
 
         /// <summary>
-        /// A null group maps to null. Nested groups and filters are cast lazily, so any conversion
-        /// error appears only on enumeration.
+        /// A null group maps to null. Nested groups and filters are converted lazily, on
+        /// enumeration.
         /// </summary>
         public static implicit operator FilterGroup<object>(FilterGroup<TModel> filter)
         {
@@ -24,8 +24,8 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Filtering
                     new FilterGroup<object>
                     {
                         Condition = filter.Condition,
-                        FilterGroups = filter?.FilterGroups?.Cast<FilterGroup<object>>(),
-                        Filters = filter?.Filters?.Cast<Filter<object>>()
+                        FilterGroups = filter?.FilterGroups?.Select(g => (FilterGroup<object>)g),
+                        Filters = filter?.Filters?.Select(f => (Filter<object>)f)
                     };
         }
 
@@ -37,8 +37,8 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Filtering
                     new FilterGroup<TModel>
                     {
                         Condition = filter.Condition,
-                        FilterGroups = filter?.FilterGroups?.Cast<FilterGroup<TModel>>(),
-                        Filters = filter?.Filters?.Cast<Filter<TModel>>()
+                        FilterGroups = filter?.FilterGroups?.Select(g => (FilterGroup<TModel>)g),
+                        Filters = filter?.Filters?.Select(f => (Filter<TModel>)f)
                     };
         }
     }
