@@ -23,7 +23,7 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
         public SortGroup<TModel> Sort { get; set; }
 
         /// <summary>
-        /// Only Offset, Limit and Filter are copied, so History and Sort are not carried across. A
+        /// Offset, Limit, History, Filter and Sort are copied. A
         /// null source yields null fields rather than throwing.
         /// </summary>
         public static implicit operator PagedResultParameters<object>(PagedResultParameters<TModel> parameters)
@@ -32,7 +32,9 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
             {
                 Offset = (int?)parameters?.Offset,
                 Limit = (int?)parameters?.Limit,
-                Filter = (FilterGroup<object>)parameters?.Filter
+                History = parameters?.History,
+                Filter = (FilterGroup<object>)parameters?.Filter,
+                Sort = (SortGroup<object>)parameters?.Sort
             };
         }
 
@@ -42,7 +44,9 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
             {
                 Offset = (int?)parameters?.Offset,
                 Limit = (int?)parameters?.Limit,
-                Filter = (FilterGroup<TModel>)parameters?.Filter
+                History = parameters?.History,
+                Filter = (FilterGroup<TModel>)parameters?.Filter,
+                Sort = (SortGroup<TModel>)parameters?.Sort
             };
         }
     }
