@@ -142,9 +142,8 @@ namespace Cydaria.Cobalt.Utilities.Http
                 await Task.Delay(TOKEN_CHECK_DELAY);
                 timeout -= TOKEN_CHECK_DELAY;
             }
-            // The loop stops at zero on timeout, so timeout is never negative and this returns
-            // true even when no token arrived.
-            return timeout >= 0;
+            // Success only when a token arrived before the timeout ran out.
+            return _authenticationToken != null;
         }
 
         public void GetAuthenticationToken(object sender, string authorisationCode)
@@ -188,8 +187,8 @@ namespace Cydaria.Cobalt.Utilities.Http
             request.Content = content;
             HttpResponseMessage response = await _httpClient.SendAsync(request);
 
-            // Only 401 counts as failure; any other status is read as a token body.
-            if (response.StatusCode == HttpStatusCode.Unauthorized)
+            // Any non-success status counts as failure; only a success body is read as a token.
+            if (!response.IsSuccessStatusCode)
             {
                 return false;
             }
