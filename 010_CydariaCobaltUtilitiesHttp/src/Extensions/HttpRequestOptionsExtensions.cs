@@ -1,6 +1,7 @@
 namespace Cydaria.Cobalt.Utilities.Http.Extensions
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using Microsoft.Extensions.Primitives;
     using Cydaria.Cobalt.Utilities.Http.Models;
@@ -92,9 +93,9 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
         /// <returns>The same options that the method was called upon.</returns>
         public static IHttpRequestOptions AddParameter(this IHttpRequestOptions options, string key, params double[] values)
         {
-            // Under a culture such as de-DE, 1.5 formats as "1,5", so the receiving service may
-            // parse it differently.
-            StringValues aggregation = values.Select(value => value.ToString()).ToArray();
+            // Even under a culture such as de-DE, 1.5 formats as "1.5", so the receiving service
+            // parses it the same way.
+            StringValues aggregation = values.Select(value => value.ToString(CultureInfo.InvariantCulture)).ToArray();
             return AddParameter(options, key, aggregation);
         }
 
@@ -107,7 +108,7 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
         /// <returns>The same options that the method was called upon.</returns>
         public static IHttpRequestOptions AddParameter(this IHttpRequestOptions options, string key, params decimal[] values)
         {
-            StringValues aggregation = values.Select(value => value.ToString()).ToArray();
+            StringValues aggregation = values.Select(value => value.ToString(CultureInfo.InvariantCulture)).ToArray();
             return AddParameter(options, key, aggregation);
         }
 
