@@ -31,9 +31,10 @@ namespace Cydaria.Cobalt.Utilities.Http.Forwarding
             // QueryString.Value includes the leading '?'.
             if (httpRequest.QueryString.HasValue) request = request.AddQueryString(httpRequest.QueryString.Value);
 
-            // A null ContentLength (e.g. chunked upload) compares false, so such bodies are not
-            // forwarded.
-            if (httpRequest.ContentLength > 0)
+            // A null ContentLength with a Transfer-Encoding header (e.g. chunked upload) still
+            // carries a body, so it is forwarded too.
+            if (httpRequest.ContentLength > 0
+                || (httpRequest.ContentLength == null && httpRequest.Headers.ContainsKey("Transfer-Encoding")))
             {
                 request = request
                     .AddContent(httpRequest.Body)
