@@ -42,17 +42,19 @@ namespace Cydaria.Cobalt.Utilities.Http.Mvc
         public static async Task<IActionResult> CreateResultAsync(HttpResponseMessage response)
         {
             var statusCode = (int) response.StatusCode;
-            // A missing ContentLength compares false, so such bodies are sent as status only.
-            if (response.Content.Headers.ContentLength > 0)
+            // A missing ContentLength (chunked or streamed) still has its body copied.
+            if (response.Content.Headers.ContentLength != 0)
             {
                 var objectResult = new ObjectResult(await response.Content.ReadAsStreamAsync())
                 {
                     StatusCode = statusCode
                 };
-                // With a length above zero the code needs a ContentType header present, or this
-                // throws.
-                var contentType = response.Content.Headers.ContentType.MediaType;
-                objectResult.ContentTypes.Add(contentType);
+                // The upstream ContentType is carried over when one is present.
+                var contentType = response.Content.Headers.ContentType?.MediaType;
+                if (contentType != null)
+                {
+                    objectResult.ContentTypes.Add(contentType);
+                }
                 return objectResult;
             }
             return new StatusCodeResult(statusCode);
