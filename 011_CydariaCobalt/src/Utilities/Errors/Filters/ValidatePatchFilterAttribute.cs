@@ -95,10 +95,11 @@ namespace Cydaria.Cobalt.Utilities.Errors.Filters
 
             // Operations are matched to properties by case-insensitive path without surrounding
             // slashes, so "/Address/City" matches City under the "address/" prefix. Two operations
-            // on the same property make ToDictionary throw.
+            // on the same property are checked once.
             var patches = patchDocument.Operations.Where(o => o?.path != null)
                 .Join(properties, o => o.path.ToLower().Trim('/'), p => parentPath + p.Name.ToLower(), (o, p) => (p, o))
-                .ToDictionary(k => k.p, v => v.o.path.ToLower().Trim('/'));
+                .GroupBy(x => x.p)
+                .ToDictionary(g => g.Key, g => g.First().o.path.ToLower().Trim('/'));
 
             foreach (var property in patches.Keys)
             {
