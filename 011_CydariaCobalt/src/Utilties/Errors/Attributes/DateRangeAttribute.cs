@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel.DataAnnotations;
+using System.Globalization;
 
 namespace Cydaria.Cobalt.Utilties.Errors.Attributes
 {
@@ -14,8 +15,8 @@ namespace Cydaria.Cobalt.Utilties.Errors.Attributes
 
         public DateRangeAttribute(string minDateTime, string maxDateTime)
         {
-            _minDateTime = DateTime.ParseExact(minDateTime, "dd/MM/yyyy", null);
-            _maxDateTime = DateTime.ParseExact(maxDateTime, "dd/MM/yyyy", null);
+            _minDateTime = DateTime.ParseExact(minDateTime, "dd/MM/yyyy", CultureInfo.InvariantCulture);
+            _maxDateTime = DateTime.ParseExact(maxDateTime, "dd/MM/yyyy", CultureInfo.InvariantCulture);
 
             _minDateTime = _minDateTime.AddHours(0).AddMinutes(0).AddSeconds(0);
             // Extends the maximum to 23:59:59 of its day, so times on the last day pass:
