@@ -3,6 +3,7 @@ using Cydaria.Cobalt.SDK.Models.Querying.Paging;
 using Cydaria.Cobalt.Utilities.Http;
 using Microsoft.AspNetCore.JsonPatch;
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 
 namespace Cydaria.Cobalt.SDK.Network.Locations
@@ -25,13 +26,13 @@ namespace Cydaria.Cobalt.SDK.Network.Locations
 
         /// <summary>
         /// With asOfDate set, the URL has the form ".../{id}/?asOfDate=..."; without it, it ends in
-        /// ".../{id}/".
+        /// ".../{id}/". The date is written in the invariant round-trip form, URL-encoded.
         /// </summary>
         public async Task<Location> GetLocationAsync(Guid locationId, DateTime? asOfDate = null)
         {
             return await _httpService
                 .GetAsync<Location>(
-                    uri: $"{_locationsUrl}/{locationId}/{(asOfDate.HasValue ? $"?asOfDate={asOfDate}" : string.Empty)}"
+                    uri: $"{_locationsUrl}/{locationId}/{(asOfDate.HasValue ? $"?asOfDate={Uri.EscapeDataString(asOfDate.Value.ToString("o", CultureInfo.InvariantCulture))}" : string.Empty)}"
                 );
         }
 
