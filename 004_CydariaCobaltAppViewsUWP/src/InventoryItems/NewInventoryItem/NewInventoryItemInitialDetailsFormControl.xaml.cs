@@ -9,18 +9,18 @@ namespace Cydaria.Cobalt.App.Views.UWP.InventoryItems.NewInventoryItem
         /// <summary>
         /// These properties are registered with FormControl as owner type, not this control.
         /// </summary>
-        public static readonly DependencyProperty FormContentProperty = DependencyProperty.Register("FormContent", typeof(object), typeof(Shared.Form.FormControl), new PropertyMetadata(null));
-        public static readonly DependencyProperty FormButtonsProperty = DependencyProperty.Register("FormButtons", typeof(object), typeof(Shared.Form.FormControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty FormContentProperty = DependencyProperty.Register("FormContent", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty FormButtonsProperty = DependencyProperty.Register("FormButtons", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
         /// <summary>
         /// The registered names carry a "Property" suffix and differ from the CLR wrappers, so
         /// binding by name must use the registered string.
         /// </summary>
-        public static readonly DependencyProperty FormTitleProperty = DependencyProperty.Register("FormTitleProperty", typeof(object), typeof(Shared.Form.FormControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty FormTitleProperty = DependencyProperty.Register("FormTitleProperty", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
         /// <summary>
         /// The registered name and field keep the "Subitle" spelling; renaming only one side would
         /// break lookups by name.
         /// </summary>
-        public static readonly DependencyProperty FormSubitleProperty = DependencyProperty.Register("FormSubitleProperty", typeof(object), typeof(Shared.Form.FormControl), new PropertyMetadata(null));
+        public static readonly DependencyProperty FormSubitleProperty = DependencyProperty.Register("FormSubitleProperty", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
 
         public object FormContent
         {

@@ -10,7 +10,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormContentProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormContent", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries.SlopeGeometryFormControl),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormButtonsProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormButtons", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries.SlopeGeometryFormControl),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormTitleProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormTitleProperty", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries.SlopeGeometryFormControl),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries
         public static readonly global::Windows.UI.Xaml.DependencyProperty FormSubitleProperty =
             global::Windows.UI.Xaml.DependencyProperty.Register(
                 "FormSubitleProperty", typeof(global::System.Object),
-                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.Form.FormControl),
+                typeof(global::Cydaria.Cobalt.App.Views.UWP.Shared.SlopeGeometries.SlopeGeometryFormControl),
                 new global::Windows.UI.Xaml.PropertyMetadata((object)(null)));
 
         /// <summary>
