@@ -98,9 +98,10 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
 
         #region Public Properties
         /// <summary>
-        /// Reads _conditionItem, so binding before Initialize completes would dereference null.
+        /// Reads _conditionItem, so binding before Initialize completes shows no ID; a change is
+        /// raised once the item is loaded.
         /// </summary>
-        public string ConditionItemTitle => $"Condition Item ID {_conditionItem.VisibleId}";
+        public string ConditionItemTitle => $"Condition Item ID {_conditionItem?.VisibleId}";
 
         public IEnumerable<ContentsItemViewModel> Contents
         {
@@ -203,6 +204,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
             _picklistsService = _picklistsServiceFactory.Create(_parameter.PackageId);
 
             _conditionItem = await _conditionItemsService.GetConditionItemAsync(_parameter.ConditionItemId);
+            RaisePropertyChanged(nameof(ConditionItemTitle));
             _parentAsset = await GetParentAsset();
 
             // If the linked inventory item or condition set is absent, _parentVisibleId stays 0

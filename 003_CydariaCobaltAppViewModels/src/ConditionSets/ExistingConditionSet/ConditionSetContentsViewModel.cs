@@ -63,7 +63,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
         public IMvxAsyncCommand ViewGadgetCommand { get; private set; }
         public IMvxAsyncCommand ViewDetailsCommand { get; private set; }
 
-        public string ConditionSetTitle { get => $"Condition Set ID {_conditionSet.VisibleId}"; }
+        public string ConditionSetTitle { get => $"Condition Set ID {_conditionSet?.VisibleId}"; }
 
         private IEnumerable<ContentsItemViewModel> _contents;
         public IEnumerable<ContentsItemViewModel> Contents
@@ -175,6 +175,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 
             //Obtain Condition Set and Parent Asset
             _conditionSet = await _conditionSetsService.GetConditionSetAsync(_parameter.ConditionSetId);
+            RaisePropertyChanged(nameof(ConditionSetTitle));
             // Status and GeotechnicalAsset are nullable and read with .Value, which throws
             // InvalidOperationException if the set has no status or parent asset.
             ConditionSetStatus = "Status: " + (await _picklistsService.GetPicklistAsync(_conditionSet.Status.Value)).Value;

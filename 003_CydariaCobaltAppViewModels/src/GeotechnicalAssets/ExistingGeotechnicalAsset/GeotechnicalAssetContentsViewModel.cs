@@ -85,9 +85,10 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         #region Properties
 
         /// <summary>
-        /// _asset is loaded in Initialize, so this must not be read before Initialize has finished.
+        /// _asset is loaded in Initialize; read before then this shows no ID, and a change is
+        /// raised once the asset is loaded.
         /// </summary>
-        public string GeotechnicalAssetTitle => $"Geotechnical Asset ID {_asset.VisibleId}";
+        public string GeotechnicalAssetTitle => $"Geotechnical Asset ID {_asset?.VisibleId}";
         public IMvxAsyncCommand ViewGeotechnicalAssetsCommand { get; private set; }
         public IMvxAsyncCommand MapViewCommand { get; private set; }
         public IMvxAsyncCommand ViewGadgetCommand { get; private set; }
@@ -174,6 +175,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
             CreateServices();
 
             _asset = await _assetsService.GetAssetAsync(_parameter.GeotechnicalAssetId);
+            RaisePropertyChanged(nameof(GeotechnicalAssetTitle));
 
             // Status and Type are read with .Value, so both must be set on the asset.
             var status = await _picklistsService.GetPicklistAsync(_asset.Status.Value);

@@ -99,10 +99,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
         #region Properties
 
         /// <summary>
-        /// _inventoryItem is loaded in Initialize, so this must not be read before Initialize has
-        /// finished.
+        /// _inventoryItem is loaded in Initialize; read before then this shows no ID, and a change
+        /// is raised once the item is loaded.
         /// </summary>
-        public string InventoryItemTitle => $"Inventory Item ID {_inventoryItem.VisibleId}";
+        public string InventoryItemTitle => $"Inventory Item ID {_inventoryItem?.VisibleId}";
         public IMvxAsyncCommand ViewGeotechnicalAssetCommand { get; private set; }
         public IMvxAsyncCommand ViewInventoryItemsCommand { get; private set; }
         public IMvxAsyncCommand MapViewCommand { get; private set; }
@@ -195,6 +195,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
             _inventorySetService    = _inventorySetServiceFactory.Create(_parameter.PackageId);
 
             _inventoryItem = await _inventoryItemsService.GetInventoryItemAsync(_parameter.InventoryItemId);
+            RaisePropertyChanged(nameof(InventoryItemTitle));
 
             // When the parent is a geotechnical asset, this reads GeotechnicalAsset.Value, which
             // throws if the item has no asset. The inventory set branch checks HasValue first and,

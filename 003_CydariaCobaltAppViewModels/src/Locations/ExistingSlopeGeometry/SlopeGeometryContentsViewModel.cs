@@ -62,9 +62,10 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
 
         /// <summary>
         /// The trailing space is part of the returned string. Reading this before Initialize
-        /// completes throws, since _slopeGeometry is still null.
+        /// completes shows no ID, since _slopeGeometry is still null; a change is raised once it
+        /// is loaded.
         /// </summary>
-        public string SlopeGeometryTitle => $"Slope Geometry ID {_slopeGeometry.VisibleId} ";
+        public string SlopeGeometryTitle => $"Slope Geometry ID {_slopeGeometry?.VisibleId} ";
 
         public IEnumerable<ContentsItemViewModel> Contents
         {
@@ -113,6 +114,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
             await base.Initialize();
             CreateServices();
             _slopeGeometry = await _slopeGeometriesService.GetSlopeGeometryAsync(_parameter.SlopeGeometryId);
+            RaisePropertyChanged(nameof(SlopeGeometryTitle));
 
             // The parent asset is loaded here, not on demand, because OpenSlopeGeometriesView,
             // OpenMapView and OpenGadget read _parentAsset synchronously. GeotechnicalAsset.Value

@@ -75,9 +75,10 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
             _updateTextMessageToken = _messenger.Subscribe<UpdateTextMessage>(OnUpdateText);
         }
         /// <summary>
-        /// Throws if read before Initialize has loaded _package.
+        /// Shows no title if read before Initialize has loaded _package; a change is raised once
+        /// it is loaded.
         /// </summary>
-        public string PackageTitle => $"Package {_package.Title}";
+        public string PackageTitle => $"Package {_package?.Title}";
 
         public IEnumerable<ContentsItemViewModel> Contents
         {
@@ -114,6 +115,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage
             await base.Initialize();
             // Initialize reads _parameter, so it depends on Prepare having run first.
             _package = await _packagesService.GetPackageAsync(_parameter.PackageId);
+            RaisePropertyChanged(nameof(PackageTitle));
             CreateServices();
 
             // Get all assets. Check if any inspection status is finished.
