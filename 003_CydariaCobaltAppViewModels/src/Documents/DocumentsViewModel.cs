@@ -273,17 +273,21 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents
         }
 
         /// <summary>
-        /// Opens details for the first selected row whenever SelectedItems changes. The summary is
-        /// mapped back to its full record through _documentDictionary.
+        /// Opens details for the first selected row whenever SelectedItems changes; an empty or null
+        /// selection is ignored. The summary is mapped back to its full record through
+        /// _documentDictionary.
         /// </summary>
         private void ViewDocumentDetails(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(DocumentsGrid.SelectedItems))
             {
+                var selectedDocument = DocumentsGrid.SelectedItems?.Cast<DocumentSummary>().FirstOrDefault();
+                if (selectedDocument == null)
+                    return;
                 _navigationService.Navigate<DocumentDetailsViewModel, DocumentDetailsNavParam>(new DocumentDetailsNavParam
                 {
                     PackageId = _parameter.PackageId,
-                    Document = _documentDictionary[DocumentsGrid.SelectedItems?.Cast<DocumentSummary>().First()],
+                    Document = _documentDictionary[selectedDocument],
                     ParentAsset = _parentAsset,
                     ParentType = _parameter.ParentType,
                     ParentTypeString = _parameter.ParentTypeString,

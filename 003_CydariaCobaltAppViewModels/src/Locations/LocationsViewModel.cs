@@ -320,10 +320,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
 
         public override void ViewDisappeared()
         {
-            // These three services are always created in Initialize; the rest exist only for some
-            // parent types, hence the null-conditional calls.
+            // These three services are always created in Initialize, the assets service only after
+            // the locations have loaded, so it can still be null here; the rest exist only for
+            // some parent types, hence the null-conditional calls.
             _locationsService.Dispose();
-            _assetsService.Dispose();
+            _assetsService?.Dispose();
             _picklistsService.Dispose();
             _slopeGeometriesService?.Dispose();
             _inventoryItemsService?.Dispose();
