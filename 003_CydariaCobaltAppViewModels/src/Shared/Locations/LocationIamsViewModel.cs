@@ -182,12 +182,12 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.Locations
             SnappedPointsIams =
                 await _snapsService.CreateSnapsIamsAsync(pickedPoint);
 
-            // A saved manual override wins over the service's default; the stored
-            // NetworkSegmentIAMS must appear in the new results, since Find returns null otherwise
-            // and the next line would throw.
+            // A saved manual override wins over the service's default; if the stored
+            // NetworkSegmentIAMS is no longer among the new results, the default point is used.
             if (Location.ManualOverrideIAMS)
             {
-                var overriddenSnapPoint = SnappedPointsIams.Find(s => s.NetworkSegmentIAMS == Location.NetworkSegmentIAMS);
+                var overriddenSnapPoint = SnappedPointsIams.Find(s => s.NetworkSegmentIAMS == Location.NetworkSegmentIAMS)
+                    ?? SnappedPointsIams.Find(s => s.DefaultSnapPoint);
                 overriddenSnapPoint.CurrentSnapPoint = true;
 
                 AssignIamsDetails(overriddenSnapPoint);
