@@ -802,8 +802,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
         public void OnPickedPointChange(SimplePointGeometry pickedPoint)
         {
             if (PageIndex == 1
-                || (PageIndex == 4 && !_geotechnicalAsset.IsOffNetwork)
-                || (PageIndex == 3 && _geotechnicalAsset.IsOffNetwork))
+                || (PageIndex == 4 && !_geotechnicalAsset.IsOffNetwork && !ParametersViewModel.Parameters.IsLocatedByMidPoint)
+                || (PageIndex == 3 && _geotechnicalAsset.IsOffNetwork && !ParametersViewModel.Parameters.IsLocatedByMidPoint))
             {
                 // Rounded to 5 decimal places. For example, 412345.678912 becomes 412345.67891. A
                 // null pick clears the coordinate.
