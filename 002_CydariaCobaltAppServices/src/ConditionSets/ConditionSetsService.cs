@@ -167,6 +167,7 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add condition sets: {ex.Message}");
+                throw;
             }
         }
 

@@ -58,8 +58,8 @@ namespace Cydaria.Cobalt.App.Services.FeatureGrades
         }
 
         /// <summary>
-        /// A null or empty input saves nothing. Save failures are logged and swallowed, so the
-        /// caller cannot tell that nothing was stored.
+        /// A null or empty input saves nothing. Save failures are logged and rethrown, so the
+        /// caller can tell that nothing was stored.
         /// </summary>
         public async Task AddFeatureGradesAsync(IEnumerable<FeatureGrade> featureGrades)
         {
@@ -74,6 +74,7 @@ namespace Cydaria.Cobalt.App.Services.FeatureGrades
             catch (Exception e)
             {
                 _log.Error(e, "Package ID: " + _packageId + ". Failed to add feature grades: " + e.Message);
+                throw;
             }
         }
 

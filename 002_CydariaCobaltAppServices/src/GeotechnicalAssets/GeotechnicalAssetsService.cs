@@ -288,6 +288,7 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add assets: {ex.Message}");
+                throw;
             }
         }
 

@@ -184,6 +184,7 @@ namespace Cydaria.Cobalt.App.Services.InventorySets
                     + _packageId
                     + ". Failed to add inventory sets: "
                     + ex.Message);
+                throw;
             }
         }
 

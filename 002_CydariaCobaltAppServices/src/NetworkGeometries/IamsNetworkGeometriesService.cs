@@ -86,7 +86,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
         }
 
         /// <summary>
-        /// Failures are logged and swallowed; callers get no signal that nothing was saved.
+        /// Failures are logged and rethrown, so callers can tell that nothing was saved.
         /// </summary>
         public async Task AddIamsNetworkGeometriesAsync(IEnumerable<IamsNetworkGeometry> iamsNetworkGeometries)
         {
@@ -98,6 +98,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: {_packageId}. Failed to add IAM-IS sections: {ex.Message}");
+                throw;
             }
         }
 

@@ -100,8 +100,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
         }
 
         /// <summary>
-        /// Failures are logged and swallowed, so a caller cannot tell whether the sections were
-        /// stored.
+        /// Failures are logged and rethrown, so a caller can tell the sections were not stored.
         /// </summary>
         public async Task AddOsNetworkGeometriesAsync(IEnumerable<OsNetworkGeometry> osNetworkGeometries)
         {
@@ -113,6 +112,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: { _packageId }. Failed to add OS sections: {ex.Message}");
+                throw;
             }
         }
 

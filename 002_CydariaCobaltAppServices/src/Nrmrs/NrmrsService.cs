@@ -265,6 +265,7 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
             catch (Exception ex)
             {
                 _log.Error(ex, $"Package ID: {_packageId.ToString()}. Failed to add non routine maintenance requirements: {ex.Message}");
+                throw;
             }
         }
 

@@ -92,6 +92,7 @@ namespace Cydaria.Cobalt.App.Services.OffNetworkReasons
             catch (Exception exception)
             {
                 _log.Error(exception,$"Package ID: {_packageId}. Failed to add off network reasons: {exception.Message}");
+                throw;
             }
         }
 

@@ -68,9 +68,9 @@ namespace Cydaria.Cobalt.App.Services.UniclassAdmmCodes
             }
             catch (Exception e)
             {
-                // Logged and swallowed: unlike the download, the caller is not told the codes were
-                // not stored.
+                // Logged and rethrown, so the caller is told the codes were not stored.
                 _log.Error(e, $"Package ID: {_packageId}. Failed to add uniclass and admm codes: {e.Message}");
+                throw;
             }
         }
         /// <inheritdoc />
