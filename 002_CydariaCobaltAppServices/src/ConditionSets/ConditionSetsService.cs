@@ -54,10 +54,9 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
                     downloadTasks.Add(DownloadConditionSetsAsync(geotechnicalAssetId));
                 }
 
-                // Task.WhenAll only completes once every asset's download has finished. SelectMany
-                // needs each result to be non-null, so a null list for any asset throws here, and
-                // that exception is logged and rethrown.
-                return (await Task.WhenAll(downloadTasks)).SelectMany(x => x);
+                // Task.WhenAll only completes once every asset's download has finished. A null
+                // list for any asset is treated as an empty list.
+                return (await Task.WhenAll(downloadTasks)).SelectMany(x => x ?? Enumerable.Empty<ConditionSet>());
             }
             catch (Exception ex)
             {
