@@ -388,7 +388,7 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
             {
                 case EntityType.GeotechnicalAsset:
                     // For an asset, items attached directly to it are returned first. Items
-                    // attached to the asset's inventory items follow.
+                    // attached to the asset's inventory items follow, once each.
                     var conditionItemsList = await _persistenceService.ConditionItems.Where(x => x.GeotechnicalAsset.Value == parentId).ToListAsync();
 
                     // Also include the inventory items associated with the asset
@@ -397,7 +397,7 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
                     // AddRange runs the join query at this point, synchronously.
-                    conditionItemsList.AddRange(inventoryItemsList);
+                    conditionItemsList.AddRange(inventoryItemsList.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
 
                     return conditionItemsList;
 
@@ -446,7 +446,7 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
-                    conditionItemsList.AddRange(inventoryItemConditionItemId);
+                    conditionItemsList.AddRange(inventoryItemConditionItemId.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
                     break;
 
                 case EntityType.Set:
@@ -476,10 +476,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     // Also include the inventory items associated with the asset
                     var inventoryItemCount = _persistenceService.ConditionItems.Join(
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
-                        c => c.InventoryItem, i => i.Id, (c, i) => c).Count();
+                        c => c.InventoryItem, i => i.Id, (c, i) => c).Count(c => c.GeotechnicalAsset != parentId);
 
-                    // The total is the asset's own items plus the items on its inventory items. An
-                    // unhandled entity type counts as 0.
+                    // The total is the asset's own items plus the items on its inventory items that
+                    // are not also linked to the asset. An unhandled entity type counts as 0.
                     return conditionItemsCount + inventoryItemCount;
 
                 case EntityType.Set:
