@@ -43,5 +43,13 @@ namespace Cydaria.Cobalt.Tests.AppViewModels
             Assert.Equal("Slip at toe", description);
             Assert.Equal(12.3, length);
         }
+
+        [Fact]
+        public void ANegativeNumberKeepsTheDecimalsItsInputAllows()
+        {
+            var levelInput = new FormNumberViewModel<double?>("Level (m)", false, null) { FractionDigits = 1 };
+            levelInput.Value = -2.54;
+            Assert.Equal(-2.5, levelInput.Value);
+        }
     }
 }

@@ -49,6 +49,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             var wizard = await session.WaitForAsync<NewGeotechnicalAssetViewModel>();
             Pick(wizard.NewGeotechnicalAssetInitialDetailsFormViewModel.FormInputs, "Asset type", "Cutting");
             await session.RunAsync(wizard.NewGeotechnicalAssetInitialDetailsFormViewModel.NextCommand);
+            // A tap by the junction of two road sections is offered both.
+            wizard.OnPickedPointChange(new SimplePointGeometry(451000, 199990));
+            await session.RunAsync(wizard.LocationFormViewModel.SnapCommand);
+            Assert.Equal(2, wizard.LocationFormViewModel.SnappedPointsOs.Count);
             foreach (var point in new[] { new SimplePointGeometry(450110, 199990), new SimplePointGeometry(450390, 199990) })
             {
                 wizard.OnPickedPointChange(point);                                   // a tap on the map

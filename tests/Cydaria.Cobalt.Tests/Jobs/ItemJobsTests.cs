@@ -94,6 +94,28 @@ namespace Cydaria.Cobalt.Tests.Jobs
         });
 
         [Fact]
+        public void NoActivityIsOfferedAsTheDefaultWhenTheLatestIsFromThisDayOfAnEarlierYear() => AppSession.Run(async session =>
+        {
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
+            using (var package = Package(PackageId()))
+            {
+                var activity = await package.Activities.SingleAsync();
+                activity.Date = activity.Date.Value.AddYears(-1);
+                await package.SaveChangesAsync();
+            }
+            await session.RunAsync(Row(asset.Contents, "Condition Items"));
+            Select((await session.WaitForAsync<ConditionItemsViewModel>()).ConditionItemsGrid, 1);
+            await session.RunAsync((await session.WaitForAsync<ConditionItemContentsViewModel>()).ViewDetailsCommand);
+            var details = await session.WaitForAsync<ConditionItemDetailsViewModel>();
+            await session.RunAsync(details.EditCommand);
+            Set(details.FormInputs, "Description", "Erosion scar, widening");
+            await session.RunAsync(details.SubmitCommand);
+
+            await session.WaitForAsync<SelectActivityViewModel>();
+            Assert.DoesNotContain(session.Dialogs, d => d.Contains("currently set as the default"));
+        });
+
+        [Fact]
         public void AddingAnInventoryItemLocatesItOnTheMapAndSavesItWithItsActivityLink() => AppSession.Run(async session =>
         {
             var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("M40 cuttings")), 1001);
@@ -103,6 +125,12 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(items.ShowCreateItem);
             await session.RunAsync(items.NewInventoryItemCommand);
             var map = await session.WaitForAsync<NewInventoryItemViewModel>();
+            // A first try is cancelled, which goes back to the asset's item list.
+            await session.RunAsync(map.NewInventoryItemInitialDetailsFormViewModel.CancelCommand);
+            items = await session.WaitForAsync<InventoryItemsViewModel>();
+            Assert.Single(items.InventoryItemsGrid.ItemsSource.Cast<object>());
+            await session.RunAsync(items.NewInventoryItemCommand);
+            map = await session.WaitForAsync<NewInventoryItemViewModel>();
 
             // Located by its start and end: details, start (tapped, snapped to the asset's line), IAM-IS, start slope
             // geometry with a temporary end, end, IAM-IS, no end slope geometry, link.

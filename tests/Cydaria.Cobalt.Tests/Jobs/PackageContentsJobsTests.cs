@@ -91,6 +91,9 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 var served = await Mvx.IoCProvider.Resolve<IAssetsDataService>().GetAssetsAsync(new GetAssetsParameters { GeotechnicalAssetsIds = new[] { local.Id } });
                 Assert.Equal(local.Description, served.Results.Single().Description);
                 Assert.Equal(InspectionStatus.Closed, local.InspectionStatus);
+                // Its slope geometry taken back has its height and morphology worked out again.
+                var slope = await package.SlopeGeometries.SingleAsync(g => g.VisibleId == 3);
+                Assert.Equal((3.71368m, true), (slope.Height, slope.MorphologyFactor != null));
             }
         });
 

@@ -91,6 +91,12 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Select(items.AllItemsGrid, items.AllItemsGrid.ItemsSource.Cast<ConditionItemSummary>().Single(i => i.ID == 3));
             await session.RunAsync(items.AddItemCommand);
             Assert.True(items.CanSave);
+            // The user first declines the default activity and backs out of the list, then saves again.
+            session.Answer = false;
+            await session.RunAsync(items.SaveCommand);
+            session.Answer = true;
+            await session.Navigation.Close(await session.WaitForAsync<SelectActivityViewModel>());
+            Assert.Same(items, await session.WaitForAsync<NewConditionSetItemsFormViewModel>());
             await session.RunAsync(items.SaveCommand);
 
             await session.RunAsync((await session.WaitForAsync<ConditionSetContentsViewModel>()).ViewConditionSetsCommand);
