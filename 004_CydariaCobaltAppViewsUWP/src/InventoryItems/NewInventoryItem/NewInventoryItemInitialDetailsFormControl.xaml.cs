@@ -7,7 +7,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.InventoryItems.NewInventoryItem
     public sealed partial class NewInventoryItemInitialDetailsFormControl : UserControl
     {
         /// <summary>
-        /// These properties are registered with FormControl as owner type, not this control.
+        /// These properties are registered with this control as owner type.
         /// </summary>
         public static readonly DependencyProperty FormContentProperty = DependencyProperty.Register("FormContent", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
         public static readonly DependencyProperty FormButtonsProperty = DependencyProperty.Register("FormButtons", typeof(object), typeof(NewInventoryItemInitialDetailsFormControl), new PropertyMetadata(null));
