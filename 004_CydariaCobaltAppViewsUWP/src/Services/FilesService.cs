@@ -69,9 +69,9 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
                 {
                     // Files already recorded locally are skipped, so a repeated call neither
                     // duplicates rows nor downloads again.
-                    var entry = await _persistenceService.Files.CountAsync(x => x.Id == file.Id);
+                    var existingCount = await _persistenceService.Files.CountAsync(x => x.Id == file.Id);
 
-                    if (entry == 0)
+                    if (existingCount == 0)
                     {
                         // The row is saved before the content is downloaded; a download failure is
                         // caught for the whole batch, so later files in the results are not
@@ -156,16 +156,16 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
                 // logged and rethrown rather than returning null.
                 var file = await GetFileAsync(id);
 
-                var absolutPath = GetAbsolutePath(file.Id.ToString());
-                var absolutPathPreview = GetAbsolutePath($"{file.Id}_preview");
+                var absolutePath = GetAbsolutePath(file.Id.ToString());
+                var absolutePathPreview = GetAbsolutePath($"{file.Id}_preview");
 
-                if (!File.Exists(absolutPath) && !File.Exists(absolutPathPreview))
+                if (!File.Exists(absolutePath) && !File.Exists(absolutePathPreview))
                 {
                     throw new Exception("No file found for this id: " + id.ToString());
                 }
 
                 // The full file is preferred when both exist; otherwise the preview is returned.
-                var filePath = File.Exists(absolutPath) ? absolutPath : absolutPathPreview;
+                var filePath = File.Exists(absolutePath) ? absolutePath : absolutePathPreview;
 
                 // The opened stream is handed to the caller, who must dispose of it.
                 return new DownloadFileResult(file, File.OpenRead(filePath));
@@ -245,12 +245,12 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
         {
             try
             {
-                var absolutPath = GetAbsolutePath(filePath);
+                var absolutePath = GetAbsolutePath(filePath);
                 await Task.Run(() =>
                 {
-                    if (File.Exists(absolutPath))
+                    if (File.Exists(absolutePath))
                     {
-                        File.Delete(absolutPath);
+                        File.Delete(absolutePath);
                     }
                 });
             }
@@ -264,7 +264,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
         {
             var allFiles = await _persistenceService.Files.ToListAsync();
             var allDocuments = await _persistenceService.Documents.ToListAsync();
-            var orfanFiles = new List<SDK.Models.Files.File>();
+            var orphanFiles = new List<SDK.Models.Files.File>();
 
             foreach (var file in allFiles)
             {
@@ -272,11 +272,11 @@ namespace Cydaria.Cobalt.App.Views.UWP.Services
                 // a File value, because File.Value throws on an empty one.
                 if (!allDocuments.Select(d => d.File.Value).Contains(file.Id))
                 {
-                    orfanFiles.Add(file);
+                    orphanFiles.Add(file);
                 }
             }
 
-            foreach (var file in orfanFiles)
+            foreach (var file in orphanFiles)
             {
                 _persistenceService.Remove(file);
                 // Only the bare-id path is deleted, so a "{id}_preview" file stays on disk after

@@ -21,14 +21,14 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
 
             StringBuilder builder = new StringBuilder();
             // Separator is empty before the first pair and "&" after.
-            string type = string.Empty;
+            string separator = string.Empty;
 
             foreach (KeyValuePair<string, StringValues> parameter in parameters)
             {
                 foreach (string value in parameter.Value)
                 {
-                    builder.Append(type + parameter.Key + "=" + value);
-                    type = "&";
+                    builder.Append(separator + parameter.Key + "=" + value);
+                    separator = "&";
                 }
             }
 

@@ -23,11 +23,11 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
             // consume it.
             if(!response.IsSuccessStatusCode)
             {
-                var ContentLength = response.Content.Headers.ContentLength;
+                var contentLength = response.Content.Headers.ContentLength;
                 var minimumContentLength = 1;
                 // An unknown length (null, as with chunked replies) still attempts to parse. Only
                 // a declared length of 0 falls back to the status-code error.
-                if (ContentLength.HasValue && ContentLength < minimumContentLength)
+                if (contentLength.HasValue && contentLength < minimumContentLength)
                 {
                     // No content for response, cannot find exception type so default to status code
                     throw new ExpectedException(response.StatusCode.ToString(), (int) response.StatusCode, null);

@@ -10,7 +10,7 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
         /// <summary>
         /// The default returns its input unchanged, so no ordering is applied.
         /// </summary>
-        public Func<IOrderable, IOrderable> DefaultSort { get; set; } = IQueryable => IQueryable;
+        public Func<IOrderable, IOrderable> DefaultSort { get; set; } = orderable => orderable;
         public bool EnableHistory { get; set; } = false;
     }
 }

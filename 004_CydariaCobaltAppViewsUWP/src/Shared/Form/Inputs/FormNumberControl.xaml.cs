@@ -24,8 +24,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.Shared.Form.Inputs
 
                 // With 2 fraction digits the increment is 10^-2 = 0.01; with 0 digits the
                 // increment is 1.
-                double rnd = number.FractionDigits == 0 ? 1 : Math.Pow(10, -number.FractionDigits);
-                var numberRounder = new IncrementNumberRounder { Increment = rnd };
+                double increment = number.FractionDigits == 0 ? 1 : Math.Pow(10, -number.FractionDigits);
+                var numberRounder = new IncrementNumberRounder { Increment = increment };
 
                 // Rounder and formatter use the same digit count, so a shown value never carries
                 // more decimals than rounding keeps.
