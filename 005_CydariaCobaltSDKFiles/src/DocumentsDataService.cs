@@ -30,11 +30,9 @@ namespace Cydaria.Cobalt.SDK.Files
         {
             // Null parameters mean an unfiltered GET on the trailing-slash route; any parameters
             // object, even an empty one, switches to a POST to the query route.
-            var result = parameters is null
+            return parameters is null
                 ? await _httpService.GetAsync<PagedResult<Document>>($"{_documents}/")
                 : await _httpService.PostAsync<PagedResult<Document>>($"{_documents}/query", parameters);
-
-            return result;
         }
 
         public async Task<Document> GetDocumentAsync(Guid id)

@@ -32,10 +32,9 @@ namespace Cydaria.Cobalt.SDK.Files
         {
             // Null parameters list via GET on the service root; otherwise the parameters are
             // posted to the query route.
-            var result = parameters is null
+            return parameters is null
                 ? await _httpService.GetAsync<PagedResult<File>>($"{_files}")
                 : await _httpService.PostAsync<PagedResult<File>>($"{_files}/query", parameters);
-            return result;
         }
 
         public async Task<Stream> DownloadFileAsync(Guid id, ImageVersion? imageVersion = null)
@@ -61,8 +60,7 @@ namespace Cydaria.Cobalt.SDK.Files
             }
 
             // All streams go in one request; an empty array still posts.
-            var result = await _httpService.PostAsync<UploadFilesResult>($"{_files}", files, options);
-            return result;
+            return await _httpService.PostAsync<UploadFilesResult>($"{_files}", files, options);
         }
     }
 }

@@ -96,7 +96,7 @@ namespace Cydaria.Cobalt.Utilities.Http
             // through to refresh or login.
             if (_authenticationToken != null && _refreshToken != null)
             {
-                options.SetHeader(AUTHORIZATION_HEADER, "Bearer " + _authenticationToken);
+                options.SetHeader(AUTHORIZATION_HEADER, TOKEN_TYPE + " " + _authenticationToken);
 
                 response = await base.GetResponseAsync(httpMethod, uri, body, options);
             }

@@ -113,8 +113,7 @@ namespace Cydaria.Cobalt.Utilities.Http
                     .AddQueryParameters(options.Parameters);
             }
 
-            HttpResponseMessage response = await _httpClient.SendAsync(request);
-            return response;
+            return await _httpClient.SendAsync(request);
         }
     }
 }

@@ -46,8 +46,7 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
                     throw new Exception(HttpExceptions.InternalServerError, new Exception(string.Format(HttpExceptions.ServerExceptionTypeError, typeof(ExceptionInfo))));
                 }
 
-                var exception = info.AsExpectedException();
-                throw exception;
+                throw info.AsExpectedException();
             }
         }
 

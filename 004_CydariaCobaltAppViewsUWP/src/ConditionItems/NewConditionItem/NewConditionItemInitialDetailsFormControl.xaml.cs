@@ -30,19 +30,19 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
         /// </summary>
         public object FormContent
         {
-            get { return (object)GetValue(FormContentProperty); }
+            get { return GetValue(FormContentProperty); }
             set { SetValue(FormContentProperty, value); }
         }
 
         public object FormButtons
         {
-            get { return (object)GetValue(FormButtonsProperty); }
+            get { return GetValue(FormButtonsProperty); }
             set { SetValue(FormButtonsProperty, value); }
         }
 
         public object FormTitle
         {
-            get { return (object)GetValue(FormTitleProperty); }
+            get { return GetValue(FormTitleProperty); }
             set { SetValue(FormTitleProperty, value); }
         }
 
@@ -52,7 +52,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
         /// </summary>
         public object FormSubtitle
         {
-            get { return (object)GetValue(FormSubitleProperty); }
+            get { return GetValue(FormSubitleProperty); }
             set { SetValue(FormSubitleProperty, value); }
         }
 

@@ -111,8 +111,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.SlopeGeometries.NewSlopeGeometry
             var point = new SimplePointGeometry(easting, northing);
             // The point goes through its JSON form so the Esri parser builds the geometry from
             // SimplePointGeometry's serialized shape.
-            var geometry = Geometry.FromJson(JsonConvert.SerializeObject(point));
-            return geometry;
+            return Geometry.FromJson(JsonConvert.SerializeObject(point));
         }
 
         private Geometry GetEsriLineString(string wktString)

@@ -30,8 +30,8 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
         {
             return new PagedResultParameters<object>
             {
-                Offset = (int?)parameters?.Offset,
-                Limit = (int?)parameters?.Limit,
+                Offset = parameters?.Offset,
+                Limit = parameters?.Limit,
                 History = parameters?.History,
                 Filter = (FilterGroup<object>)parameters?.Filter,
                 Sort = (SortGroup<object>)parameters?.Sort
@@ -42,8 +42,8 @@ namespace Cydaria.Cobalt.SDK.Models.Querying.Paging
         {
             return new PagedResultParameters<TModel>
             {
-                Offset = (int?)parameters?.Offset,
-                Limit = (int?)parameters?.Limit,
+                Offset = parameters?.Offset,
+                Limit = parameters?.Limit,
                 History = parameters?.History,
                 Filter = (FilterGroup<TModel>)parameters?.Filter,
                 Sort = (SortGroup<TModel>)parameters?.Sort
