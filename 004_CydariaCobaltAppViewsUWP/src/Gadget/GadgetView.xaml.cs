@@ -606,40 +606,40 @@ namespace Cydaria.Cobalt.App.Views.UWP.Gadget
         /// </summary>
         private async void OnInventoryItemPressed(object sender, RoutedEventArgs e)
         {
-            Rectangle selectecRectangle = sender as Rectangle;
-            SelectRectangle(selectecRectangle);
+            Rectangle selectedRectangle = sender as Rectangle;
+            SelectRectangle(selectedRectangle);
             Guid selectedGuid = new Guid((sender as Rectangle).Name);
             await _viewModel.OnObjectClicked(selectedGuid, EntityType.InventoryItem);
         }
 
         private async void OnConditionItemPressed(object sender, RoutedEventArgs e)
         {
-            Rectangle selectecRectangle = sender as Rectangle;
-            SelectRectangle(selectecRectangle);
+            Rectangle selectedRectangle = sender as Rectangle;
+            SelectRectangle(selectedRectangle);
             Guid selectedGuid = new Guid((sender as Rectangle).Name);
             await _viewModel.OnObjectClicked(selectedGuid, EntityType.ConditionItem);
         }
 
         private async void OnInventorySetPressed(object sender, RoutedEventArgs e)
         {
-            Rectangle selectecRectangle = sender as Rectangle;
-            SelectRectangle(selectecRectangle);
+            Rectangle selectedRectangle = sender as Rectangle;
+            SelectRectangle(selectedRectangle);
             Guid selectedGuid = new Guid((sender as Rectangle).Name);
             await _viewModel.OnObjectClicked(selectedGuid, EntityType.InventorySet);
         }
 
         private async void OnConditionSetPressed(object sender, RoutedEventArgs e)
         {
-            Rectangle selectecRectangle = sender as Rectangle;
-            SelectRectangle(selectecRectangle);
+            Rectangle selectedRectangle = sender as Rectangle;
+            SelectRectangle(selectedRectangle);
             Guid selectedGuid = new Guid((sender as Rectangle).Name);
             await _viewModel.OnObjectClicked(selectedGuid, EntityType.ConditionSet);
         }
 
         private async void OnSlopeGeometryPressed(object sender, RoutedEventArgs e)
         {
-            Rectangle selectecRectangle = sender as Rectangle;
-            SelectRectangle(selectecRectangle);
+            Rectangle selectedRectangle = sender as Rectangle;
+            SelectRectangle(selectedRectangle);
             Guid selectedGuid = new Guid((sender as Rectangle).Name);
             await _viewModel.OnObjectClicked(selectedGuid, EntityType.SlopeGeometry);
         }

@@ -94,16 +94,16 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.ExistingConditionItem
 
         private Geometry GetEsriPoint(decimal easting, decimal northing)
         {
-            var wktString = JsonConvert.SerializeObject(new SimplePointGeometry(easting, northing));
+            var pointJson = JsonConvert.SerializeObject(new SimplePointGeometry(easting, northing));
 
-            return Geometry.FromJson(wktString);
+            return Geometry.FromJson(pointJson);
         }
         
         private Geometry GetEsriPoint(string wktString)
         {
-            var wkt = JsonConvert.SerializeObject(new SimplePointGeometry(wktString));
+            var pointJson = JsonConvert.SerializeObject(new SimplePointGeometry(wktString));
 
-            return Geometry.FromJson(wkt);
+            return Geometry.FromJson(pointJson);
         }
         
         private Geometry GetEsriLineString(string wktString)
@@ -237,9 +237,9 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.ExistingConditionItem
             
             if (itemGraphics.grandParentGeometry != null)
             {
-                var esriEsriGeometry = GetEsriLineString(itemGraphics.grandParentGeometry.ToString());
+                var grandParentEsriGeometry = GetEsriLineString(itemGraphics.grandParentGeometry.ToString());
                 
-                DisplayGeometry(esriEsriGeometry, _assetLineSymbol);
+                DisplayGeometry(grandParentEsriGeometry, _assetLineSymbol);
             }
         }
 

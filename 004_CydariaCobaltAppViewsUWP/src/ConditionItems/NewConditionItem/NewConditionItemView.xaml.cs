@@ -334,8 +334,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
                 switch (itemGraphics.parentType)
                 {
                     case EntityType.Asset:
-                        var assetgeometry = GetEsriLineString(itemGraphics.parentGeometry.ToString());
-                        DisplayGeometry(assetgeometry, _assetLineSymbol);
+                        var assetGeometry = GetEsriLineString(itemGraphics.parentGeometry.ToString());
+                        DisplayGeometry(assetGeometry, _assetLineSymbol);
                         break;
 
                     case EntityType.Inventory:
@@ -343,17 +343,17 @@ namespace Cydaria.Cobalt.App.Views.UWP.ConditionItems.NewConditionItem
                         // 'L' as a yellow line, 'P' as a square marker. Any other leading
                         // character draws nothing, and an empty string here would throw on the
                         // index.
-                        var geom = itemGraphics.parentGeometry[0];
-                        switch (geom)
+                        var geometryTypeLetter = itemGraphics.parentGeometry[0];
+                        switch (geometryTypeLetter)
                         {
                             case 'L':
-                                var inventoryLinegeom = GetEsriLineString(itemGraphics.parentGeometry.ToString());
-                                DisplayGeometry(inventoryLinegeom, _inventoryItemLineSymbol);
+                                var inventoryLineGeom = GetEsriLineString(itemGraphics.parentGeometry.ToString());
+                                DisplayGeometry(inventoryLineGeom, _inventoryItemLineSymbol);
                                 break;
 
                             case 'P':
-                                var inventoryPointGem = GetEsriPoint(itemGraphics.parentGeometry.ToString());
-                                DisplayGeometry(inventoryPointGem, _pickedSquareSymbol);
+                                var inventoryPointGeom = GetEsriPoint(itemGraphics.parentGeometry.ToString());
+                                DisplayGeometry(inventoryPointGeom, _pickedSquareSymbol);
                                 break;
                         }
                         break;

@@ -38,7 +38,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.ExistingGeotechnicalAs
         private readonly SimpleMarkerSymbol _possibleSnappedXSymbol;
         private readonly SimpleMarkerSymbol _possibleSnappedCrossSymbol;
         private readonly SimpleLineSymbol _lineSymbol;
-        private readonly SimpleLineSymbol _secondayLineSymbol;
+        private readonly SimpleLineSymbol _secondaryLineSymbol;
         private readonly SimpleLineSymbol _assetLineSymbol;
         private readonly SimpleLineSymbol _iamsSegmentSymbol;
 
@@ -75,8 +75,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.ExistingGeotechnicalAs
         /// </summary>
         private async void OnMapViewTapped(object sender, GeoViewInputEventArgs geoViewEventArgs)
         {
-            var templatePoint = geoViewEventArgs.Location;
-            var point = new SimplePointGeometry((decimal)templatePoint.X, (decimal)templatePoint.Y);
+            var mapPoint = geoViewEventArgs.Location;
+            var point = new SimplePointGeometry((decimal)mapPoint.X, (decimal)mapPoint.Y);
             
             _viewModel.OnPickedPointChange(point);
             await _viewModel.DisplayPopup(point);
@@ -179,7 +179,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.ExistingGeotechnicalAs
                     var point = GetEsriPoint(snappedPoint.GpsEasting!.Value, snappedPoint.GpsNorthing!.Value);
                     var polyline = GetEsriLineString(snappedPoint.LinePointGeometry.ToString()!);
                     var pointSymbol = snappedPoint.CurrentSnapPoint ? _snappedXSymbol : _possibleSnappedXSymbol;
-                    var lineSymbol = snappedPoint.CurrentSnapPoint ? _lineSymbol : _secondayLineSymbol;
+                    var lineSymbol = snappedPoint.CurrentSnapPoint ? _lineSymbol : _secondaryLineSymbol;
                     // Each line is added before its point so the marker is drawn on top of the
                     // line.
                     DisplayGeometry(polyline, lineSymbol);
@@ -219,7 +219,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.ExistingGeotechnicalAs
                     var point = GetEsriPoint(snappedPoint.GpsEasting!.Value, snappedPoint.GpsNorthing!.Value);
                     var polyline = GetEsriLineString(snappedPoint.LinePointGeometry.ToString()!);
                     var pointSymbol = snappedPoint.CurrentSnapPoint ? _snappedCrossSymbol : _possibleSnappedCrossSymbol;
-                    var lineSymbol = snappedPoint.CurrentSnapPoint ? _lineSymbol : _secondayLineSymbol;
+                    var lineSymbol = snappedPoint.CurrentSnapPoint ? _lineSymbol : _secondaryLineSymbol;
                     DisplayGeometry(polyline, lineSymbol);
                     DisplayGeometry(point, pointSymbol);
                 }

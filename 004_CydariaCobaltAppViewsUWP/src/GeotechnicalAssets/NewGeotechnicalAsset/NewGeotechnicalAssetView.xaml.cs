@@ -35,7 +35,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.NewGeotechnicalAsset
         private readonly SimpleMarkerSymbol _possibleSnappedXSymbol;
         private readonly SimpleMarkerSymbol _possibleSnappedCrossSymbol;
         private readonly SimpleLineSymbol _lineSymbol;
-        private readonly SimpleLineSymbol _secondayLineSymbol;
+        private readonly SimpleLineSymbol _secondaryLineSymbol;
         private readonly SimpleLineSymbol _assetLineSymbol;
         private readonly SimpleLineSymbol _iamsSegmentSymbol;
 
@@ -131,11 +131,11 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.NewGeotechnicalAsset
 
             if (assetGraphics.startPickedPoint != null)
             {
-                var esriEndPickedPoint = GetEsriPoint(assetGraphics.startPickedPoint.GpsEasting.Value,
+                var esriStartPickedPoint = GetEsriPoint(assetGraphics.startPickedPoint.GpsEasting.Value,
                     assetGraphics.startPickedPoint.GpsNorthing.Value);
                 // The start point uses the X marker and the end point the cross marker, so the two
                 // ends can be told apart.
-                DisplayGeometry(esriEndPickedPoint, _pickedXSymbol);
+                DisplayGeometry(esriStartPickedPoint, _pickedXSymbol);
             }
 
             if (assetGraphics.possibleStartSnappedPoints != null)
@@ -157,7 +157,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.NewGeotechnicalAsset
                         : _possibleSnappedXSymbol;
                     var lineSymbol = startSnappedPoint.CurrentSnapPoint
                         ? _lineSymbol
-                        : _secondayLineSymbol;
+                        : _secondaryLineSymbol;
                     // The connecting line is added before its marker so the marker is drawn on top
                     // of the line.
                     DisplayGeometry(snappedLine, lineSymbol);
@@ -191,7 +191,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.NewGeotechnicalAsset
                         : _possibleSnappedCrossSymbol;
                     var lineSymbol = endSnappedPoint.CurrentSnapPoint
                         ? _lineSymbol
-                        : _secondayLineSymbol;
+                        : _secondaryLineSymbol;
                     DisplayGeometry(snappedLine, lineSymbol);
                     DisplayGeometry(esriEndSnappedPoint, markerSymbol);
                 }
@@ -199,8 +199,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.GeotechnicalAssets.NewGeotechnicalAsset
 
             if (assetGraphics.offset != null)
             {
-                var esriOffsetSnappedPoint = GetEsriLineString(assetGraphics.offset.ToString());
-                DisplayGeometry(esriOffsetSnappedPoint, _assetLineSymbol);
+                var esriOffsetLine = GetEsriLineString(assetGraphics.offset.ToString());
+                DisplayGeometry(esriOffsetLine, _assetLineSymbol);
             }
         }
 

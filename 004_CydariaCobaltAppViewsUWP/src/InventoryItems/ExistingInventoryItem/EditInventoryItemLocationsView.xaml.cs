@@ -62,11 +62,11 @@ namespace Cydaria.Cobalt.App.Views.UWP.InventoryItems.ExistingInventoryItem
         {
             // Only one GPS marker is kept: any earlier graphic that uses the GPS symbol is removed
             // first, matched by symbol reference.
-            var graphicToPlay = _sketchOverlay.Graphics.FirstOrDefault(g => g.Symbol == _gpsLocationSymbol);
+            var existingGpsGraphic = _sketchOverlay.Graphics.FirstOrDefault(g => g.Symbol == _gpsLocationSymbol);
 
-            if (graphicToPlay != null)
+            if (existingGpsGraphic != null)
             {
-                _sketchOverlay.Graphics.Remove(graphicToPlay);
+                _sketchOverlay.Graphics.Remove(existingGpsGraphic);
             }
 
             // GpsEasting and GpsNorthing are forced non-null; the current point must already hold

@@ -108,8 +108,8 @@ namespace Cydaria.Cobalt.App.Views.UWP.InventoryItems.NewInventoryItem
 
         private Esri.ArcGISRuntime.Geometry.Geometry GetEsriLineString(string wktString)
         {
-            var point = new SimpleLineStringGeometry(wktString);
-            return point.Polyline;
+            var lineString = new SimpleLineStringGeometry(wktString);
+            return lineString.Polyline;
         }
         
         /// <summary>

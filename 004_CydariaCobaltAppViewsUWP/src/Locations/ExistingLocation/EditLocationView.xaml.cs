@@ -38,7 +38,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Locations.ExistingLocation
         private readonly SimpleMarkerSymbol _possibleSnappedCrossSymbol;
 
         private readonly SimpleLineSymbol _lineSymbol;
-        private readonly SimpleLineSymbol _secondayLineSymbol;
+        private readonly SimpleLineSymbol _secondaryLineSymbol;
         private readonly SimpleLineSymbol _assetLineSymbol;
         private readonly SimpleLineSymbol _inventoryItemLineSymbol;
         private readonly SimpleLineSymbol _conditionItemLineSymbol;
@@ -186,7 +186,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Locations.ExistingLocation
                         var symbol = possibleStartSnappedPoint.CurrentSnapPoint
                             ? _snappedXSymbol
                             : _possibleSnappedXSymbol;
-                        var lineSymbol = possibleStartSnappedPoint.CurrentSnapPoint ? _lineSymbol : _secondayLineSymbol;
+                        var lineSymbol = possibleStartSnappedPoint.CurrentSnapPoint ? _lineSymbol : _secondaryLineSymbol;
 
                         DisplayGeometry(lineString, lineSymbol);
                         DisplayGeometry(possibleStartSnappedPointGeom, symbol);
@@ -245,7 +245,7 @@ namespace Cydaria.Cobalt.App.Views.UWP.Locations.ExistingLocation
                         var symbol = possibleEndSnappedPoint.CurrentSnapPoint
                             ? _snappedCrossSymbol
                             : _possibleSnappedCrossSymbol;
-                        var lineSymbol = possibleEndSnappedPoint.CurrentSnapPoint ? _lineSymbol : _secondayLineSymbol;
+                        var lineSymbol = possibleEndSnappedPoint.CurrentSnapPoint ? _lineSymbol : _secondaryLineSymbol;
 
                         DisplayGeometry(lineString, lineSymbol);
                         DisplayGeometry(possibleEndSnappedPointGeom, symbol);
