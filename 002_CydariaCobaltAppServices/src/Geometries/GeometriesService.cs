@@ -66,9 +66,9 @@ namespace Cydaria.Cobalt.App.Services.Geometries
 
                 // For example, a pick 250 m from the line throws NoGeometry(200), even though the
                 // snap and chainage were already worked out.
-                if(shortestDistance.Length > 200)
+                if(shortestDistance.Length > Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE)
                 {
-                    throw ExceptionHandler.NoGeometry(200);
+                    throw ExceptionHandler.NoGeometry(Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE);
                 }
 
                 return snap;
@@ -139,7 +139,7 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                 // InvalidCastException here.
                 var geometry = ((LineString)parameters.Geometry.Geometry);
 
-                var offset = _offsetCalculationsService.GetOffset(geometry, pickedStart, pickedEnd, snappedStart, snappedEnd, 0.01, allowLocationsOnOppositeSides);
+                var offset = _offsetCalculationsService.GetOffset(geometry, pickedStart, pickedEnd, snappedStart, snappedEnd, Models.Constants.Offsets.CENTER_OFFSET_DISTANCE, allowLocationsOnOppositeSides);
                 var bufferOffset = _offsetCalculationsService.GetOffset(geometry, pickedStart, pickedEnd, snappedStart, snappedEnd, parameters.BufferDistance.Value, allowLocationsOnOppositeSides);
 
                 // Only a LineString is checked and reoriented; other shapes, such as a
@@ -239,7 +239,7 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                 var offset = _offsetCalculationsService.GetOffset(geometry, pickedMidpoint, snappedMidpoint, parameters.Length.Value, parameters.BufferDistance.Value);
                 // The 0.01 m offset gives the stretch ends; the buffer-distance offset is kept
                 // only as the buffer geometry.
-                var start = _offsetCalculationsService.GetOffset(geometry, pickedMidpoint, snappedMidpoint, parameters.Length.Value, 0.01);
+                var start = _offsetCalculationsService.GetOffset(geometry, pickedMidpoint, snappedMidpoint, parameters.Length.Value, Models.Constants.Offsets.CENTER_OFFSET_DISTANCE);
 
                 LineString startLineString = null;
                 LineString endLineString = null;                

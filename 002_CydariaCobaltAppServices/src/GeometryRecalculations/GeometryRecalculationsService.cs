@@ -104,7 +104,7 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                         // The buffer half-width differs by record kind: 9 for inventory items, 15
                         // for condition items, 12 for inventory sets and 18 for condition sets.
                         // Changing one alters only that kind's outline.
-                        bufferDistance = 9;
+                        bufferDistance = Models.Constants.Offsets.INVENTORY_ITEM_DISTANCE;
 
                         //Check for an mid location
                         if (inventoryItem.MidLocation != null)
@@ -130,7 +130,7 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                         conditionItem = await _conditionItemsService.GetConditionItemAsync(itemId);
                         var len = conditionItem.ItemLength;
                         itemLength = len != null ? (double)len : (double?)null;
-                        bufferDistance = 15;
+                        bufferDistance = Models.Constants.Offsets.CONDITION_ITEM_DISTANCE;
 
                         //Check for an mid location
                         if (conditionItem.MidLocation != null)
@@ -396,7 +396,7 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                             GpsEasting = endLocation.SnapEastingOS,
                             GpsNorthing = endLocation.SnapNorthingOS
                         },
-                        BufferDistance = 12
+                        BufferDistance = Models.Constants.Offsets.INVENTORY_SET_DISTANCE
                     },true);
 
                     //Update
@@ -477,7 +477,7 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                             GpsEasting = endLocation.SnapEastingOS,
                             GpsNorthing = endLocation.SnapNorthingOS
                         },
-                        BufferDistance = 18
+                        BufferDistance = Models.Constants.Offsets.CONDITION_SET_DISTANCE
                     },true);
 
                     //Update

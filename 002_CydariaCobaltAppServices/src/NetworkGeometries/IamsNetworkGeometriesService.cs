@@ -40,7 +40,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
         /// </summary>
         public Geometry GetBoundingBox(Geometry pickedPoint)
         {
-			double distance = 4500d;
+			double distance = Models.Constants.BoundingBox.IAMS_SNAP_BUFFER;
 
 			return pickedPoint.Buffer(distance);
         }

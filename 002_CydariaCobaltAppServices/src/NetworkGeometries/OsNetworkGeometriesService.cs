@@ -40,7 +40,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
         /// </summary>
         public Geometry GetBoundingBox(Geometry pickedPoint)
         {
-            double distance = 10000d;
+            double distance = Models.Constants.BoundingBox.OS_SNAP_BUFFER;
 
             return pickedPoint.Buffer(distance);
         }
@@ -56,7 +56,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
 
             var line = new LineString(nearestPoints);
 
-            double meters = 3000d;
+            double meters = Models.Constants.BoundingBox.CRAWL_BUFFER;
 
             return line.Buffer(meters);
         }

@@ -125,7 +125,7 @@ namespace Cydaria.Cobalt.App.Services.Offsets
                 // The 0.01 distance keeps the centre line practically on the network, while the
                 // next call uses the requested buffer distance. BufferDistance must have a value,
                 // or .Value throws.
-                Geometry centerOffset = _offsetCalculationsService.GetOffset(centerOffsetGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, 0.01, false);
+                Geometry centerOffset = _offsetCalculationsService.GetOffset(centerOffsetGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, Models.Constants.Offsets.CENTER_OFFSET_DISTANCE, false);
                 Geometry bufferOffset = _offsetCalculationsService.GetOffset(centerOffsetGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, parameters.BufferDistance.Value, false);
 
                 // A MultiLineString result is joined into a single LineString with a 0.02
@@ -143,7 +143,7 @@ namespace Cydaria.Cobalt.App.Services.Offsets
                     // This cast assumes the buffered union is a single Polygon. A buffer made of
                     // disjoint parts is a MultiPolygon, and the cast would then throw.
                     bool hasInteriorRings = ((Polygon)bufferOffsetsGeometries.Buffer(parameters.BufferDistance.Value)).InteriorRings.Any();
-                    centerOffsetAlt = _offsetCalculationsService.GetOffset(bufferOffsetsGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, 0.01, hasInteriorRings);
+                    centerOffsetAlt = _offsetCalculationsService.GetOffset(bufferOffsetsGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, Models.Constants.Offsets.CENTER_OFFSET_DISTANCE, hasInteriorRings);
                     bufferOffsetAlt = _offsetCalculationsService.GetOffset(bufferOffsetsGeometries, pickedStartPointGeometry, pickedEndPointGeometry, snappedStartPointGeometry, snappedEndPointGeometry, lineOsNetworkGeometries, parameters.BufferDistance.Value, hasInteriorRings);
 
                     centerOffsetAlt = GetLineStringOffset(centerOffsetAlt);

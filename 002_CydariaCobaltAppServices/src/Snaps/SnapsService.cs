@@ -183,11 +183,10 @@ namespace Cydaria.Cobalt.App.Services.Snaps
                 //compare the geometries within 100m of the picked point
                 Geometry currentGeometry = _conversionsService.GetGeometryFromString(geo.Geometry);
 
-                var bufferSize100 = 100;
                 // The buffer is in the units of the geometry's coordinates. 100 means 100 m only
                 // if those coordinates are metric eastings and northings. The buffer is rebuilt on
                 // every iteration.
-                var bufferResult = pickedPoint.Buffer(bufferSize100);
+                var bufferResult = pickedPoint.Buffer(Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE_OS);
                 if (bufferResult.Intersects(currentGeometry))
                 {
                     closestGeoToPickPoint.Add(geo);
@@ -231,7 +230,7 @@ namespace Cydaria.Cobalt.App.Services.Snaps
             // raised as an error rather than returned.
             if (possibleGeosToSnapTo.Count < 1)
             {
-                throw ExceptionHandler.NoNetworkSegments(100);
+                throw ExceptionHandler.NoNetworkSegments(Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE_OS);
             }
 
             return possibleGeosToSnapTo;
@@ -250,8 +249,7 @@ namespace Cydaria.Cobalt.App.Services.Snaps
                 //get the geometries within 100m of the picked point
                 Geometry currentGeometry = _conversionsService.GetGeometryFromString(geo.Geometry);
 
-                var bufferSize100 = 100;
-                var bufferResult = pickedPoint.Buffer(bufferSize100);
+                var bufferResult = pickedPoint.Buffer(Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE_IAMS);
 
                 if (bufferResult.Intersects(currentGeometry))
                 {
@@ -261,7 +259,7 @@ namespace Cydaria.Cobalt.App.Services.Snaps
 
             if (possibleGeoToSnapTo.Count < 1)
             {
-                throw ExceptionHandler.NoNetworkSegments(100);
+                throw ExceptionHandler.NoNetworkSegments(Models.Constants.Snapping.POINT_TO_SNAP_TOLERANCE_IAMS);
             }
 
             return possibleGeoToSnapTo;
