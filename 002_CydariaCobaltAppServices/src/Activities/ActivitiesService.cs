@@ -109,8 +109,8 @@ namespace Cydaria.Cobalt.App.Services.Activities
 
             // Every activity in the package is loaded so that the link queries below can filter on
             // its ids.
-            var dac = await _persistenceService.Activities.ToListAsync();
-            var activityIds = dac.Select(x => x.Id);
+            var activities = await _persistenceService.Activities.ToListAsync();
+            var activityIds = activities.Select(x => x.Id);
             // Attempt to default to one of the links for an activity we recently performed
             var activityAssets = await _persistenceService.ActivityAssets.Where(x => activityIds.Contains(x.Activity)).ToListAsync();
             var activitySlopeGeometries = await _persistenceService.ActivitySlopeGeometries.Where(x => activityIds.Contains(x.Activity)).ToListAsync();
@@ -414,14 +414,14 @@ namespace Cydaria.Cobalt.App.Services.Activities
                             {
                                 _persistenceService.Remove(slopeLink);
                             }
-                            var slopeActivityAsset = new ActivitySlopeGeometry
+                            var activitySlopeGeometry = new ActivitySlopeGeometry
                             {
                                 Activity = activityId,
                                 Entity = entityId,
                                 IsConfirmation = isConfirmation,
                                 Date = dateTime
                             };
-                            _persistenceService.Add(slopeActivityAsset);
+                            _persistenceService.Add(activitySlopeGeometry);
                             var slopeGeometry = _persistenceService.SlopeGeometries.FirstOrDefault(s => s.Id == entityId);
                             geotechnicalAsset = _persistenceService.GeotechnicalAssets.FirstOrDefault(a => a.Id == slopeGeometry.GeotechnicalAsset);
                             break;
@@ -553,38 +553,38 @@ namespace Cydaria.Cobalt.App.Services.Activities
                         }
                         break;
                     case EntityType.Slope:
-                        var slopeAsset = _persistenceService.ActivitySlopeGeometries.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
-                        if (slopeAsset != null)
+                        var slopeLink = _persistenceService.ActivitySlopeGeometries.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
+                        if (slopeLink != null)
                         {
-                            _persistenceService.Remove(slopeAsset);
+                            _persistenceService.Remove(slopeLink);
                         }
                         break;
                     case EntityType.Inventory:
-                        var inventoryAsset = _persistenceService.ActivityInventoryItems.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
-                        if (inventoryAsset != null)
+                        var inventoryLink = _persistenceService.ActivityInventoryItems.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
+                        if (inventoryLink != null)
                         {
-                            _persistenceService.Remove(inventoryAsset);
+                            _persistenceService.Remove(inventoryLink);
                         }
                         break;
                     case EntityType.Location:
-                        var locationAsset = _persistenceService.ActivityInventorySets.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
-                        if (locationAsset != null)
+                        var locationLink = _persistenceService.ActivityInventorySets.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
+                        if (locationLink != null)
                         {
-                            _persistenceService.Remove(locationAsset);
+                            _persistenceService.Remove(locationLink);
                         }
                         break;
                     case EntityType.Condition:
-                        var conditionAsset = _persistenceService.ActivityConditionItems.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
-                        if (conditionAsset != null)
+                        var conditionLink = _persistenceService.ActivityConditionItems.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
+                        if (conditionLink != null)
                         {
-                            _persistenceService.Remove(conditionAsset);
+                            _persistenceService.Remove(conditionLink);
                         }
                         break;
                     case EntityType.Defect:
-                        var defectAsset = _persistenceService.ActivityConditionSets.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
-                        if (defectAsset != null)
+                        var defectLink = _persistenceService.ActivityConditionSets.FirstOrDefault(a => a.Activity == activityId && a.Entity == entityId);
+                        if (defectLink != null)
                         {
-                            _persistenceService.Remove(defectAsset);
+                            _persistenceService.Remove(defectLink);
                         }
                         break;
                 }

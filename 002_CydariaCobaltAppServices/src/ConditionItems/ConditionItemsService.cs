@@ -392,12 +392,12 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     var conditionItemsList = await _persistenceService.ConditionItems.Where(x => x.GeotechnicalAsset.Value == parentId).ToListAsync();
 
                     // Also include the inventory items associated with the asset
-                    var inventoryItemsList = _persistenceService.ConditionItems.Join(
+                    var inventoryItemConditionItems = _persistenceService.ConditionItems.Join(
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
                     // AddRange runs the join query at this point, synchronously.
-                    conditionItemsList.AddRange(inventoryItemsList.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
+                    conditionItemsList.AddRange(inventoryItemConditionItems.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
 
                     return conditionItemsList;
 
@@ -431,22 +431,22 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 case EntityType.Activity:
                     // For an activity, items are found through the ActivityConditionItems link
                     // table, where Entity holds the item ID.
-                    var conditionItemActivityId = _persistenceService.ConditionItems.Join(
+                    var linkedConditionItems = _persistenceService.ConditionItems.Join(
                             _persistenceService.ActivityConditionItems.Where(a => a.Activity == parentId),
                             c => c.Id, a => a.Entity, (c, a) => c);
 
-                    conditionItemsList.AddRange(conditionItemActivityId);
+                    conditionItemsList.AddRange(linkedConditionItems);
                     break;
 
                 case EntityType.GeotechnicalAsset:
                     conditionItemsList = await _persistenceService.ConditionItems.Where(x => x.GeotechnicalAsset.Value == parentId).ToListAsync();
 
                     // Also include the inventory items associated with the asset
-                    var inventoryItemConditionItemId = _persistenceService.ConditionItems.Join(
+                    var inventoryItemConditionItems = _persistenceService.ConditionItems.Join(
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
-                    conditionItemsList.AddRange(inventoryItemConditionItemId.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
+                    conditionItemsList.AddRange(inventoryItemConditionItems.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
                     break;
 
                 case EntityType.Set:

@@ -302,35 +302,35 @@ namespace Cydaria.Cobalt.App.Services.Documents
                 switch (document.EntityType)
                 {
                     case "SlopeGeometry":
-                        var sg = await this._persistenceService.SlopeGeometries
+                        var slopeGeometry = await this._persistenceService.SlopeGeometries
                             .FirstOrDefaultAsync(x => x.Id == document.Entity);
                         // FirstOrDefaultAsync returns null when the related row is absent on the
                         // device, and VisibleId is then read from that null result.
-                        entityVisibleId = sg.VisibleId;
+                        entityVisibleId = slopeGeometry.VisibleId;
                         break;
 
                     case "InventoryItem":
-                        var ii = await this._persistenceService.InventoryItems
+                        var inventoryItem = await this._persistenceService.InventoryItems
                             .FirstOrDefaultAsync(x => x.Id == document.Entity);
-                        entityVisibleId = ii.VisibleId;
+                        entityVisibleId = inventoryItem.VisibleId;
                         break;
 
                     case "ConditionItem":
-                        var ci = await this._persistenceService.ConditionItems
+                        var conditionItem = await this._persistenceService.ConditionItems
                             .FirstOrDefaultAsync(x => x.Id == document.Entity);
-                        entityVisibleId = ci.VisibleId;
+                        entityVisibleId = conditionItem.VisibleId;
                         break;
 
                     case "InventorySet":
-                        var ins = await this._persistenceService.InventorySets
+                        var inventorySet = await this._persistenceService.InventorySets
                             .FirstOrDefaultAsync(x => x.Id == document.Entity);
-                        entityVisibleId = ins.VisibleId;
+                        entityVisibleId = inventorySet.VisibleId;
                         break;
 
                     case "ConditionSet":
-                        var cos = await this._persistenceService.ConditionSets
+                        var conditionSet = await this._persistenceService.ConditionSets
                             .FirstOrDefaultAsync(x => x.Id == document.Entity);
-                        entityVisibleId = cos.VisibleId;
+                        entityVisibleId = conditionSet.VisibleId;
                         break;
                 }
 

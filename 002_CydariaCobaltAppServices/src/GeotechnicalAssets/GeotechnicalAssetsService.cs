@@ -346,11 +346,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
             {
                 _persistenceService.Remove(asset);
 
-                var asgmrLink = await _persistenceService.ActivityAssets.FirstOrDefaultAsync(a => a.Entity == asset.Id);
+                var assetLink = await _persistenceService.ActivityAssets.FirstOrDefaultAsync(a => a.Entity == asset.Id);
 
-                if (asgmrLink != null)
+                if (assetLink != null)
                 {
-                    _persistenceService.Remove(asgmrLink);
+                    _persistenceService.Remove(assetLink);
                 }
 
                 var documents = await _persistenceService.Documents.Where(x => x.Entity.Value == asset.Id).ToListAsync();
@@ -364,11 +364,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 foreach (var slopeGeometry in slopeGeometries)
                 {
-                    var sgLink = await _persistenceService.ActivitySlopeGeometries.FirstOrDefaultAsync(a => a.Entity == slopeGeometry.Id);
+                    var slopeGeometryLink = await _persistenceService.ActivitySlopeGeometries.FirstOrDefaultAsync(a => a.Entity == slopeGeometry.Id);
 
-                    if (sgLink != null)
+                    if (slopeGeometryLink != null)
                     {
-                        _persistenceService.Remove(sgLink);
+                        _persistenceService.Remove(slopeGeometryLink);
                     }
                     
                     locationIds.Add(slopeGeometry.Location.Value);
@@ -393,11 +393,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 foreach (var inventoryItem in inventoryItems)
                 {
-                    var iiLink = await _persistenceService.ActivityInventoryItems.FirstOrDefaultAsync(a => a.Entity == inventoryItem.Id);
+                    var inventoryItemLink = await _persistenceService.ActivityInventoryItems.FirstOrDefaultAsync(a => a.Entity == inventoryItem.Id);
 
-                    if (iiLink != null)
+                    if (inventoryItemLink != null)
                     {
-                        _persistenceService.Remove(iiLink);
+                        _persistenceService.Remove(inventoryItemLink);
                     }
 
                     // The same condition item can be both linked to the asset and to one of its
@@ -426,11 +426,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 foreach (var conditionItem in conditionItems)
                 {
-                    var ciLink = await _persistenceService.ActivityConditionItems.FirstOrDefaultAsync(a => a.Entity == conditionItem.Id);
+                    var conditionItemLink = await _persistenceService.ActivityConditionItems.FirstOrDefaultAsync(a => a.Entity == conditionItem.Id);
 
-                    if (ciLink != null)
+                    if (conditionItemLink != null)
                     {
-                        _persistenceService.Remove(ciLink);
+                        _persistenceService.Remove(conditionItemLink);
                     }
 
                     nrmrs.AddRange(await _persistenceService.Nrmrs.Where(n => n.ConditionItem == conditionItem.Id).ToListAsync());
@@ -463,11 +463,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 foreach (var conditionSet in conditionSets)
                 {
-                    var cosLink = await _persistenceService.ActivityConditionSets.FirstOrDefaultAsync(a => a.Entity == conditionSet.Id);
+                    var conditionSetLink = await _persistenceService.ActivityConditionSets.FirstOrDefaultAsync(a => a.Entity == conditionSet.Id);
 
-                    if (cosLink != null)
+                    if (conditionSetLink != null)
                     {
-                        _persistenceService.Remove(cosLink);
+                        _persistenceService.Remove(conditionSetLink);
                     }
 
                     nrmrs.AddRange(await _persistenceService.Nrmrs.Where(n => n.ConditionSet == conditionSet.Id).ToListAsync());
@@ -483,11 +483,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
 
                 foreach (var inventorySet in inventorySets)
                 {
-                    var isLink = await _persistenceService.ActivityInventorySets.FirstOrDefaultAsync(a => a.Entity == inventorySet.Id);
+                    var inventorySetLink = await _persistenceService.ActivityInventorySets.FirstOrDefaultAsync(a => a.Entity == inventorySet.Id);
 
-                    if (isLink != null)
+                    if (inventorySetLink != null)
                     {
-                        _persistenceService.Remove(isLink);
+                        _persistenceService.Remove(inventorySetLink);
                     }
                     
                     documents.AddRange(await _persistenceService.Documents.Where(x => x.Entity.Value == inventorySet.Id).ToListAsync());
@@ -532,11 +532,11 @@ namespace Cydaria.Cobalt.App.Services.GeotechnicalAssets
             // only.
             foreach (var asset in assets)
             {
-                var asgmLink = _persistenceService.ActivityAssets.FirstOrDefault(a => a.Entity == asset.Id);
+                var assetLink = _persistenceService.ActivityAssets.FirstOrDefault(a => a.Entity == asset.Id);
 
-                if (asgmLink != null)
+                if (assetLink != null)
                 {
-                    _persistenceService.Remove(asgmLink);
+                    _persistenceService.Remove(assetLink);
                 }
 
                 // Saves after each asset, so the links already handled stay removed even if a

@@ -245,13 +245,13 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 var status = statusesPicklists[inventoryItem.Status.Value];
                 // One count query and one set query run per item, so the number of queries grows
                 // with the number of items.
-                var any = await _persistenceService.ConditionItems.CountAsync(x => x.InventoryItem == inventoryItem.Id) > 0;
+                var hasConditionItems = await _persistenceService.ConditionItems.CountAsync(x => x.InventoryItem == inventoryItem.Id) > 0;
                 var inventoryItemSummary = new InventoryItemSummary
                 {
                     ID = inventoryItem.VisibleId,
                     Type = type.Value,
                     Status = status.Value,
-                    HasConditionItems = any,
+                    HasConditionItems = hasConditionItems,
                     Description = inventoryItem.Description,
                     StartChainage = inventoryItem.StartChainage.HasValue ? (int?)Math.Round(inventoryItem.StartChainage.Value) : null,
                     EndChainage = inventoryItem.EndChainage.HasValue ? (int?)Math.Round(inventoryItem.EndChainage.Value) : null
@@ -356,8 +356,8 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 {
                     // The status picklists are found by value alone, across all groups. The first
                     // match wins.
-                    var prog = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.IN_PROGRESS.ToString());
-                    var veri = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.TO_BE_VERIFIED.ToString());
+                    var inProgressStatus = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.IN_PROGRESS.ToString());
+                    var toBeVerifiedStatus = await _persistenceService.Picklists.FirstOrDefaultAsync(p => p.Value == Statuses.TO_BE_VERIFIED.ToString());
 
                     if (createNewParentSnapshot && inventoryItem.InventorySet.HasValue)
                     {
@@ -365,10 +365,10 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                         // The move to verification only happens from In Progress. Each changed set
                         // or item gets a new activity link taken from the inventory item's own
                         // activity link.
-                        if (inventoryItemSet?.Status == prog.Id) //Set status -> To Be Verified if already InProgress
+                        if (inventoryItemSet?.Status == inProgressStatus.Id) //Set status -> To Be Verified if already InProgress
                         {
 
-                            inventoryItemSet.Status = veri.Id;
+                            inventoryItemSet.Status = toBeVerifiedStatus.Id;
                             _persistenceService.Update(inventoryItemSet);
                             // AddLinkActivityAsync saves changes itself, so the set's status
                             // change is written before the rest of this update.
@@ -376,31 +376,31 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                         }
                     }
                     var conditionItems = await _persistenceService.ConditionItems.Where(x => x.InventoryItem == inventoryItem.Id).ToListAsync();
-                    foreach (var ci in conditionItems)
+                    foreach (var conditionItem in conditionItems)
                     {
-                        if (ci.ConditionSet.HasValue)
+                        if (conditionItem.ConditionSet.HasValue)
                         {
-                            var conditionSet = await _persistenceService.ConditionSets.FirstOrDefaultAsync(x => x.Id == ci.ConditionSet);
-                            if (conditionSet?.Status == prog.Id) //Set status -> To Be Verified if already InProgress
+                            var conditionSet = await _persistenceService.ConditionSets.FirstOrDefaultAsync(x => x.Id == conditionItem.ConditionSet);
+                            if (conditionSet?.Status == inProgressStatus.Id) //Set status -> To Be Verified if already InProgress
                             {
 
-                                conditionSet.Status = veri.Id;
+                                conditionSet.Status = toBeVerifiedStatus.Id;
                                 _persistenceService.Update(conditionSet);
                                 await AddLinkActivityAsync(inventoryItem, conditionSet.Id, EntityType.CONDITION_SET);
                             }
                         }
-                        if (ci.Status == prog.Id)
+                        if (conditionItem.Status == inProgressStatus.Id)
                         {
-                            ci.Status = veri.Id;
-                            _persistenceService.Update(ci);
-                            await AddLinkActivityAsync(inventoryItem, ci.Id, EntityType.CONDITION_ITEM);
+                            conditionItem.Status = toBeVerifiedStatus.Id;
+                            _persistenceService.Update(conditionItem);
+                            await AddLinkActivityAsync(inventoryItem, conditionItem.Id, EntityType.CONDITION_ITEM);
                         }
                     }
                     // The item's own status changes without a new activity link. Its existing link
                     // is the source the other links copy from.
-                    if (inventoryItem.Status == prog.Id)
+                    if (inventoryItem.Status == inProgressStatus.Id)
                     {
-                        inventoryItem.Status = veri.Id;
+                        inventoryItem.Status = toBeVerifiedStatus.Id;
                     }
                 }
 

@@ -43,15 +43,15 @@ namespace Cydaria.Cobalt.App.Services.InventorySets
             {
                 // One download task per asset starts at once, so the requests run concurrently
                 // rather than one after another.
-                var inventorySets = new List<Task<IEnumerable<InventorySet>>>();
+                var downloadTasks = new List<Task<IEnumerable<InventorySet>>>();
                 foreach (Guid geotechnicalAssetId in geotechnicalAssetIds)
                 {
-                    inventorySets.Add(DownloadInventorySetsAsync(geotechnicalAssetId));
+                    downloadTasks.Add(DownloadInventorySetsAsync(geotechnicalAssetId));
                 }
                 // Task.WhenAll waits for every download; if any fails, the first failure is
                 // rethrown here, logged below and rethrown again, so no partial list comes back. A
                 // null Results from one asset is treated as an empty list.
-                return (await Task.WhenAll(inventorySets)).SelectMany(x => x ?? Enumerable.Empty<InventorySet>());
+                return (await Task.WhenAll(downloadTasks)).SelectMany(x => x ?? Enumerable.Empty<InventorySet>());
             }
             catch (Exception ex)
             {

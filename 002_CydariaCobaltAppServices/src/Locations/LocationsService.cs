@@ -161,8 +161,8 @@ namespace Cydaria.Cobalt.App.Services.Locations
             // Both StartLocation and EndLocation are read with .Value, so an asset missing either
             // one throws InvalidOperationException before any request is sent.
             var locationsTasks = geotechnicalAssets.Select(asset => DownloadLocationsAsync(new List<Guid> { asset.StartLocation.Value, asset.EndLocation.Value }));
-            var localLocations = await Task.WhenAll(locationsTasks);
-            return localLocations.SelectMany(x => x);
+            var downloadedLocations = await Task.WhenAll(locationsTasks);
+            return downloadedLocations.SelectMany(x => x);
         }
 
         public async Task<IEnumerable<Location>> DownloadLocationsAsync(IEnumerable<SlopeGeometry> slopeGeometries)
@@ -171,8 +171,8 @@ namespace Cydaria.Cobalt.App.Services.Locations
             // Location is read with .Value, so a slope geometry with no location throws before any
             // request is sent.
             var locationsTasks = slopeGeometries.Select(slopeGeometry => DownloadLocationsAsync(new List<Guid> { slopeGeometry.Location.Value }));
-            var localLocations = await Task.WhenAll(locationsTasks);
-            return localLocations.SelectMany(x => x);
+            var downloadedLocations = await Task.WhenAll(locationsTasks);
+            return downloadedLocations.SelectMany(x => x);
         }
 
         public async Task<IEnumerable<Location>> DownloadLocationsAsync(IEnumerable<InventoryItem> inventoryItems)
@@ -195,18 +195,18 @@ namespace Cydaria.Cobalt.App.Services.Locations
                 }
                 return DownloadLocationsAsync(locationIds);
             });
-            var localLocations = await Task.WhenAll(locationsTasks);
+            var downloadedLocations = await Task.WhenAll(locationsTasks);
             // Items with no start, end or mid location send an empty ID list, and the download
             // then yields null rather than an empty sequence. The result is null only when every
             // item gives null, and null sequences are dropped before flattening so SelectMany does
             // not throw.
-            if (localLocations.All(l => l == null))
+            if (downloadedLocations.All(l => l == null))
             {
                 return null;
             }
             else
             {
-                var nonNullLocations = localLocations.Where(l => l != null).ToArray();
+                var nonNullLocations = downloadedLocations.Where(l => l != null).ToArray();
                 if (nonNullLocations.Any(x => x != null))
                 {
                     return nonNullLocations.SelectMany(x => x);
@@ -238,14 +238,14 @@ namespace Cydaria.Cobalt.App.Services.Locations
                 }
                 return DownloadLocationsAsync(locationIds);
             });
-            var localLocations = await Task.WhenAll(locationsTasks);
-            if (localLocations.All(l => l == null))
+            var downloadedLocations = await Task.WhenAll(locationsTasks);
+            if (downloadedLocations.All(l => l == null))
             {
                 return null;
             }
             else
             {
-                var nonNullLocations = localLocations.Where(l => l != null).ToArray();
+                var nonNullLocations = downloadedLocations.Where(l => l != null).ToArray();
                 if (nonNullLocations.Any(x => x != null))
                 {
                     return nonNullLocations.SelectMany(x => x);

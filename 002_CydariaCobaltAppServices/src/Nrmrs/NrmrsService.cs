@@ -37,7 +37,7 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
         {
             try
             {
-                var NrmrRequests = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
+                var nrmrRequests = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
                 foreach (var id in assetIds)
                 {
                     var inventoryItems = await _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == id).ToListAsync();
@@ -49,16 +49,16 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
                     var conditionSets = await _persistenceService.ConditionSets.Where(cs => cs.GeotechnicalAsset == id).ToListAsync();
                     var conditionSetIds = conditionSets.Select(cs => cs.Id);
 
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.InventoryItem, inventoryItemIds));
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionItem, conditionItemIds));
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionSet, conditionSetIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.InventoryItem, inventoryItemIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionItem, conditionItemIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionSet, conditionSetIds));
                 }
 
                 // Every request was started inside the loop and is awaited together here, so
                 // downloads for all assets and entity types overlap. Results are then saved one
                 // batch at a time, in the order the requests were added.
-                var nrmrsOnDevice = await Task.WhenAll(NrmrRequests);
-                foreach (var nrmrs in nrmrsOnDevice)
+                var downloadedNrmrs = await Task.WhenAll(nrmrRequests);
+                foreach (var nrmrs in downloadedNrmrs)
                 {
                     await AddNrmrsAsync(nrmrs.ToList());
                 }
@@ -76,7 +76,7 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
         {
             try
             {
-                var NrmrRequests = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
+                var nrmrRequests = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
                 foreach (var id in assetIds)
                 {
                     var inventoryItems = await _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == id).ToListAsync();
@@ -88,13 +88,13 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
                     var conditionSets = await _persistenceService.ConditionSets.Where(cs => cs.GeotechnicalAsset == id).ToListAsync();
                     var conditionSetIds = conditionSets.Select(cs => cs.Id);
 
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.InventoryItem, inventoryItemIds));
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionItem, conditionItemIds));
-                    NrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionSet, conditionSetIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.InventoryItem, inventoryItemIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionItem, conditionItemIds));
+                    nrmrRequests.Add(DownloadNrmrsAsync(EntityType.ConditionSet, conditionSetIds));
                 }
 
-                var nrmrsOnDevice = await Task.WhenAll(NrmrRequests);
-                foreach (var nrmrs in nrmrsOnDevice)
+                var downloadedNrmrs = await Task.WhenAll(nrmrRequests);
+                foreach (var nrmrs in downloadedNrmrs)
                 {
                     await UpdateNrmrsAsync(nrmrs.ToList());
                 }
@@ -109,12 +109,12 @@ namespace Cydaria.Cobalt.App.Services.Nrmrs
 
         public async Task<IEnumerable<NonRoutineMaintenanceRequirement>> DownloadNrmrsAsync(EntityType parentEntityType, IEnumerable<Guid> ids)
         {
-            var nrmrs = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
+            var nrmrTasks = new List<Task<IEnumerable<NonRoutineMaintenanceRequirement>>>();
             foreach (var id in ids)
             {
-                nrmrs.Add(DownloadNrmrsAsync(parentEntityType, id));
+                nrmrTasks.Add(DownloadNrmrsAsync(parentEntityType, id));
             }
-            var nrmrsResult = await Task.WhenAll(nrmrs);
+            var nrmrsResult = await Task.WhenAll(nrmrTasks);
             // Concatenates the per-parent results. An empty id list gives an empty sequence
             // without calling the data service.
             return nrmrsResult.SelectMany(x => x);

@@ -545,12 +545,12 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
         /// segments touch. Returns null if none qualify.
         /// </summary>
         private static Geometry GetIntersectingGeometry(Geometry splitBuffer, Geometry startBuffer, Geometry endBuffer, 
-                                                            ConversionsService _conversionsService, bool isStartGeometryTouchingEndGeometry = false,
+                                                            ConversionsService conversionsService, bool isStartGeometryTouchingEndGeometry = false,
                                                             double startBufferDistance = 0.5, double endBufferDistance = 0.5)
         {
             var geometriesIntersectStartEnd = GetGeometriesIntersectStartEnd(splitBuffer, startBuffer, endBuffer, 
                                                                         startBufferDistance + 0.1, endBufferDistance + 0.1,
-                                                                                _conversionsService);
+                                                                                conversionsService);
             // Starts from the first candidate, or null when the list is empty, so the loop never
             // dereferences null.
             Geometry placeholderGeom = geometriesIntersectStartEnd.FirstOrDefault();
@@ -570,7 +570,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
         }
 
         private static List<Geometry> GetGeometriesIntersectStartEnd(Geometry splitBuffer, Geometry startBuffer, Geometry endBuffer, 
-                                                                        double startBufferDistance, double endBufferDistance, ConversionsService _conversionsService)
+                                                                        double startBufferDistance, double endBufferDistance, ConversionsService conversionsService)
         {
             var geomsIntersectingBothStartAndEnd = new List<Geometry>();
             
@@ -609,7 +609,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
                 LineString lineGeom;
                 if (geom is MultiLineString)
                 {
-                    lineGeom = _conversionsService.GetLineStringFromMultiLineString(geom);
+                    lineGeom = conversionsService.GetLineStringFromMultiLineString(geom);
                 }
                 else if (geom is LineString)
                 {
@@ -889,9 +889,9 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
             return placeholder;
         }
 
-        private static RightAnglePointsOnRing GetRightAnglePointsOnRing(LineString parentOffset, Point pickedPoint, double bufferDistance, ConversionsService _conversionsService)
+        private static RightAnglePointsOnRing GetRightAnglePointsOnRing(LineString parentOffset, Point pickedPoint, double bufferDistance, ConversionsService conversionsService)
         {
-            var correctBufferHalf = GetCorrectBufferHalf(parentOffset, pickedPoint, bufferDistance, _conversionsService);
+            var correctBufferHalf = GetCorrectBufferHalf(parentOffset, pickedPoint, bufferDistance, conversionsService);
 
             // Where a line square to the first and last legs meets the buffer on the picked side.
             var rightAngleStart = GetPointOnBuffer(correctBufferHalf, parentOffset.StartPoint, new Point(parentOffset.CoordinateSequence.GetCoordinate(1)));
@@ -1148,24 +1148,24 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
         /// </summary>
         private static LineString GetLineStringCap(Point pointOne, Point pointTwo)
         {
-            var cdx = pointOne.X - pointTwo.X;
-            var ydy = pointOne.Y - pointTwo.Y;
-            var gradient = Math.Sqrt(cdx * cdx + ydy * ydy);
+            var dx = pointOne.X - pointTwo.X;
+            var dy = pointOne.Y - pointTwo.Y;
+            var length = Math.Sqrt(dx * dx + dy * dy);
         
-            if (gradient != 0)
+            if (length != 0)
             {
-                cdx /= gradient;
-                ydy /= gradient;
+                dx /= length;
+                dy /= length;
             }
 
             // Integer division 40/2 gives an exact 20 here, 20 to each side.
             const int capLength = 40;
 
-            var endPointCapOneX = pointOne.X + capLength / 2 * ydy;
-            var endPointCapOneY = pointOne.Y - capLength / 2 * cdx;
+            var endPointCapOneX = pointOne.X + capLength / 2 * dy;
+            var endPointCapOneY = pointOne.Y - capLength / 2 * dx;
 
-            var endPointCapTwoX = pointOne.X - capLength / 2 * ydy;
-            var endPointCapTwoY = pointOne.Y + capLength / 2 * cdx;
+            var endPointCapTwoX = pointOne.X - capLength / 2 * dy;
+            var endPointCapTwoY = pointOne.Y + capLength / 2 * dx;
 
             return new LineString(new[] { new Coordinate(endPointCapOneX, endPointCapOneY), new Coordinate(endPointCapTwoX, endPointCapTwoY) });
         }

@@ -37,9 +37,9 @@ namespace Cydaria.Cobalt.App.Services.Persistence
             // before the first Create.
             var logProvider = Mvx.IoCProvider.Resolve<IMvxLogProvider>();
 
-            var _logger = logProvider.GetLogFor<PackagePersistenceService>();
+            var log = logProvider.GetLogFor<PackagePersistenceService>();
 
-            return new PackagePersistenceService(packagePath, _logger, packageId);
+            return new PackagePersistenceService(packagePath, log, packageId);
         }
     }
 }

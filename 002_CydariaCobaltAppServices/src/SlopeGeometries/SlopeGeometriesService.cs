@@ -327,7 +327,7 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
             var slopeGeometries = await _persistenceService.SlopeGeometries
                 .Where(x => x.GeotechnicalAsset == geotechnicalAssetId).ToListAsync();
 
-            return GetDictionaryAsync(slopeGeometries);
+            return GetDictionary(slopeGeometries);
         }
 
         public async Task<IDictionary<SlopeGeometrySummary, SlopeGeometryExtended>>
@@ -346,7 +346,7 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
 
             slopeGeometries.AddRange(activitySlopeGeometries);
 
-            return GetDictionaryAsync(slopeGeometries);
+            return GetDictionary(slopeGeometries);
         }
 
         public async Task<int> GetSlopeGeometriesCountAsync(Guid geotechnicalAssetId)
@@ -380,10 +380,10 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
                 _persistenceService.Remove(location);
 
                 // Delete slope geometry photos
-                var list = await _persistenceService.Documents
+                var documents = await _persistenceService.Documents
                     .Where(x => x.Entity.Value == slopeGeometry.Id).ToListAsync();
 
-                foreach (var document in list)
+                foreach (var document in documents)
                 {
                     // Each document must point to a file that exists. The file is deleted from the
                     // device before the database changes are saved, so a later failure can leave a
@@ -442,7 +442,7 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
             }
         }
 
-        private Dictionary<SlopeGeometrySummary, SlopeGeometryExtended> GetDictionaryAsync(
+        private Dictionary<SlopeGeometrySummary, SlopeGeometryExtended> GetDictionary(
             IEnumerable<SlopeGeometryExtended> slopeGeometries)
         {
             var slopeTypesGroup = _persistenceService.PicklistGroups
@@ -457,7 +457,7 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
             var slopeGeometryStatuses =
                 _persistenceService.Picklists.Where(p => p.PicklistGroup == statusesGroup.Id);
 
-            Dictionary<SlopeGeometrySummary, SlopeGeometryExtended> viewModel =
+            Dictionary<SlopeGeometrySummary, SlopeGeometryExtended> dictionary =
                 new Dictionary<SlopeGeometrySummary, SlopeGeometryExtended>();
 
             foreach (var slopeGeometry in slopeGeometries)
@@ -489,10 +489,10 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
 
                 // Each summary is a new object. Without value equality on SlopeGeometrySummary,
                 // every slope gets its own key.
-                viewModel.Add(slopeGeometrySummary, slopeGeometry);
+                dictionary.Add(slopeGeometrySummary, slopeGeometry);
             }
 
-            return viewModel;
+            return dictionary;
         }
 
         /// <summary>
