@@ -402,12 +402,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     return conditionItemsList;
 
                 case EntityType.Set:
-                    var listByCS = await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).ToListAsync();
-                    return listByCS;
+                    return await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).ToListAsync();
 
                 case EntityType.InventoryItem:
-                    var listByII = await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).ToListAsync();
-                    return listByII;
+                    return await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).ToListAsync();
 
                 default:
                     // An entity type other than these three gives null, not an empty list.
@@ -483,12 +481,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     return conditionItemsCount + inventoryItemCount;
 
                 case EntityType.Set:
-                    var setCount = await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).CountAsync();
-                    return setCount;
+                    return await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).CountAsync();
 
                 case EntityType.InventoryItem:
-                    var inventoryCount = await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).CountAsync();
-                    return inventoryCount;
+                    return await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).CountAsync();
 
                 default:
                     return 0;

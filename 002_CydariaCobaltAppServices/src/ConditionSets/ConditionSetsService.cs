@@ -303,9 +303,9 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
         {
             // Each picklist group is found by the enum member's name. These three groups must
             // exist, or reading their Id below throws.
-            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString()))).ToString());
-            var classesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString()))).ToString());
-            var indexesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString()))).ToString());
+            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString());
+            var classesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString());
+            var indexesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString());
 
             var statuses = await _persistenceService.Picklists
                 .Where(picklist => picklist.PicklistGroup == statusesGroup.Id)

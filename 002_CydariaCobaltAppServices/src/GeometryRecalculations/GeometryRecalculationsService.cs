@@ -184,9 +184,9 @@ namespace Cydaria.Cobalt.App.Services.GeometryRecalculations
                 });
 
                 //Add the chainage to the result
-                result.StartLocation.Chainage = result.StartLocation.Chainage + (decimal?)chainageToAdd;
-                result.MidLocation.Chainage = result.MidLocation.Chainage + (decimal?)chainageToAdd;
-                result.EndLocation.Chainage = result.EndLocation.Chainage + (decimal?)chainageToAdd;
+                result.StartLocation.Chainage = result.StartLocation.Chainage + chainageToAdd;
+                result.MidLocation.Chainage = result.MidLocation.Chainage + chainageToAdd;
+                result.EndLocation.Chainage = result.EndLocation.Chainage + chainageToAdd;
 
                 //Set
                 switch (entityType)

@@ -296,11 +296,8 @@ namespace Cydaria.Cobalt.App.Services.SlopeGeometries
 
         public async Task<SlopeGeometryExtended> GetSlopeGeometryAsync(Guid slopeGeometryId)
         {
-            var slopeGeometries =
-                await _persistenceService.SlopeGeometries.FirstOrDefaultAsync(x =>
+            return await _persistenceService.SlopeGeometries.FirstOrDefaultAsync(x =>
                     x.Id == slopeGeometryId);
-
-            return slopeGeometries;
         }
 
         public async Task<SlopeGeometryExtended> GetSlopeGeometryAsync(int visibleId)
