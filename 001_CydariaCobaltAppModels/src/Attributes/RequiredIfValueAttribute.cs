@@ -14,11 +14,11 @@ namespace Cydaria.Cobalt.App.Models.Attributes
         public object AttributeValue { get; set; }
         public Picklist TargetPicklist { get; set; }
 
-        public RequiredIfValueAttribute(string attributeName, object attributeValue, Picklist tagetPicklist)
+        public RequiredIfValueAttribute(string attributeName, object attributeValue, Picklist targetPicklist)
         {
             this.AttributeName = attributeName;
             this.AttributeValue = attributeValue;
-            this.TargetPicklist = tagetPicklist;
+            this.TargetPicklist = targetPicklist;
         }
 
         protected override ValidationResult IsValid(object value, ValidationContext validationContext)

@@ -166,8 +166,8 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 var toeDebris = await DownloadConditionItemsTypeAsync<ToeDebris>(geotechnicalAssetIds, conditionItemIds, "toedebris");
                 await AddConditionItemsAsync(toeDebris);
 
-                var unbackFilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds);
-                await AddConditionItemsAsync(unbackFilledExcavation);
+                var unbackfilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds);
+                await AddConditionItemsAsync(unbackfilledExcavation);
 
                 var wedgeBlockFailure = await DownloadConditionItemsTypeAsync<WedgeBlockFailure>(geotechnicalAssetIds, conditionItemIds);
                 await AddConditionItemsAsync(wedgeBlockFailure);
@@ -276,8 +276,8 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 var toeDebris = await DownloadConditionItemsTypeAsync<ToeDebris>(geotechnicalAssetIds, conditionItemIds, "toedebris", updateConditionItem: true);
                 await UpdateConditionItemsAsync(toeDebris);
 
-                var unbackFilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
-                await UpdateConditionItemsAsync(unbackFilledExcavation);
+                var unbackfilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
+                await UpdateConditionItemsAsync(unbackfilledExcavation);
 
                 var wedgeBlockFailure = await DownloadConditionItemsTypeAsync<WedgeBlockFailure>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
                 await UpdateConditionItemsAsync(wedgeBlockFailure);

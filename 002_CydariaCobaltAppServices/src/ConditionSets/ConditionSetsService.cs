@@ -176,10 +176,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
             {
                 // The default value is put in a local first so the query compares against a plain
                 // string.
-                var statesDefaultValue = Statuses.Default.ToString();
+                var statusDefaultValue = Statuses.Default.ToString();
 
                 var statusDefault = await _persistenceService.Picklists
-                    .FirstOrDefaultAsync(p => p.Value == statesDefaultValue);
+                    .FirstOrDefaultAsync(p => p.Value == statusDefaultValue);
 
                 // A condition set still at the Default status is moved to Validated when it is
                 // saved. Both statuses are looked up in the picklists by the enum name, so a

@@ -268,17 +268,17 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                 }
 
                 var startChainage = GetLocationChainage(startLineString.StartPoint, geometry);
-                var endChinage = GetLocationChainage(endLineString.StartPoint, geometry);
+                var endChainage = GetLocationChainage(endLineString.StartPoint, geometry);
                 
                 // Keeps the start at the lower chainage. For example, 120.5 and 80.2 become start
                 // 80.2 and end 120.5, and both lines are reversed to match.
-                if(startChainage > endChinage)
+                if(startChainage > endChainage)
                 {
-                    var value1 = endChinage;
+                    var value1 = endChainage;
                     var value2 = startChainage;
 
                     startChainage = value1;
-                    endChinage = value2;
+                    endChainage = value2;
 
                     var ll1 = endLineString;
                     var ll2 = startLineString;
@@ -324,7 +324,7 @@ namespace Cydaria.Cobalt.App.Services.Geometries
                         GpsNorthing = (decimal)endLineString.EndPoint.Y,
                         SnapEastingOS = (decimal)endLineString.StartPoint.X,
                         SnapNorthingOS = (decimal)endLineString.StartPoint.Y,
-                        Chainage = endChinage
+                        Chainage = endChainage
                     }
                 };
             }

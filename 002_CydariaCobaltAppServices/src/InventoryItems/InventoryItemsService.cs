@@ -52,8 +52,8 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 // Types are downloaded and saved one after another, each fully saved before the
                 // next starts. An exception in any download is logged and rethrown, and types
                 // saved before it remain stored.
-                var accessContraints = await DownloadInventoryItemTypeAsync<AccessConstraint>(geotechnicalAssetIds, inventoryItemIds);
-                await AddInventoryItemsAsync(accessContraints);
+                var accessConstraints = await DownloadInventoryItemTypeAsync<AccessConstraint>(geotechnicalAssetIds, inventoryItemIds);
+                await AddInventoryItemsAsync(accessConstraints);
                 var drainage = await DownloadInventoryItemTypeAsync<Drainage>(geotechnicalAssetIds, inventoryItemIds);
                 await AddInventoryItemsAsync(drainage);
                 var geologyMaterial = await DownloadInventoryItemTypeAsync<GeologyMaterial>(geotechnicalAssetIds, inventoryItemIds);
@@ -80,8 +80,8 @@ namespace Cydaria.Cobalt.App.Services.InventoryItems
                 // Unlike the persist path, a failure here is only logged. The ids gathered up to
                 // that point are still returned, so callers cannot tell a partial result from a
                 // complete one.
-                var accessContraints = await DownloadInventoryItemTypeAsync<AccessConstraint>(geotechnicalAssetIds, inventoryItemIds, true);
-                await UpdateInventoryItemsAsync(accessContraints);
+                var accessConstraints = await DownloadInventoryItemTypeAsync<AccessConstraint>(geotechnicalAssetIds, inventoryItemIds, true);
+                await UpdateInventoryItemsAsync(accessConstraints);
                 var drainage = await DownloadInventoryItemTypeAsync<Drainage>(geotechnicalAssetIds, inventoryItemIds, true);
                 await UpdateInventoryItemsAsync(drainage);
                 var geologyMaterial = await DownloadInventoryItemTypeAsync<GeologyMaterial>(geotechnicalAssetIds, inventoryItemIds, true);

@@ -67,11 +67,11 @@ namespace Cydaria.Cobalt.App.Services.Locations
             }
         }
 
-        public async Task DownloadAndPersistLocationsAsync(IEnumerable<InventoryItem> inventorItems)
+        public async Task DownloadAndPersistLocationsAsync(IEnumerable<InventoryItem> inventoryItems)
         {
             try
             {
-                var locations = await DownloadLocationsAsync(inventorItems);
+                var locations = await DownloadLocationsAsync(inventoryItems);
                 await AddLocationsAsync(locations);
             }
             catch (Exception e)

@@ -53,8 +53,8 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
 		{
 			try
 			{
-				var iamsNetworkGeometriesParamters = new GetIamsNetworkGeometriesParameters { Geometry = geometry };
-				var iamsNetworkGeometries = await _iamsNetworkGeometriesDataService.GetIamsNetworkGeometriesAsync(iamsNetworkGeometriesParamters);
+				var iamsNetworkGeometriesParameters = new GetIamsNetworkGeometriesParameters { Geometry = geometry };
+				var iamsNetworkGeometries = await _iamsNetworkGeometriesDataService.GetIamsNetworkGeometriesAsync(iamsNetworkGeometriesParameters);
 				return iamsNetworkGeometries.IamsNetworkGeometries;
 			}
 			catch (Exception ex)

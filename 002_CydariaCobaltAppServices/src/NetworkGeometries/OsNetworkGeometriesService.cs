@@ -68,8 +68,8 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
 		{
 			try
 			{
-				var osNetworkGeometriesParamters = new GetOsNetworkGeometriesParameters { Geometry = geometry };
-				var osNetworkGeometries = await _osNetworkGeometriesDataService.GetOsNetworkGeometriesAsync(osNetworkGeometriesParamters);
+				var osNetworkGeometriesParameters = new GetOsNetworkGeometriesParameters { Geometry = geometry };
+				var osNetworkGeometries = await _osNetworkGeometriesDataService.GetOsNetworkGeometriesAsync(osNetworkGeometriesParameters);
 				return osNetworkGeometries.OsNetworkGeometries;
 			}
 			catch (Exception ex)

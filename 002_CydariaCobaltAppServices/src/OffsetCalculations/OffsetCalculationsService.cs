@@ -910,7 +910,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
         /// Elsewhere the picked point is kept if on the ring, otherwise the nearest ring point is
         /// used.
         /// </summary>
-        private static Geometry GetBufferExtremity(Point snappendExtremityPoint, Point extremityPoint, Geometry offsetGeometriesUnited, Geometry offsetBufferRing,
+        private static Geometry GetBufferExtremity(Point snappedExtremityPoint, Point extremityPoint, Geometry offsetGeometriesUnited, Geometry offsetBufferRing,
                                                          List<ExtendedSqlGeometry> geometryList, double bufferDistance, string extremity, ConversionsService conversionsService)
         {
             Geometry bufferExtremity;
@@ -918,7 +918,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
             var endLine = (LineString)offsetGeometriesUnited.GetGeometryN(offsetGeometriesUnited.NumGeometries - 1);
 
             //if snapped point is an extremity of the road
-            if (snappendExtremityPoint.Equals(startLine.StartPoint) || snappendExtremityPoint.Equals(endLine.EndPoint))
+            if (snappedExtremityPoint.Equals(startLine.StartPoint) || snappedExtremityPoint.Equals(endLine.EndPoint))
             {
                 //assume the geometry resides at an extremity
                 var isExtremityGeom = true;
@@ -928,11 +928,11 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
                 {
                     // Any segment meeting this end that is not the start/end segment itself makes
                     // it a junction, not a road end.
-                    if (extremity == "START" && geom.Geometry.Touches(snappendExtremityPoint) && !geom.IsStartGeometry)
+                    if (extremity == "START" && geom.Geometry.Touches(snappedExtremityPoint) && !geom.IsStartGeometry)
                     {
                         isExtremityGeom = false;
                     }
-                    if (extremity == "END" && geom.Geometry.Touches(snappendExtremityPoint) && !geom.IsEndGeometry)
+                    if (extremity == "END" && geom.Geometry.Touches(snappedExtremityPoint) && !geom.IsEndGeometry)
                     {
                         isExtremityGeom = false;
                     }
@@ -941,7 +941,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
                 if (isExtremityGeom)
                 {
                     LineString extremityLine;
-                    if (snappendExtremityPoint.Equals(startLine.StartPoint))
+                    if (snappedExtremityPoint.Equals(startLine.StartPoint))
                     {
                         extremityLine = new LineString(DistanceOp.NearestPoints(startLine.StartPoint, new Point(startLine.CoordinateSequence.GetCoordinate(1))));
                     }
@@ -950,7 +950,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
                         extremityLine = new LineString(DistanceOp.NearestPoints(endLine.EndPoint, new Point(endLine.CoordinateSequence.GetCoordinate(endLine.NumPoints - 2))));
                     }
                     var correctBufferHalf = GetCorrectBufferHalf(extremityLine, extremityPoint, bufferDistance, conversionsService);
-                    bufferExtremity = GetPointOnBuffer(correctBufferHalf, snappendExtremityPoint, new Point(extremityLine.CoordinateSequence.GetCoordinate(1)));
+                    bufferExtremity = GetPointOnBuffer(correctBufferHalf, snappedExtremityPoint, new Point(extremityLine.CoordinateSequence.GetCoordinate(1)));
                 }
                 else
                 {
@@ -984,17 +984,17 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
             return bufferExtremity;
         }
 
-        private static Geometry GetBufferExtremity(Point snappendExtremityPoint, Point extremityPoint, LineString parentOffset, Geometry offsetBufferRing, 
+        private static Geometry GetBufferExtremity(Point snappedExtremityPoint, Point extremityPoint, LineString parentOffset, Geometry offsetBufferRing, 
                                                         double bufferDistance, ConversionsService conversionsService)
         {
             Geometry bufferExtremity;
 
             // Same idea for a single line, with a 0.01 tolerance in place of exact equality at the
             // ends.
-            if (snappendExtremityPoint.Intersects(parentOffset.StartPoint.Buffer(0.01)) || snappendExtremityPoint.Intersects(parentOffset.EndPoint.Buffer(0.01)))
+            if (snappedExtremityPoint.Intersects(parentOffset.StartPoint.Buffer(0.01)) || snappedExtremityPoint.Intersects(parentOffset.EndPoint.Buffer(0.01)))
             {
                 LineString extremityLine;
-                if (snappendExtremityPoint.Intersects(parentOffset.StartPoint.Buffer(0.01)))
+                if (snappedExtremityPoint.Intersects(parentOffset.StartPoint.Buffer(0.01)))
                 {
                     extremityLine = new LineString(new[] { new Coordinate(parentOffset.StartPoint.X, parentOffset.StartPoint.Y), new Coordinate(parentOffset.GetCoordinateN(1).X, parentOffset.GetCoordinateN(1).Y) });
                 }
@@ -1004,7 +1004,7 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
                 }
 
                 var correctBufferHalf = GetCorrectBufferHalf(extremityLine, extremityPoint, bufferDistance, conversionsService);
-                bufferExtremity = GetPointOnBuffer(correctBufferHalf, snappendExtremityPoint, new Point(extremityLine.GetCoordinateN(1)));
+                bufferExtremity = GetPointOnBuffer(correctBufferHalf, snappedExtremityPoint, new Point(extremityLine.GetCoordinateN(1)));
             }
             else
             {

@@ -406,7 +406,7 @@ namespace Cydaria.Cobalt.App.Services.Sync
             IEnumerable<Guid?> parentInventoryItemIds, List<ActivityInventoryItem> activityInventoryItems)
         {
             var syncInventoryItems = new List<SyncInventoryItem>();
-            var accessContraintType = await _picklistsService.GetPicklistAsync("Access Constraint");
+            var accessConstraintType = await _picklistsService.GetPicklistAsync("Access Constraint");
             var drainageType = await _picklistsService.GetPicklistAsync("Drainage");
             var geologyMaterialType = await _picklistsService.GetPicklistAsync("Geology Material");
             var sgmType = await _picklistsService.GetPicklistAsync("SGM");
@@ -444,7 +444,7 @@ namespace Cydaria.Cobalt.App.Services.Sync
                                 ? SyncAction.Delete
                                 : SyncAction.Update,
                         InventoryItem = item,
-                        AccessConstraint = item.Type.Value == accessContraintType.Id
+                        AccessConstraint = item.Type.Value == accessConstraintType.Id
                             ? await _inventoryItemsService.GetAccessConstraintAsync(item.Id)
                             : null,
                         Drainage = item.Type.Value == drainageType.Id
@@ -722,54 +722,54 @@ namespace Cydaria.Cobalt.App.Services.Sync
             List<InventoryItem> inventoryItems, List<ConditionItem> conditionItems, List<InventorySet> inventorySets,
             List<ConditionSet> conditionSets)
         {
-            var locationsId = new List<Guid>();
-            locationsId.Add(asset.StartLocation.Value);
-            locationsId.Add(asset.EndLocation.Value);
+            var locationIds = new List<Guid>();
+            locationIds.Add(asset.StartLocation.Value);
+            locationIds.Add(asset.EndLocation.Value);
 
             var intermediateType = await _picklistsService.GetPicklistAsync("Intermediate");
 
             foreach (var slopeGeometry in slopeGeometries)
             {
                 if (slopeGeometry.Type == intermediateType.Id)
-                    locationsId.Add(slopeGeometry.Location.Value);
+                    locationIds.Add(slopeGeometry.Location.Value);
             }
 
             foreach (var item in inventoryItems)
             {
-                locationsId.Add(item.StartLocation.Value);
-                locationsId.Add(item.EndLocation.Value);
+                locationIds.Add(item.StartLocation.Value);
+                locationIds.Add(item.EndLocation.Value);
                 if (item.MidLocation != null)
-                    locationsId.Add(item.MidLocation.Value);
+                    locationIds.Add(item.MidLocation.Value);
             }
 
             foreach (var conditionItem in conditionItems)
             {
-                locationsId.Add(conditionItem.StartLocation.Value);
-                locationsId.Add(conditionItem.EndLocation.Value);
+                locationIds.Add(conditionItem.StartLocation.Value);
+                locationIds.Add(conditionItem.EndLocation.Value);
                 if (conditionItem.MidLocation != null)
-                    locationsId.Add(conditionItem.MidLocation.Value);
+                    locationIds.Add(conditionItem.MidLocation.Value);
             }
 
             foreach (var inventorySet in inventorySets)
             {
                 if (inventorySet.StartLocation != null)
-                    locationsId.Add(inventorySet.StartLocation.Value);
+                    locationIds.Add(inventorySet.StartLocation.Value);
                 if (inventorySet.EndLocation != null)
-                    locationsId.Add(inventorySet.EndLocation.Value);
+                    locationIds.Add(inventorySet.EndLocation.Value);
             }
 
             foreach (var conditionSet in conditionSets)
             {
                 if (conditionSet.StartLocation != null)
-                    locationsId.Add(conditionSet.StartLocation.Value);
+                    locationIds.Add(conditionSet.StartLocation.Value);
                 if (conditionSet.EndLocation != null)
-                    locationsId.Add(conditionSet.EndLocation.Value);
+                    locationIds.Add(conditionSet.EndLocation.Value);
             }
 
             var syncLocations = new List<SyncLocation>();
             // Distinct matters because neighbouring entities often share a start or end location;
             // each location should appear once in the package.
-            foreach (var locationId in locationsId.Distinct())
+            foreach (var locationId in locationIds.Distinct())
             {
                 var location = await _locationsService.GetLocationAsync(locationId);
                 var syncLocation = new SyncLocation

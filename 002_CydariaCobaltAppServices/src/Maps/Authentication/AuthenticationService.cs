@@ -7,12 +7,12 @@ namespace Cydaria.Cobalt.App.Services.Maps.Authentication
 {
     public class AuthenticationService : IAuthenticationService
     {
-        private readonly IAuthenticationDataService _autheticationDataService;
+        private readonly IAuthenticationDataService _authenticationDataService;
         private readonly IMvxLog _log;
 
-		public AuthenticationService(IAuthenticationDataService autheticationDataService, IMvxLogProvider logProvider)
+		public AuthenticationService(IAuthenticationDataService authenticationDataService, IMvxLogProvider logProvider)
         {
-            _autheticationDataService = autheticationDataService;
+            _authenticationDataService = authenticationDataService;
             _log = logProvider.GetLogFor<AuthenticationService>();
         }
 
@@ -24,7 +24,7 @@ namespace Cydaria.Cobalt.App.Services.Maps.Authentication
         {
             try
             {
-                return await _autheticationDataService.GetTokenAsync();
+                return await _authenticationDataService.GetTokenAsync();
             }
             catch (Exception ex)
             {
