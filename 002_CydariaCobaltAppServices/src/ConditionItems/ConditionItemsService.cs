@@ -166,8 +166,8 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 var toeDebris = await DownloadConditionItemsTypeAsync<ToeDebris>(geotechnicalAssetIds, conditionItemIds, "toedebris");
                 await AddConditionItemsAsync(toeDebris);
 
-                var unbackFilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds);
-                await AddConditionItemsAsync(unbackFilledExcavation);
+                var unbackfilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds);
+                await AddConditionItemsAsync(unbackfilledExcavation);
 
                 var wedgeBlockFailure = await DownloadConditionItemsTypeAsync<WedgeBlockFailure>(geotechnicalAssetIds, conditionItemIds);
                 await AddConditionItemsAsync(wedgeBlockFailure);
@@ -276,8 +276,8 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 var toeDebris = await DownloadConditionItemsTypeAsync<ToeDebris>(geotechnicalAssetIds, conditionItemIds, "toedebris", updateConditionItem: true);
                 await UpdateConditionItemsAsync(toeDebris);
 
-                var unbackFilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
-                await UpdateConditionItemsAsync(unbackFilledExcavation);
+                var unbackfilledExcavation = await DownloadConditionItemsTypeAsync<UnbackfilledExcavation>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
+                await UpdateConditionItemsAsync(unbackfilledExcavation);
 
                 var wedgeBlockFailure = await DownloadConditionItemsTypeAsync<WedgeBlockFailure>(geotechnicalAssetIds, conditionItemIds, updateConditionItem: true);
                 await UpdateConditionItemsAsync(wedgeBlockFailure);
@@ -392,22 +392,20 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     var conditionItemsList = await _persistenceService.ConditionItems.Where(x => x.GeotechnicalAsset.Value == parentId).ToListAsync();
 
                     // Also include the inventory items associated with the asset
-                    var inventoryItemsList = _persistenceService.ConditionItems.Join(
+                    var inventoryItemConditionItems = _persistenceService.ConditionItems.Join(
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
                     // AddRange runs the join query at this point, synchronously.
-                    conditionItemsList.AddRange(inventoryItemsList.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
+                    conditionItemsList.AddRange(inventoryItemConditionItems.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
 
                     return conditionItemsList;
 
                 case EntityType.Set:
-                    var listByCS = await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).ToListAsync();
-                    return listByCS;
+                    return await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).ToListAsync();
 
                 case EntityType.InventoryItem:
-                    var listByII = await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).ToListAsync();
-                    return listByII;
+                    return await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).ToListAsync();
 
                 default:
                     // An entity type other than these three gives null, not an empty list.
@@ -431,22 +429,22 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                 case EntityType.Activity:
                     // For an activity, items are found through the ActivityConditionItems link
                     // table, where Entity holds the item ID.
-                    var conditionItemActivityId = _persistenceService.ConditionItems.Join(
+                    var linkedConditionItems = _persistenceService.ConditionItems.Join(
                             _persistenceService.ActivityConditionItems.Where(a => a.Activity == parentId),
                             c => c.Id, a => a.Entity, (c, a) => c);
 
-                    conditionItemsList.AddRange(conditionItemActivityId);
+                    conditionItemsList.AddRange(linkedConditionItems);
                     break;
 
                 case EntityType.GeotechnicalAsset:
                     conditionItemsList = await _persistenceService.ConditionItems.Where(x => x.GeotechnicalAsset.Value == parentId).ToListAsync();
 
                     // Also include the inventory items associated with the asset
-                    var inventoryItemConditionItemId = _persistenceService.ConditionItems.Join(
+                    var inventoryItemConditionItems = _persistenceService.ConditionItems.Join(
                         _persistenceService.InventoryItems.Where(i => i.GeotechnicalAsset == parentId),
                         c => c.InventoryItem, i => i.Id, (c, i) => c);
 
-                    conditionItemsList.AddRange(inventoryItemConditionItemId.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
+                    conditionItemsList.AddRange(inventoryItemConditionItems.AsEnumerable().Where(c => c.GeotechnicalAsset != parentId));
                     break;
 
                 case EntityType.Set:
@@ -483,12 +481,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionItems
                     return conditionItemsCount + inventoryItemCount;
 
                 case EntityType.Set:
-                    var setCount = await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).CountAsync();
-                    return setCount;
+                    return await _persistenceService.ConditionItems.Where(x => x.ConditionSet.Value == parentId).CountAsync();
 
                 case EntityType.InventoryItem:
-                    var inventoryCount = await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).CountAsync();
-                    return inventoryCount;
+                    return await _persistenceService.ConditionItems.Where(x => x.InventoryItem.Value == parentId).CountAsync();
 
                 default:
                     return 0;

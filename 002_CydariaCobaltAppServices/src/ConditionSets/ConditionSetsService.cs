@@ -176,10 +176,10 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
             {
                 // The default value is put in a local first so the query compares against a plain
                 // string.
-                var statesDefaultValue = Statuses.Default.ToString();
+                var statusDefaultValue = Statuses.Default.ToString();
 
                 var statusDefault = await _persistenceService.Picklists
-                    .FirstOrDefaultAsync(p => p.Value == statesDefaultValue);
+                    .FirstOrDefaultAsync(p => p.Value == statusDefaultValue);
 
                 // A condition set still at the Default status is moved to Validated when it is
                 // saved. Both statuses are looked up in the picklists by the enum name, so a
@@ -303,9 +303,9 @@ namespace Cydaria.Cobalt.App.Services.ConditionSets
         {
             // Each picklist group is found by the enum member's name. These three groups must
             // exist, or reading their Id below throws.
-            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString()))).ToString());
-            var classesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString()))).ToString());
-            var indexesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == ((GeotechnicalPicklistGroup)(Enum.Parse(typeof(GeotechnicalPicklistGroup), GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString()))).ToString());
+            var statusesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationStatus.ToString());
+            var classesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationClass.ToString());
+            var indexesGroup = _persistenceService.PicklistGroups.FirstOrDefault(p => p.Name == GeotechnicalPicklistGroup.ConditionSetLocationIndex.ToString());
 
             var statuses = await _persistenceService.Picklists
                 .Where(picklist => picklist.PicklistGroup == statusesGroup.Id)

@@ -40,7 +40,7 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
         /// </summary>
         public Geometry GetBoundingBox(Geometry pickedPoint)
         {
-			double distance = 4500d;
+			double distance = Models.Constants.BoundingBox.IAMS_SNAP_BUFFER;
 
 			return pickedPoint.Buffer(distance);
         }
@@ -53,8 +53,8 @@ namespace Cydaria.Cobalt.App.Services.NetworkGeometries
 		{
 			try
 			{
-				var iamsNetworkGeometriesParamters = new GetIamsNetworkGeometriesParameters { Geometry = geometry };
-				var iamsNetworkGeometries = await _iamsNetworkGeometriesDataService.GetIamsNetworkGeometriesAsync(iamsNetworkGeometriesParamters);
+				var iamsNetworkGeometriesParameters = new GetIamsNetworkGeometriesParameters { Geometry = geometry };
+				var iamsNetworkGeometries = await _iamsNetworkGeometriesDataService.GetIamsNetworkGeometriesAsync(iamsNetworkGeometriesParameters);
 				return iamsNetworkGeometries.IamsNetworkGeometries;
 			}
 			catch (Exception ex)
