@@ -588,7 +588,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets.ExistingGeotechnicalA
         /// <summary>
         /// The link form's Save: the asset takes its new ends (and, on the network, the start's
         /// area, road and direction); off the network the locations keep no snapped coordinates.
-        /// Then it is saved against an activity (jobs §0.4).
+        /// Then it is saved against an activity.
         /// </summary>
         private async void OnSave(SaveMessage msg)
         {

@@ -538,7 +538,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
         }
 
         /// <summary>
-        /// Saves the moved location against an activity (jobs §0.4).
+        /// Saves the moved location against an activity.
         /// </summary>
         private async void OnSave(SaveMessage msg)
         {

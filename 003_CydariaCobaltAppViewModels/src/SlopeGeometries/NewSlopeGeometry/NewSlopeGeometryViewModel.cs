@@ -452,8 +452,7 @@ namespace Cydaria.Cobalt.App.ViewModels.SlopeGeometries.NewSlopeGeometry
 
         /// <summary>
         /// The slope geometry form's Save: the slope takes its type, the Preliminary status, its
-        /// location and the location's chainage along the asset, then is saved against an activity
-        /// (jobs §0.4).
+        /// location and the location's chainage along the asset, then is saved against an activity.
         /// </summary>
         private async void OnSave(SaveMessage msg)
         {
