@@ -518,7 +518,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
                             GpsEasting = endLocation.SnapEastingOS,
                             GpsNorthing = endLocation.SnapNorthingOS
                         },
-                        BufferDistance = 18
+                        BufferDistance = Models.Constants.Offsets.CONDITION_SET_DISTANCE
                     }, true);
 
                     // update condition set

@@ -532,7 +532,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
                         GpsEasting = maxChainageLocation.SnapEastingOS,
                         GpsNorthing = maxChainageLocation.SnapNorthingOS
                     },
-                    BufferDistance = 18
+                    BufferDistance = Models.Constants.Offsets.CONDITION_SET_DISTANCE
                 };
                 var createOffsetResult = _geometriesService.CreateGeometryOffset(createGeometryOffsetParameter, true);
 

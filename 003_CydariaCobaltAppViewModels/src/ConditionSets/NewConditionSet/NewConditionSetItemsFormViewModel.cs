@@ -574,7 +574,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
                     PickedEndPoint = new SimplePoint { GpsEasting = maxChainage.GpsEasting, GpsNorthing = maxChainage.GpsNorthing },
                     SnappedStartPoint = new SimplePoint { GpsEasting = minChainage.SnapEastingOS, GpsNorthing = minChainage.SnapNorthingOS },
                     SnappedEndPoint = new SimplePoint { GpsEasting = maxChainage.SnapEastingOS, GpsNorthing = maxChainage.SnapNorthingOS },
-                    BufferDistance = 18
+                    BufferDistance = Models.Constants.Offsets.CONDITION_SET_DISTANCE
                 }, true);
 
                 conditionSet.StartLocation = minChainage.Id;

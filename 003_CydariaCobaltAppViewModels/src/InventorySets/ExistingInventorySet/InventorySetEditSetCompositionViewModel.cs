@@ -552,7 +552,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
                             GpsEasting = maxLocation.SnapEastingOS,
                             GpsNorthing = maxLocation.SnapNorthingOS
                         },
-                        BufferDistance = 12.0,
+                        BufferDistance = Models.Constants.Offsets.INVENTORY_SET_DISTANCE,
                     }, true);
 
                     // Start fields come from the min-chainage location and end fields from the

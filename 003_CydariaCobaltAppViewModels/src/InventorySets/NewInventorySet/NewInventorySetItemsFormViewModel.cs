@@ -571,7 +571,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
                         GpsEasting = maxChainageLocation.SnapEastingOS,
                         GpsNorthing = maxChainageLocation.SnapNorthingOS,
                     },
-                    BufferDistance = 12
+                    BufferDistance = Models.Constants.Offsets.INVENTORY_SET_DISTANCE
                 }, true);
                 inventorySet.StartLocation = minChainageLocation.Id;
                 inventorySet.StartChainage = minChainageLocation.Chainage;

@@ -694,7 +694,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                     SnappedMidPoint = new SimplePoint()
                         { GpsEasting = _midLocation.SnapEastingOS, GpsNorthing = _midLocation.SnapNorthingOS },
                     Length = _lengthFormNumber.Value,
-                    BufferDistance = _entityType == EntityType.InventoryItem ? 9 : 15
+                    BufferDistance = _entityType == EntityType.InventoryItem ? Models.Constants.Offsets.INVENTORY_ITEM_DISTANCE : Models.Constants.Offsets.CONDITION_ITEM_DISTANCE
                 });
 
             _newGraphics.offset = createGeometryMidPointOffsetResult.BufferOffset.Geometry;
@@ -743,7 +743,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                         { GpsEasting = _startLocation.SnapEastingOS, GpsNorthing = _startLocation.SnapNorthingOS },
                     SnappedEndPoint = new SimplePoint()
                         { GpsEasting = _endLocation.SnapEastingOS, GpsNorthing = _endLocation.SnapNorthingOS },
-                    BufferDistance = _entityType == EntityType.InventoryItem ? 9 : 15
+                    BufferDistance = _entityType == EntityType.InventoryItem ? Models.Constants.Offsets.INVENTORY_ITEM_DISTANCE : Models.Constants.Offsets.CONDITION_ITEM_DISTANCE
                 });
 
             _newGraphics.offset = createGeometryOffsetResult.BufferOffset.Geometry;
