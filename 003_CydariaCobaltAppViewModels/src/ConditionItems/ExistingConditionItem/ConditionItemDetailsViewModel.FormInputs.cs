@@ -1216,12 +1216,12 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
                 // display only. They are always the last rows on the form.
                 FormInputs.Add(new FormNumberViewModel<int?>("Observation ID (legacy)")
                 {
-                    Value = (double?) _conditionItem.LegacyObservationId
+                    Value = _conditionItem.LegacyObservationId
                 });
 
                 FormInputs.Add(new FormNumberViewModel<int?>("Observation number (legacy)")
                 {
-                    Value = (double?) _conditionItem.LegacyObservationNumber
+                    Value = _conditionItem.LegacyObservationNumber
                 });
 
                 FormInputs.Add(new FormInputViewModel<string>("Observation reference (legacy)")

@@ -784,7 +784,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
             {
                 if (operationalLayer is FeatureLayer featureLayer)
                 {
-                    await PopupViewModel.DisplayPopup(pickedPoint, operationalLayer as FeatureLayer);
+                    await PopupViewModel.DisplayPopup(pickedPoint, featureLayer);
                 }
             }
 
@@ -828,8 +828,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                 // information message and go no further.
                 var currentPoint = await _geolocatorService.GetCurrentPosition();
 
-                LocationViewModel.GpsEasting = currentPoint != null ? (decimal)Math.Round(currentPoint.GpsEasting.Value, 5) : default(decimal?);
-                LocationViewModel.GpsNorthing = currentPoint != null ? (decimal)Math.Round(currentPoint.GpsNorthing.Value, 5) : default(decimal?);
+                LocationViewModel.GpsEasting = currentPoint != null ? Math.Round(currentPoint.GpsEasting.Value, 5) : default(decimal?);
+                LocationViewModel.GpsNorthing = currentPoint != null ? Math.Round(currentPoint.GpsNorthing.Value, 5) : default(decimal?);
 
                 AssignNewConditionItemGraphics(currentPoint);
                 DisplayGraphicsEvent?.Invoke(_newGraphics);

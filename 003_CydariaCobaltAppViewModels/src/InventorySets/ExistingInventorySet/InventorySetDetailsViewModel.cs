@@ -219,7 +219,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
                 {
                     // The ID field is read-only, so it gets no change callback; the int is widened
                     // to double for the number input.
-                    Value = (double?)_inventorySet.VisibleId,
+                    Value = _inventorySet.VisibleId,
                     FractionDigits = 0
                 },
                 new FormPicklistViewModel(GeotechnicalPicklistGroup.InventorySetStatus.ToString(), _picklistsService, "Status", false)
