@@ -352,8 +352,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
             // geometries then get Guid.Empty as their asset.
             Guid geotechnicalAssetId = Guid.Empty;
 
-            var parentType = _parameters.ParentType;
-            switch (parentType)
+            switch (_parameters.ParentType)
             {
                 case EntityType.GeotechnicalAsset:
                     // parent is the geotechnical asset itself

@@ -86,8 +86,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
 
             // GeotechnicalAsset is nullable; .Value throws if the set has no parent asset, and
             // InitFlags needs _parentAsset before it can run.
-            var parentAsset = await _assetsService.GetAssetAsync(_inventorySet.GeotechnicalAsset.Value);
-            _parentAsset = parentAsset;
+            _parentAsset = await _assetsService.GetAssetAsync(_inventorySet.GeotechnicalAsset.Value);
 
             // Must run after _parentAsset is loaded, because every flag depends on the parent's
             // inspection status.

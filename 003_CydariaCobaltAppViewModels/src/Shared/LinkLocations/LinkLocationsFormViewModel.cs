@@ -652,7 +652,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                 new Coordinate((double)_endLocation.GpsEasting!, (double)_endLocation.GpsNorthing!)
             });
 
-            var offNetworkAssetLink = new CreateOffsetsResult()
+            return new CreateOffsetsResult()
             {
                 CenterOffset = new Offset()
                 {
@@ -663,7 +663,6 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                     Geometry = offNetworkAssetLineString, Length = offNetworkAssetLineString.Length,
                 }
             };
-            return offNetworkAssetLink;
         }
 
         private void LinkOnGeometry(string parentGeometry)
