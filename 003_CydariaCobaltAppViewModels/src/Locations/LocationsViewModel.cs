@@ -86,7 +86,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
         /// <summary>
         /// Set once the parent asset has loaded, whatever the parent type.
         /// </summary>
-        private bool isAssetApproved;
+        private bool _isAssetApproved;
 
         #endregion Fields
 
@@ -112,8 +112,8 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
 
         public bool IsAssetApproved
         {
-            get { return isAssetApproved; }
-            set { SetProperty(ref isAssetApproved, value); }
+            get { return _isAssetApproved; }
+            set { SetProperty(ref _isAssetApproved, value); }
         }
 
         /// <summary>
@@ -420,26 +420,26 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
                     }
                 case Models.EntityType.InventorySet:
                     {
-                        var inventoryItemParameters = new InventorySetContentsNavParam()
+                        var inventorySetParameters = new InventorySetContentsNavParam()
                         {
                             PackageId = _parameter.PackageId,
                             InventorySetId = _parameter.ParentId
                         };
 
                         await _navigationService.Navigate<InventorySetContentsViewModel,
-                            InventorySetContentsNavParam>(inventoryItemParameters);
+                            InventorySetContentsNavParam>(inventorySetParameters);
                         break;
                     }
                 case Models.EntityType.ConditionSet:
                     {
-                        var conditionItemParameters = new ConditionSetContentsNavParam()
+                        var conditionSetParameters = new ConditionSetContentsNavParam()
                         {
                             PackageId = _parameter.PackageId,
                             ConditionSetId = _parameter.ParentId
                         };
 
                         await _navigationService.Navigate<ConditionSetContentsViewModel,
-                            ConditionSetContentsNavParam>(conditionItemParameters);
+                            ConditionSetContentsNavParam>(conditionSetParameters);
                         break;
                     }
                 case Models.EntityType.SlopeGeometry:
@@ -518,16 +518,16 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
             // location as MidLocation. Start and End are only looked up when no "Mid" exists, so
             // the map gets either a midpoint or a start/end pair, never both.
             var midLocation = LocationsGrid.ItemsSource?.Cast<LocationSummary>().FirstOrDefault(l => l.Type == "Mid");
-            var startLocation = LocationsGrid.ItemsSource?.Cast<LocationSummary>().FirstOrDefault(l => l.Type == "Intermediate");
+            var intermediateLocation = LocationsGrid.ItemsSource?.Cast<LocationSummary>().FirstOrDefault(l => l.Type == "Intermediate");
             LocationExtended startLocationExt = null;
             LocationExtended midLocationExt = null;
             LocationExtended endLocationExt = null;
             LocationExtended locationExt = null;
             // The "Intermediate" lookup runs whatever the Mid result; it fills locationExt, not
             // startLocationExt.
-            if (startLocation != null)
+            if (intermediateLocation != null)
             {
-                locationExt = _locationsDictionary[startLocation];
+                locationExt = _locationsDictionary[intermediateLocation];
             }
             if (midLocation != null)
             {
@@ -626,8 +626,8 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
                     // This second path creates the inventory items service as well, so
                     // ViewDisappeared also disposes it.
                     _inventoryItemsService = _inventoryItemsServiceFactory.Create(_parameter.PackageId);
-                    var retInvItem = await _inventoryItemsService.GetInventoryItemAsync(_conditionItem.InventoryItem.Value);
-                    return await _assetsService.GetAssetAsync(retInvItem.GeotechnicalAsset.Value);
+                    var parentInventoryItem = await _inventoryItemsService.GetInventoryItemAsync(_conditionItem.InventoryItem.Value);
+                    return await _assetsService.GetAssetAsync(parentInventoryItem.GeotechnicalAsset.Value);
                 }
                 case Models.EntityType.InventorySet:
                 {

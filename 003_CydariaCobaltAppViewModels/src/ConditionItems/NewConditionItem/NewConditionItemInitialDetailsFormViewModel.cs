@@ -147,7 +147,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
 
             if (sender.GetType() == typeof(FormCheckboxViewModel))
             {
-                FormCheckboxViewModel _formCheckBox = (FormCheckboxViewModel) sender;
+                FormCheckboxViewModel checkBoxInput = (FormCheckboxViewModel) sender;
 
                 // Runs for any property change on either checkbox, not only Value. Acting only
                 // when both boxes hold the same value keeps exactly one ticked: ticking one clears
@@ -158,11 +158,11 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                 {
                     // The sender is told apart by its label text, so these strings must stay equal
                     // to the labels given in Initialize.
-                    if (_formCheckBox.AttributeName == "Start and end")
+                    if (checkBoxInput.AttributeName == "Start and end")
                     {
                         _formMidLengthCheckboxViewModel.Value = !_formStartEndCheckboxViewModel.Value;
                     }
-                    else if (_formCheckBox.AttributeName == "Mid point and length")
+                    else if (checkBoxInput.AttributeName == "Mid point and length")
                     {
                         _formStartEndCheckboxViewModel.Value = !_formMidLengthCheckboxViewModel.Value;
                     }

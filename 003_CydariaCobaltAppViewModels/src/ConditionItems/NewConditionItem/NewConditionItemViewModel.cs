@@ -517,10 +517,10 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                         _isParentStartEndFlipped = _inventoryItem.StartChainage > _inventoryItem.EndChainage;
                         if (_isParentStartEndFlipped)
                         {
-                            var reversedIndtemGeometryLinestring = (LineString)_conversionsService.GetGeometryFromString(_inventoryItem.Geometry);
+                            var inventoryItemLineString = (LineString)_conversionsService.GetGeometryFromString(_inventoryItem.Geometry);
                             // Chainage is truncated to int, so a value of 100.7 becomes 100.
                             _chainageToAdd = (int)_inventoryItem.EndChainage.Value;
-                            _parentGeometry = _conversionsService.ReverseLineString(reversedIndtemGeometryLinestring).ToString();
+                            _parentGeometry = _conversionsService.ReverseLineString(inventoryItemLineString).ToString();
                         }
                         else
                         {

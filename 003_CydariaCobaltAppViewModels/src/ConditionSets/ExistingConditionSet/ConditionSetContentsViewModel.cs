@@ -237,7 +237,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 
         public async Task ViewLocations()
         {
-            var vm = new LocationsNavParam
+            var navParam = new LocationsNavParam
             {
                 PackageId = _parameter.PackageId,
                 ParentId = _conditionSet.Id,
@@ -246,7 +246,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
             };
             // Locations stays null when the set has neither a start nor an end location.
             if (_conditionSet.StartLocation.HasValue)
-                vm.Locations = new List<LocationTrimmed> {
+                navParam.Locations = new List<LocationTrimmed> {
                     new LocationTrimmed {
                         Id = _conditionSet.StartLocation.Value,
                         Type = "Start"
@@ -257,14 +257,14 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
             // also works when only an end location exists, because a new list is created in that
             // case.
             if (_conditionSet.EndLocation.HasValue)
-                vm.Locations = (vm.Locations ?? new List<LocationTrimmed>())
+                navParam.Locations = (navParam.Locations ?? new List<LocationTrimmed>())
                     .Append(new LocationTrimmed
                     {
                         Id = _conditionSet.EndLocation.Value,
                         Type = "End"
                     });
 
-            await _navigationService.Navigate<LocationsViewModel, LocationsNavParam>(vm);
+            await _navigationService.Navigate<LocationsViewModel, LocationsNavParam>(navParam);
         }
 
         public async Task ViewConditionItems()
@@ -369,9 +369,9 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
             {
                 // Makes one activities query per condition item, so a set with 40 items costs 40
                 // round trips before the screen is populated.
-                var isLinked = await _activitiesService.GetLinksForEntityCountAsync(conditionItem.Id, EntityType.ConditionItem);
+                var linkCount = await _activitiesService.GetLinksForEntityCountAsync(conditionItem.Id, EntityType.ConditionItem);
                 // An item with no activity links counts as a warning, not an error.
-                if (isLinked == 0) ConditionItemsWarningCount++;
+                if (linkCount == 0) ConditionItemsWarningCount++;
 
                 // A missing end location counts as an error. One item can add to both counts, so 3
                 // items with no links and no end location give 3 warnings and 3 errors.
@@ -380,8 +380,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.ExistingConditionSet
 
             // The set itself is checked for activity links separately from its items, and this
             // result only feeds ConditionSetWarningCount and its visibility flag.
-            var isConditionSetLinked = await _activitiesService.GetLinksForEntityCountAsync(_conditionSet.Id, EntityType.ConditionSet);
-            if(isConditionSetLinked == 0)
+            var conditionSetLinkCount = await _activitiesService.GetLinksForEntityCountAsync(_conditionSet.Id, EntityType.ConditionSet);
+            if(conditionSetLinkCount == 0)
             {
                 ConditionSetWarningCount++;
                 ShowConditionSetWarningCount = true;

@@ -450,11 +450,11 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
 
             if (defaultActivity != null)
             {
-                var activity = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
 
                 var confirmationMessage = new ConfirmationMessage
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activity.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (bool ok) =>
                     {
                         // Accepting applies the default activity. Declining falls through to
@@ -558,8 +558,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
             if (!conditionItems.Any(item => !item.EndLocation.HasValue))
             {
                 var locations = await _locationsService.GetLocationsAsync(locationIds);
-                var minChainage = _locationsService.GetMinChainageLocation(locations);
-                var maxChainage = _locationsService.GetMaxChainageLocation(locations);
+                var minChainageLocation = _locationsService.GetMinChainageLocation(locations);
+                var maxChainageLocation = _locationsService.GetMaxChainageLocation(locations);
 
                 // Picked points are the raw GPS positions; snapped points are the positions
                 // snapped onto the network. The parent asset's geometry is the line along which
@@ -570,22 +570,22 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionSets.NewConditionSet
                     {
                         Geometry = _conversionsService.GetGeometryFromString(parentAsset.Geometry)
                     },
-                    PickedStartPoint = new SimplePoint { GpsEasting = minChainage.GpsEasting, GpsNorthing = minChainage.GpsNorthing },
-                    PickedEndPoint = new SimplePoint { GpsEasting = maxChainage.GpsEasting, GpsNorthing = maxChainage.GpsNorthing },
-                    SnappedStartPoint = new SimplePoint { GpsEasting = minChainage.SnapEastingOS, GpsNorthing = minChainage.SnapNorthingOS },
-                    SnappedEndPoint = new SimplePoint { GpsEasting = maxChainage.SnapEastingOS, GpsNorthing = maxChainage.SnapNorthingOS },
+                    PickedStartPoint = new SimplePoint { GpsEasting = minChainageLocation.GpsEasting, GpsNorthing = minChainageLocation.GpsNorthing },
+                    PickedEndPoint = new SimplePoint { GpsEasting = maxChainageLocation.GpsEasting, GpsNorthing = maxChainageLocation.GpsNorthing },
+                    SnappedStartPoint = new SimplePoint { GpsEasting = minChainageLocation.SnapEastingOS, GpsNorthing = minChainageLocation.SnapNorthingOS },
+                    SnappedEndPoint = new SimplePoint { GpsEasting = maxChainageLocation.SnapEastingOS, GpsNorthing = maxChainageLocation.SnapNorthingOS },
                     BufferDistance = Models.Constants.Offsets.CONDITION_SET_DISTANCE
                 }, true);
 
-                conditionSet.StartLocation = minChainage.Id;
-                conditionSet.StartChainage = minChainage.Chainage;
-                conditionSet.StartEasting = minChainage.GpsEasting;
-                conditionSet.StartNorthing = minChainage.GpsNorthing;
+                conditionSet.StartLocation = minChainageLocation.Id;
+                conditionSet.StartChainage = minChainageLocation.Chainage;
+                conditionSet.StartEasting = minChainageLocation.GpsEasting;
+                conditionSet.StartNorthing = minChainageLocation.GpsNorthing;
 
-                conditionSet.EndLocation = maxChainage.Id;
-                conditionSet.EndChainage = maxChainage.Chainage;
-                conditionSet.EndEasting = maxChainage.GpsEasting;
-                conditionSet.EndNorthing = maxChainage.GpsNorthing;
+                conditionSet.EndLocation = maxChainageLocation.Id;
+                conditionSet.EndChainage = maxChainageLocation.Chainage;
+                conditionSet.EndEasting = maxChainageLocation.GpsEasting;
+                conditionSet.EndNorthing = maxChainageLocation.GpsNorthing;
 
                 // Geometry holds the centre line between the two ends, and Offset holds the
                 // buffered area around it.

@@ -609,10 +609,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
             PopupViewModel = new PopupViewModel(_navigationService, _parameter.PackageId);
 
             // Set up map
-            var routeLetters = new SimpleLineStringGeometry(new InitialMapGeometryExtent(_parentGeotechnicalAsset).GeometryExtent).Polyline;
+            var initialExtentPolyline = new SimpleLineStringGeometry(new InitialMapGeometryExtent(_parentGeotechnicalAsset).GeometryExtent).Polyline;
             // The ArcGIS geometry comes from a JSON round trip of the polyline, used to centre the
             // first viewpoint on the parent asset.
-            Esri.ArcGISRuntime.Geometry.Geometry startViewpoint = Esri.ArcGISRuntime.Geometry.Geometry.FromJson(routeLetters.ToJson());
+            Esri.ArcGISRuntime.Geometry.Geometry startViewpoint = Esri.ArcGISRuntime.Geometry.Geometry.FromJson(initialExtentPolyline.ToJson());
             Map = new Map(new Basemap(_persistenceService.GetBaseMap()))
             {
                 InitialViewpoint = new Viewpoint(startViewpoint)
@@ -631,10 +631,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
             try
             {
                 await _persistenceService.GenerateFeatureCollectionLayers();
-                Esri.ArcGISRuntime.Mapping.FeatureCollectionLayer InventoryItemsFeatureCollectionLayer = _persistenceService.InventoryItemsFeatureCollectionLayer;
-                GroupLayer geoTechnicalGroupLayer = new GroupLayer() { Id = "Geotechnical", Name = "Geotechnical" };
-                geoTechnicalGroupLayer.Layers.Add(InventoryItemsFeatureCollectionLayer);
-                Map.OperationalLayers.Add(geoTechnicalGroupLayer);
+                Esri.ArcGISRuntime.Mapping.FeatureCollectionLayer inventoryItemsFeatureCollectionLayer = _persistenceService.InventoryItemsFeatureCollectionLayer;
+                GroupLayer geotechnicalGroupLayer = new GroupLayer() { Id = "Geotechnical", Name = "Geotechnical" };
+                geotechnicalGroupLayer.Layers.Add(inventoryItemsFeatureCollectionLayer);
+                Map.OperationalLayers.Add(geotechnicalGroupLayer);
             }
             catch (Exception)
             {
@@ -998,10 +998,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItem
             // With no default activity, the user always picks an activity on the next page.
             if (defaultActivity != null)
             {
-                var activityStatusType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
                 var message = new ConfirmationMessage()
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityStatusType.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (ok) =>
                     {
                         if (ok)

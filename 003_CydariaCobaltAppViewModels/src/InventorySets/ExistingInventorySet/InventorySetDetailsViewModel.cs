@@ -92,10 +92,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             // inspection status.
             InitFlags();
 
-            var linkedActivities = await _activitiesService.GetLinksForEntityCountAsync(_inventorySet.Id, EntityType.InventorySet);
+            var linkedActivityCount = await _activitiesService.GetLinksForEntityCountAsync(_inventorySet.Id, EntityType.InventorySet);
             // Confirm is offered only when the set is editable (open inspection) and no activity
             // is linked to it yet; ShowEdit must already be set by InitFlags.
-            ShowConfirm = (linkedActivities == 0 && ShowEdit);
+            ShowConfirm = (linkedActivityCount == 0 && ShowEdit);
         }
 
         /// <summary>
@@ -145,10 +145,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             {
                 // Type is nullable; the default activity is assumed to always have a type picklist
                 // entry here.
-                var applyActivity = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
                 var confirmationMessage = new ConfirmationMessage
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, applyActivity.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (bool ok) =>
                     {
                         if (ok)
@@ -266,10 +266,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             var defaultActivity = await _activitiesService.GetDefaultActivityAsync(_inventorySet.Id, EntityType.InventorySet);
             if (defaultActivity != null)
             {
-                var applyActivity = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
                 var confirmationMessage = new ConfirmationMessage
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, applyActivity.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (bool ok) =>
                     {
                         if (ok)

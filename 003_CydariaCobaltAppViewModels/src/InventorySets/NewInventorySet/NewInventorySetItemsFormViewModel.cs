@@ -464,9 +464,9 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
                 await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, inventoryItem.Id, EntityType.InventoryItem);
             }
 
-            foreach (Guid setItemid in _setIdsToRecalculate.Distinct())
+            foreach (Guid setId in _setIdsToRecalculate.Distinct())
             {
-                await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, setItemid, EntityType.InventorySet);
+                await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, setId, EntityType.InventorySet);
             }
 
             // The set is stored only after the item and old-set links exist. It is linked to the

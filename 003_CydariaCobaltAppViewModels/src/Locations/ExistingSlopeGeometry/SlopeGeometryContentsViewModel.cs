@@ -249,7 +249,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
         {
             // The slope geometry's Type picklist text is used as the location's Type label in the
             // trimmed location list.
-            var geoLoc = await _picklistsService.GetPicklistAsync(_slopeGeometry.Type.Value);
+            var slopeGeometryType = await _picklistsService.GetPicklistAsync(_slopeGeometry.Type.Value);
             await _navigationService.Navigate<LocationsViewModel, LocationsNavParam>(
                 new LocationsNavParam
                 {
@@ -259,7 +259,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingSlopeGeometry
                     ParentVisibleId = _slopeGeometry.VisibleId,
                     Locations = new List<LocationTrimmed>
                     {
-                        new LocationTrimmed { Id = _slopeGeometry.Location.Value, Type = geoLoc.Value }
+                        new LocationTrimmed { Id = _slopeGeometry.Location.Value, Type = slopeGeometryType.Value }
                     }
                 });
         }

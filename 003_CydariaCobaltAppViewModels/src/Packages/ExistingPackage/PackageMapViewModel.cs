@@ -201,13 +201,13 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 			// The package extents string is parsed into a polygon and round-tripped through JSON
 			// into an ArcGIS Geometry. The name says the result is in Mercator projection; the
 			// shown code does not reproject it.
-			SimplePolygonStringGeometry ssg = new SimplePolygonStringGeometry(_package.Extents);
-			Geometry PackageExtentsInMercatorProjection = Geometry.FromJson(ssg.Polygon.ToJson());
+			SimplePolygonStringGeometry packageExtentsPolygon = new SimplePolygonStringGeometry(_package.Extents);
+			Geometry packageExtentsInMercatorProjection = Geometry.FromJson(packageExtentsPolygon.Polygon.ToJson());
 
 			// The package's own basemap is wrapped in the Basemap. The initial viewpoint frames
 			// the whole package extent.
 			Map = new Map(new Basemap(_persistenceService.GetBaseMap())) {
-				InitialViewpoint = new Viewpoint(PackageExtentsInMercatorProjection)
+				InitialViewpoint = new Viewpoint(packageExtentsInMercatorProjection)
 			};
 
 			BackgroundGrid = new BackgroundGrid {
@@ -295,9 +295,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 		/// collection in a fixed order. Each query awaits the previous one.
 		/// </summary>
 		public async Task DisplayPopup(SimplePointGeometry pickedPoint) {
-			foreach (Layer rasterFeatureLayer in Map.OperationalLayers) {
-				if (rasterFeatureLayer is Esri.ArcGISRuntime.Mapping.FeatureLayer) {
-					await PopupViewModel.DisplayPopup(pickedPoint, rasterFeatureLayer as Esri.ArcGISRuntime.Mapping.FeatureLayer);
+			foreach (Layer operationalLayer in Map.OperationalLayers) {
+				if (operationalLayer is Esri.ArcGISRuntime.Mapping.FeatureLayer) {
+					await PopupViewModel.DisplayPopup(pickedPoint, operationalLayer as Esri.ArcGISRuntime.Mapping.FeatureLayer);
 				}
 			}
 

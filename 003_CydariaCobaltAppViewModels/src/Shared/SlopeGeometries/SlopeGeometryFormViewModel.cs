@@ -339,9 +339,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.SlopeGeometries
 			{
 				// Degrees to radians, then height = sin(angle) × length: 30° and 10 m give 0.5 ×
 				// 10 = 5 m. Both values must be present or the height is cleared.
-				double a = _angleFormNumber.Value.Value * Math.PI / 180;
+				double angleInRadians = _angleFormNumber.Value.Value * Math.PI / 180;
 				// Rounded to two places, though the field shows one fraction digit.
-				_heightFormNumber.Value = Math.Round(Math.Sin(a) * _lengthFormNumber.Value.Value, 2);
+				_heightFormNumber.Value = Math.Round(Math.Sin(angleInRadians) * _lengthFormNumber.Value.Value, 2);
 			}
 			else
 			{
