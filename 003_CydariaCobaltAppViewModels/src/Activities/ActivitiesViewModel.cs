@@ -28,7 +28,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
 	{
 		private readonly IMvxNavigationService _navigationService;
 		private readonly IActivitiesServiceFactory _activitiesServiceFactory;
-		private readonly IPackagesService _packagessService;
+		private readonly IPackagesService _packagesService;
 		private ActivitiesService _activitiesService;
 		private ActivitiesNavParam _parameter;
 		private IDictionary<ActivitySummary, SDK.Models.Geotechnical.Activities.Activity> _activityDictionary;
@@ -50,11 +50,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
 
 		public ActivitiesViewModel(IMvxNavigationService navigationService,
 			IActivitiesServiceFactory activitiesServiceFactory,
-			IPackagesService packagessService)
+			IPackagesService packagesService)
 		{
 			_navigationService = navigationService;
 			_activitiesServiceFactory = activitiesServiceFactory;
-			_packagessService = packagessService;
+			_packagesService = packagesService;
 			ViewHomeCommand = new MvxAsyncCommand(() => OpenHomeView());
 			ViewPackageCommand = new MvxAsyncCommand(() => OpenPackageView());
 			NewActivityCommand = new MvxAsyncCommand(() => OpenNewActivityView());
@@ -73,7 +73,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Activities
 
 			// Loaded before the grid is filled; Subtitle reads this field and shows "Package "
 			// with nothing after it while it is still null.
-			_package = await _packagessService.GetPackageAsync(_parameter.PackageId);
+			_package = await _packagesService.GetPackageAsync(_parameter.PackageId);
 
 			// One activities service per package Id; it is disposed when the view disappears, so
 			// Initialize must have run before ViewDisappeared.

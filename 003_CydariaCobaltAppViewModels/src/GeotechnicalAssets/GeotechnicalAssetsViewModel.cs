@@ -33,7 +33,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets
     {
         private readonly IMvxNavigationService _navigationService;
         private readonly IGeotechnicalAssetsServiceFactory _assetsServiceFactory;
-        private readonly IPackagesService _packagessService;
+        private readonly IPackagesService _packagesService;
 
         private GeotechnicalAssetsService _assetsService;
 
@@ -71,11 +71,11 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets
 
         #endregion
 
-        public GeotechnicalAssetsViewModel(IMvxNavigationService navigationService, IGeotechnicalAssetsServiceFactory assetsServiceFactory, IPackagesService packagessService)
+        public GeotechnicalAssetsViewModel(IMvxNavigationService navigationService, IGeotechnicalAssetsServiceFactory assetsServiceFactory, IPackagesService packagesService)
         {
             _navigationService = navigationService;
             _assetsServiceFactory = assetsServiceFactory;
-            _packagessService = packagessService;
+            _packagesService = packagesService;
 
             ViewPackageCommand = new MvxAsyncCommand(() => OpenPackageView());
             ViewActivityCommand = new MvxAsyncCommand(() => OpenActivityView());
@@ -98,7 +98,7 @@ namespace Cydaria.Cobalt.App.ViewModels.GeotechnicalAssets
             await base.Initialize();
 
             // Get package 
-            _package = await _packagessService.GetPackageAsync(_parameter.PackageId);
+            _package = await _packagesService.GetPackageAsync(_parameter.PackageId);
             // The assets service is bound to a single package, so it is created per view and
             // released in ViewDisappeared.
             _assetsService = _assetsServiceFactory.Create(_parameter.PackageId);

@@ -311,7 +311,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
         #region Navigation Methods
         public async Task ViewLocations()
         {
-            var navparam = new LocationsNavParam
+            var navParam = new LocationsNavParam
             {
                 PackageId = _parameter.PackageId,
                 ParentId = _conditionItem.Id,
@@ -320,7 +320,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
             };
             if (_conditionItem.StartLocation != null)
             {
-                navparam.Locations = new List<LocationTrimmed>
+                navParam.Locations = new List<LocationTrimmed>
                 {
                     new LocationTrimmed
                     {
@@ -335,7 +335,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
                  // be assigned back. The `??` covers the case where there is no start location and
                  // the list is still null. The order sent is Start, End, Mid, whatever order the
                  // fields are declared in.
-                 navparam.Locations = (navparam.Locations ?? new List<LocationTrimmed>()).Append(new LocationTrimmed
+                 navParam.Locations = (navParam.Locations ?? new List<LocationTrimmed>()).Append(new LocationTrimmed
                  {
                      Id = _conditionItem.EndLocation.Value,
                      Type = "End"
@@ -343,13 +343,13 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.ExistingConditionItem
             }
             if (_conditionItem.MidLocation != null)
             {
-                navparam.Locations = (navparam.Locations ?? new List<LocationTrimmed>()).Append(new LocationTrimmed
+                navParam.Locations = (navParam.Locations ?? new List<LocationTrimmed>()).Append(new LocationTrimmed
                 {
                     Id = _conditionItem.MidLocation.Value,
                     Type = "Mid"
                 });
             }
-            await _navigationService.Navigate<LocationsViewModel, LocationsNavParam>(navparam);
+            await _navigationService.Navigate<LocationsViewModel, LocationsNavParam>(navParam);
         }
 
         public async Task ViewNrmrs()

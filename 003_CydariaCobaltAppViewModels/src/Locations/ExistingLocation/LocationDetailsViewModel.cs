@@ -421,15 +421,15 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations.ExistingLocation
 
             if (_parameter.ParentType == EntityType.InventoryItem)
             {
-                var invetoryItem = await _inventoryItemsService.GetInventoryItemAsync(_parameter.ParentId);
+                var inventoryItem = await _inventoryItemsService.GetInventoryItemAsync(_parameter.ParentId);
 
-                _parentAsset = await _assetsService.GetAssetAsync(invetoryItem.GeotechnicalAsset!.Value);
+                _parentAsset = await _assetsService.GetAssetAsync(inventoryItem.GeotechnicalAsset!.Value);
 
                 // When the item has a mid location, only the "Mid" location may be edited; when it
                 // has none, any of its locations may be. For example, an item with a mid location
                 // viewed as type "Start" gives false even while the inspection is in progress.
                 _canEditLocation = _parentAsset.InspectionStatus == InspectionStatus.InProgress
-                    && (invetoryItem.MidLocation != null && _parameter.Type == "Mid" || invetoryItem.MidLocation == null);
+                    && (inventoryItem.MidLocation != null && _parameter.Type == "Mid" || inventoryItem.MidLocation == null);
             }
 
             if (_parameter.ParentType == EntityType.ConditionItem)

@@ -30,7 +30,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 		#region Injected properties
 
 		private readonly IMvxNavigationService _navigationService;
-		private readonly IPackagesService _packagessService;
+		private readonly IPackagesService _packagesService;
 		private readonly IPicklistsServiceFactory _picklistsServiceFactory;
 		private readonly IPackagePersistenceServiceFactory _packagePersistenceServiceFactory;
 		private readonly IGeolocatorService _geolocatorService;
@@ -121,13 +121,13 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 		#region Constructor
 
 		public PackageMapViewModel(IMvxNavigationService navigationService,
-						  IPackagesService packagessService,
+						  IPackagesService packagesService,
 						  IPicklistsServiceFactory picklistsServiceFactory,
 						  IPackagePersistenceServiceFactory packagePersistenceServiceFactory,
 						  IGeolocatorService geolocatorService
 			) {
 			_navigationService = navigationService;
-			_packagessService = packagessService;
+			_packagesService = packagesService;
 			_picklistsServiceFactory = picklistsServiceFactory;
 			_packagePersistenceServiceFactory = packagePersistenceServiceFactory;
 			_geolocatorService = geolocatorService;
@@ -190,7 +190,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Packages.ExistingPackage {
 
 			// Every later step depends on _package and the package-scoped services created here.
 			// ViewDisappeared disposes those same services if they have been created by then.
-			_package = await _packagessService.GetPackageAsync(_parameter.PackageId);
+			_package = await _packagesService.GetPackageAsync(_parameter.PackageId);
 			// PackageTitle is a plain field, not a SetProperty-backed property, so the change has
 			// to be raised by hand.
 			PackageTitle = _package.Title + " (Package)";

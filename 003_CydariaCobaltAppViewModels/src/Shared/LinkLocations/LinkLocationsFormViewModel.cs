@@ -463,9 +463,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
         /// </summary>
         private void Attribute_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (_lengthFormNumber.Value is {} lengthformNumberValue)
+            if (_lengthFormNumber.Value is {} lengthFormNumberValue)
             {
-                if (!double.IsNaN(lengthformNumberValue) &&
+                if (!double.IsNaN(lengthFormNumberValue) &&
                     _lengthFormNumber.Value >= 0)
                 {
                     CanLink = true;
