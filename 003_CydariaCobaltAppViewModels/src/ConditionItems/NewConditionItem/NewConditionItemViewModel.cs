@@ -517,10 +517,10 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                         _isParentStartEndFlipped = _inventoryItem.StartChainage > _inventoryItem.EndChainage;
                         if (_isParentStartEndFlipped)
                         {
-                            var reversedIndtemGeometryLinestring = (LineString)_conversionsService.GetGeometryFromString(_inventoryItem.Geometry);
+                            var inventoryItemLineString = (LineString)_conversionsService.GetGeometryFromString(_inventoryItem.Geometry);
                             // Chainage is truncated to int, so a value of 100.7 becomes 100.
                             _chainageToAdd = (int)_inventoryItem.EndChainage.Value;
-                            _parentGeometry = _conversionsService.ReverseLineString(reversedIndtemGeometryLinestring).ToString();
+                            _parentGeometry = _conversionsService.ReverseLineString(inventoryItemLineString).ToString();
                         }
                         else
                         {
@@ -784,7 +784,7 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
             {
                 if (operationalLayer is FeatureLayer featureLayer)
                 {
-                    await PopupViewModel.DisplayPopup(pickedPoint, operationalLayer as FeatureLayer);
+                    await PopupViewModel.DisplayPopup(pickedPoint, featureLayer);
                 }
             }
 
@@ -828,8 +828,8 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                 // information message and go no further.
                 var currentPoint = await _geolocatorService.GetCurrentPosition();
 
-                LocationViewModel.GpsEasting = currentPoint != null ? (decimal)Math.Round(currentPoint.GpsEasting.Value, 5) : default(decimal?);
-                LocationViewModel.GpsNorthing = currentPoint != null ? (decimal)Math.Round(currentPoint.GpsNorthing.Value, 5) : default(decimal?);
+                LocationViewModel.GpsEasting = currentPoint != null ? Math.Round(currentPoint.GpsEasting.Value, 5) : default(decimal?);
+                LocationViewModel.GpsNorthing = currentPoint != null ? Math.Round(currentPoint.GpsNorthing.Value, 5) : default(decimal?);
 
                 AssignNewConditionItemGraphics(currentPoint);
                 DisplayGraphicsEvent?.Invoke(_newGraphics);

@@ -86,17 +86,16 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
 
             // GeotechnicalAsset is nullable; .Value throws if the set has no parent asset, and
             // InitFlags needs _parentAsset before it can run.
-            var parentAsset = await _assetsService.GetAssetAsync(_inventorySet.GeotechnicalAsset.Value);
-            _parentAsset = parentAsset;
+            _parentAsset = await _assetsService.GetAssetAsync(_inventorySet.GeotechnicalAsset.Value);
 
             // Must run after _parentAsset is loaded, because every flag depends on the parent's
             // inspection status.
             InitFlags();
 
-            var linkedActivities = await _activitiesService.GetLinksForEntityCountAsync(_inventorySet.Id, EntityType.InventorySet);
+            var linkedActivityCount = await _activitiesService.GetLinksForEntityCountAsync(_inventorySet.Id, EntityType.InventorySet);
             // Confirm is offered only when the set is editable (open inspection) and no activity
             // is linked to it yet; ShowEdit must already be set by InitFlags.
-            ShowConfirm = (linkedActivities == 0 && ShowEdit);
+            ShowConfirm = (linkedActivityCount == 0 && ShowEdit);
         }
 
         /// <summary>
@@ -146,10 +145,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             {
                 // Type is nullable; the default activity is assumed to always have a type picklist
                 // entry here.
-                var applyActivity = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
                 var confirmationMessage = new ConfirmationMessage
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, applyActivity.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (bool ok) =>
                     {
                         if (ok)
@@ -219,7 +218,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
                 {
                     // The ID field is read-only, so it gets no change callback; the int is widened
                     // to double for the number input.
-                    Value = (double?)_inventorySet.VisibleId,
+                    Value = _inventorySet.VisibleId,
                     FractionDigits = 0
                 },
                 new FormPicklistViewModel(GeotechnicalPicklistGroup.InventorySetStatus.ToString(), _picklistsService, "Status", false)
@@ -267,10 +266,10 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.ExistingInventorySet
             var defaultActivity = await _activitiesService.GetDefaultActivityAsync(_inventorySet.Id, EntityType.InventorySet);
             if (defaultActivity != null)
             {
-                var applyActivity = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
+                var activityType = await _picklistsService.GetPicklistAsync(defaultActivity.Type.Value);
                 var confirmationMessage = new ConfirmationMessage
                 {
-                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, applyActivity.Value, defaultActivity.Date),
+                    Message = string.Format(Confirmations.ApplyDefaultActivity, defaultActivity.VisibleId, activityType.Value, defaultActivity.Date),
                     ConfirmationCallback = async (bool ok) =>
                     {
                         if (ok)

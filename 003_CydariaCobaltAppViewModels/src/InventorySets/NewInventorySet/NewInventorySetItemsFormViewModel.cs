@@ -464,9 +464,9 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
                 await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, inventoryItem.Id, EntityType.InventoryItem);
             }
 
-            foreach (Guid setItemid in _setIdsToRecalculate.Distinct())
+            foreach (Guid setId in _setIdsToRecalculate.Distinct())
             {
-                await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, setItemid, EntityType.InventorySet);
+                await _activitiesService.AddLinkActivityAsync(defaultActivity.Id, setId, EntityType.InventorySet);
             }
 
             // The set is stored only after the item and old-set links exist. It is linked to the
@@ -571,7 +571,7 @@ namespace Cydaria.Cobalt.App.ViewModels.InventorySets.NewInventorySet
                         GpsEasting = maxChainageLocation.SnapEastingOS,
                         GpsNorthing = maxChainageLocation.SnapNorthingOS,
                     },
-                    BufferDistance = 12
+                    BufferDistance = Models.Constants.Offsets.INVENTORY_SET_DISTANCE
                 }, true);
                 inventorySet.StartLocation = minChainageLocation.Id;
                 inventorySet.StartChainage = minChainageLocation.Chainage;

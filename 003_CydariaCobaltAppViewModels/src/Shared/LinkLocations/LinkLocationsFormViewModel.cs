@@ -463,9 +463,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
         /// </summary>
         private void Attribute_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (_lengthFormNumber.Value is {} lengthformNumberValue)
+            if (_lengthFormNumber.Value is {} lengthFormNumberValue)
             {
-                if (!double.IsNaN(lengthformNumberValue) &&
+                if (!double.IsNaN(lengthFormNumberValue) &&
                     _lengthFormNumber.Value >= 0)
                 {
                     CanLink = true;
@@ -652,7 +652,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                 new Coordinate((double)_endLocation.GpsEasting!, (double)_endLocation.GpsNorthing!)
             });
 
-            var offNetworkAssetLink = new CreateOffsetsResult()
+            return new CreateOffsetsResult()
             {
                 CenterOffset = new Offset()
                 {
@@ -663,7 +663,6 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                     Geometry = offNetworkAssetLineString, Length = offNetworkAssetLineString.Length,
                 }
             };
-            return offNetworkAssetLink;
         }
 
         private void LinkOnGeometry(string parentGeometry)
@@ -694,7 +693,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                     SnappedMidPoint = new SimplePoint()
                         { GpsEasting = _midLocation.SnapEastingOS, GpsNorthing = _midLocation.SnapNorthingOS },
                     Length = _lengthFormNumber.Value,
-                    BufferDistance = _entityType == EntityType.InventoryItem ? 9 : 15
+                    BufferDistance = _entityType == EntityType.InventoryItem ? Models.Constants.Offsets.INVENTORY_ITEM_DISTANCE : Models.Constants.Offsets.CONDITION_ITEM_DISTANCE
                 });
 
             _newGraphics.offset = createGeometryMidPointOffsetResult.BufferOffset.Geometry;
@@ -743,7 +742,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                         { GpsEasting = _startLocation.SnapEastingOS, GpsNorthing = _startLocation.SnapNorthingOS },
                     SnappedEndPoint = new SimplePoint()
                         { GpsEasting = _endLocation.SnapEastingOS, GpsNorthing = _endLocation.SnapNorthingOS },
-                    BufferDistance = _entityType == EntityType.InventoryItem ? 9 : 15
+                    BufferDistance = _entityType == EntityType.InventoryItem ? Models.Constants.Offsets.INVENTORY_ITEM_DISTANCE : Models.Constants.Offsets.CONDITION_ITEM_DISTANCE
                 });
 
             _newGraphics.offset = createGeometryOffsetResult.BufferOffset.Geometry;
