@@ -286,10 +286,13 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
             // The dictionary must be loaded before GetParentAsset and before the grid is filled,
             // because the Show* getters and the selection handler read it.
             _locationsDictionary = await _locationsService.GetLocationsDictionaryAsync(_parameter.Locations);
-            // Also creates _assetsService and the parent's own service, and sets IsAssetApproved,
-            // so it must finish before ViewDisappeared disposes them.
+            // Also creates _assetsService and the parent's own service, so it must finish before
+            // ViewDisappeared disposes them.
             _parentAsset = await GetParentAsset();
-            // The parent asset's approval applies to every parent type, not only to assets.
+            // The parent asset's approval applies to every parent type, not only to assets. The
+            // asset's status id is turned into its picklist value and compared with the text of
+            // the Approved enum member, so the flag depends on the picklist text matching that
+            // enum name exactly.
             if (_parentAsset != null && (await _picklistsService.GetPicklistAsync(_parentAsset.Status.Value)).Value ==
                 Models.Picklists.Statuses.Approved.ToString())
             {
@@ -582,18 +585,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Locations
             {
                 case Models.EntityType.Asset:
                 {
-                    var asset = await _assetsService.GetAssetAsync(_parameter.ParentId);
-
-                    // The asset's status id is turned into its picklist value and compared with
-                    // the text of the Approved enum member, so the flag depends on the picklist
-                    // text matching that enum name exactly.
-                    if ((await _picklistsService.GetPicklistAsync(asset.Status.Value)).Value ==
-                        Models.Picklists.Statuses.Approved.ToString())
-                    {
-                        IsAssetApproved = true;
-                    }
-                    
-                        return asset;
+                    return await _assetsService.GetAssetAsync(_parameter.ParentId);
                 }
               case Models.EntityType.SlopeGeometry:
                 {
