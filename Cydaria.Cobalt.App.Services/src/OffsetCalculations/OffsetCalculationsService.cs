@@ -723,12 +723,12 @@ namespace Cydaria.Cobalt.App.Services.OffsetCalculations
             if (lineFirstPart.StartPoint.Buffer(1).Intersects(midPointOnGeometry))
             {
                 //first part starts at the mid point
-                if (lineFirstPart.Length >= lineSecondPart.Length)
+                if (lineFirstPart.Length < lineSecondPart.Length)
                 {
-                    // Half the length goes on the longer piece first and the rest on the other, so
+                    // Half the length goes on the shorter piece first and the rest on the other, so
                     // a short piece makes the other one take up the shortfall. E.g. length 100
-                    // with pieces 80 and 30: 50 then 50 is asked, and the 30 piece returns at most
-                    // 30.
+                    // with pieces 80 and 30: 50 is asked of the 30 piece, which returns 30, then
+                    // 70 of the 80 piece.
                     firstHalf = GetOffsetHalfByLength(lineFirstPart, length / 2, "START", conversionsService);
                     secondHalf = GetOffsetHalfByLength(lineSecondPart, length - firstHalf.Length, "END", conversionsService);
                 }
