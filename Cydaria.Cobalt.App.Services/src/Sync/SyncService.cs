@@ -202,16 +202,15 @@ namespace Cydaria.Cobalt.App.Services.Sync
 
                 foreach (var activity in activities)
                 {
-                    // Every stored activity is stamped with the asset's Area and saved, not only
-                    // the ones collected below.
-                    activity.Area = assetExtended.Area;
-                    await _activitiesService.UpdateActivityAsync(activity);
-
                     // An activity id can appear several times in activitiesIds when it touches
                     // several entities; Contains still yields one detail record per activity.
                     // Activities of any other type are skipped.
                     if (activitiesIds.Contains(activity.Id))
                     {
+                        // Only the activities of this asset are stamped with its Area and saved.
+                        activity.Area = assetExtended.Area;
+                        await _activitiesService.UpdateActivityAsync(activity);
+
                         if (activity.Type == dataCaptureType.Id)
                             dataCaptures.Add(await _activitiesService.GetDataCaptureAsync(activity.Id));
                         else if (activity.Type == inspectionType.Id)

@@ -70,7 +70,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
         [Fact]
         public void SyncingUploadsTheAssetsWhoseInspectionWasCompleted() => AppSession.Run(async session =>
         {
-            var asset = await session.OpenAssetAsync(await session.OpenPackageAsync("Sync"), 1002);
+            // Today's activity touches nothing of asset 1002.
+            var asset = await session.OpenAssetAsync(await session.AddTodaysActivityAsync(await session.OpenPackageAsync("Sync")), 1002);
             await session.RunAsync(asset.CompleteInspectionCommand);
             await session.RunAsync(asset.ViewGeotechnicalAssetsCommand);
             await session.RunAsync((await session.WaitForAsync<GeotechnicalAssetsViewModel>()).ViewPackageCommand);
@@ -94,6 +95,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 // Its slope geometry taken back has its height and morphology worked out again.
                 var slope = await package.SlopeGeometries.SingleAsync(g => g.VisibleId == 3);
                 Assert.Equal((3.71368m, true), (slope.Height, slope.MorphologyFactor != null));
+                // The sync of asset 1002 leaves the area of an activity that is not its own as it was.
+                Assert.Null((await package.Activities.SingleAsync()).Area);
             }
         });
 
