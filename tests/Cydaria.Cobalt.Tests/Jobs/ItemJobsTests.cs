@@ -187,6 +187,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
 
             var details = await session.WaitForAsync<NewConditionItemDetailsViewModel>();
             Pick(details.FormInputs, "Type", "Seepage");
+            Set(details.FormInputs, "Min distance to safety barrier (m)", 2.5);
             await session.RunAsync(details.SubmitCommand);
             await session.RunAsync((await session.WaitForAsync<NewConditionItemCustomDetailsViewModel>()).SubmitCommand);
 
@@ -204,6 +205,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
                 Assert.Equal(80m, added.StartChainage);
                 Assert.Equal(165m, added.EndChainage);
                 Assert.Equal(85m, added.ItemLength);
+                Assert.Equal(2.5m, added.MinDistanceSafetyBarrier);
                 Assert.Equal(80m, (await package.SlopeGeometries.SingleAsync(g => g.IsLocal && g.Angle == 30)).Chainage);
             }
         });

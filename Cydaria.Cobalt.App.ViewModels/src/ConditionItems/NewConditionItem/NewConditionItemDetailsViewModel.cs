@@ -245,17 +245,6 @@ namespace Cydaria.Cobalt.App.ViewModels.ConditionItems.NewConditionItem
                     FractionDigits = 1
                 },
                 new FormNumberViewModel<double?>(
-                    "Min distance to safety barrier (m)",
-                    false,
-                    value => _conditionItem.MinDistanceSafetyBarrier = (decimal?)value,
-                    new List<ValidationAttribute>
-                    {
-                        new RangeAttribute(0d, 10000d)
-                    })
-                {
-                    FractionDigits = 1
-                },
-                new FormNumberViewModel<double?>(
                     "Min distance to non-inhabited buildings (m)",
                     false,
                     value => _conditionItem.MinDistanceNonInhabited = (decimal?)value,
