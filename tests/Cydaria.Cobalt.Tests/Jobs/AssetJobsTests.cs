@@ -178,7 +178,10 @@ namespace Cydaria.Cobalt.Tests.Jobs
             var form = await session.WaitForAsync<NewDocumentDetailsViewModel>();
             ((FormInputViewModel<string>)form.FormInputs[0]).Value = "Toe levels";
             await session.RunAsync(form.SubmitCommand);
-            await session.RunAsync((await session.WaitForAsync<DocumentDetailsViewModel>()).ViewFilesCommand);
+            var details = await session.WaitForAsync<DocumentDetailsViewModel>();
+            // A window too short for the form leaves no room for the image: its size is kept.
+            Assert.True(Task.Run(() => details.SetWidthAndHeight(800, 300, 400)).Wait(5000));
+            await session.RunAsync(details.ViewFilesCommand);
 
             var row = Assert.Single((await session.WaitForAsync<DocumentsViewModel>()).DocumentsGrid.ItemsSource.Cast<DocumentSummary>());
             Assert.Equal("Toe levels", row.Title);

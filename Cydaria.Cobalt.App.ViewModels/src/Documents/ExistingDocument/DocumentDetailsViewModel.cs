@@ -342,10 +342,9 @@ namespace Cydaria.Cobalt.App.ViewModels.Documents.ExistingDocument
             }
 
             // Shrinks in 10% steps until the image fits, keeping the ratio. With a ratio of 1 and
-            // height 800: 720, 648, 583.2, 524.9, 472.4, 425.2. The loop never ends if
-            // renderHeight is zero or negative, because repeated shrinking never gets the height
-            // below or equal to it.
-            while (ImageHeight > renderHeight)
+            // height 800: 720, 648, 583.2, 524.9, 472.4, 425.2. With no room left below the form
+            // (renderHeight zero or negative) no shrinking could fit it, so the size is kept.
+            while (renderHeight > 0 && ImageHeight > renderHeight)
             {
                 ImageWidth *= 0.9;
                 ImageHeight *= 0.9;
