@@ -9,8 +9,8 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
     internal static class DictionaryExtensions
     {
         /// <summary>
-        /// Values are joined without URL encoding; a key with several values is repeated, e.g.
-        /// a={1,2}, b=3 gives "a=1&amp;a=2&amp;b=3".
+        /// Keys and values are URL-encoded; a key with several values is repeated, e.g.
+        /// a={1,2}, b="x y" gives "a=1&amp;a=2&amp;b=x%20y".
         /// </summary>
         public static string ToQueryString(this IDictionary<string, StringValues> parameters)
         {
@@ -27,7 +27,7 @@ namespace Cydaria.Cobalt.Utilities.Http.Extensions
             {
                 foreach (string value in parameter.Value)
                 {
-                    builder.Append(separator + parameter.Key + "=" + value);
+                    builder.Append(separator + Uri.EscapeDataString(parameter.Key) + "=" + Uri.EscapeDataString(value));
                     separator = "&";
                 }
             }

@@ -43,6 +43,19 @@ namespace Cydaria.Cobalt.Tests.Utilities
             Assert.Equal(("Drain", 2), (answer.Name, answer.Count));
         }
 
+        [Fact]
+        public async Task AQueryParameterValueReachesTheServerWhole()
+        {
+            var handler = new RecordingHandler((request, body) => Json(HttpStatusCode.OK, "{}"));
+            IHttpService service = new HttpService(new HttpClient(handler));
+            var options = new Cydaria.Cobalt.Utilities.Http.Models.HttpRequestOptions();
+            options.Parameters.Add("title", "Drains & culverts #2");
+
+            await service.GetAsync<Item>("http://127.0.0.1/items", options);
+
+            Assert.Equal("Drains & culverts #2", System.Web.HttpUtility.ParseQueryString(handler.Requests.Single().Request.RequestUri.Query)["title"]);
+        }
+
         [Theory]
         [InlineData("{\"Message\":\"Asset not found\",\"StatusCode\":404}", "Asset not found", 404)]
         [InlineData("", "NotFound", 404)]
