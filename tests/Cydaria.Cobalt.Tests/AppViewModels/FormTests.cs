@@ -1,8 +1,14 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
+using System.Linq;
 using System.Threading.Tasks;
+using Cydaria.Cobalt.App.Models;
+using Cydaria.Cobalt.App.Models.Graphics;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form;
 using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
+using Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations;
+using Cydaria.Cobalt.SDK.Models.Geotechnical.ConditionItems;
+using Cydaria.Cobalt.SDK.Models.Network.Locations;
 using Xunit;
 
 namespace Cydaria.Cobalt.Tests.AppViewModels
@@ -42,6 +48,21 @@ namespace Cydaria.Cobalt.Tests.AppViewModels
 
             Assert.Equal("Slip at toe", description);
             Assert.Equal(12.3, length);
+        }
+
+        [Fact]
+        public async Task UnderAParentWithNoEndTheLinkFormSavesOnlyWhileItsLengthIsNotNegative()
+        {
+            var form = new LinkLocationsFormViewModel(null, null, null, null, new Location(), new Location(), null, new NewObjectGraphics(),
+                EntityType.ConditionItem, "Link", "", conditionItem: new ConditionItem(), parentHasEndLocation: false);
+            await form.Initialize();
+            var lengthInput = (FormNumberViewModel<double?>)form.SecondaryFormInputs.Single(i => i.AttributeName == "Length");
+
+            lengthInput.Value = 12;
+            Assert.True(form.SaveCommand.CanExecute(null));
+            lengthInput.Value = -3;
+            Assert.False(form.SaveCommand.CanExecute(null));
+            Assert.False(form.CanLink);
         }
 
         [Fact]

@@ -458,8 +458,7 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
 
         /// <summary>
         /// A non-negative, non-NaN length enables linking. When the parent has no end location, it
-        /// also enables saving directly, without a link. A negative or NaN length leaves both flags
-        /// as they were rather than clearing them.
+        /// also enables saving directly, without a link. A negative or NaN length clears them again.
         /// </summary>
         private void Attribute_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -474,6 +473,17 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
                     if (!ParentHasEndLocation)
                     {
                         CanSave = true;
+                        RaisePropertyChanged(nameof(CanSave));
+                    }
+                }
+                else
+                {
+                    CanLink = false;
+                    RaisePropertyChanged(nameof(CanLink));
+
+                    if (!ParentHasEndLocation)
+                    {
+                        CanSave = false;
                         RaisePropertyChanged(nameof(CanSave));
                     }
                 }
