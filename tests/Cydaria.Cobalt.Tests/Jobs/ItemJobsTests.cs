@@ -47,6 +47,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Assert.True(details.ShowEdit);
             await session.RunAsync(details.EditCommand);
             Set(details.FormInputs, "Description", "Toe ditch, silted up");
+            Pick(details.FormInputs, "Drainage type", "Culvert");
             // First the user declines the default activity and picks it from the list, which saves and
             // closes: the same details screen comes back and is saved again.
             session.Answer = false;
@@ -56,6 +57,8 @@ namespace Cydaria.Cobalt.Tests.Jobs
             Select(select.ActivitiesGrid, select.ActivitiesGrid.ItemsSource.Cast<object>().Single());
             await session.RunAsync(select.SelectCommand);
             Assert.Same(details, await session.WaitForAsync<InventoryItemDetailsViewModel>());
+            using (var package = Package(packageId))
+                Assert.Equal("DCU", (await package.Drainage.SingleAsync(d => d.VisibleId == 1)).AdmmCode);
             Set(details.FormInputs, "Description", "Toe ditch, cleared");
             await session.RunAsync(details.SubmitCommand);
 

@@ -1100,12 +1100,16 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
                     AssignInventoryItem(_accessConstraint, _inventoryItem);
                     break;
                 case "Drainage":
+                    _drainage.UniclassCode2015 = _uniclassCode2015Form.Value;
+                    _drainage.AdmmCode = _admmCodeForm.Value;
                     AssignInventoryItem(_drainage, _inventoryItem);
                     break;
                 case "Geology Material":
                     AssignInventoryItem(_geologyMaterial, _inventoryItem);
                     break;
                 case "SGM":
+                    _sgm.UniclassCode2015 = _uniclassCode2015Form.Value;
+                    _sgm.AdmmCode = _admmCodeForm.Value;
                     AssignInventoryItem(_sgm, _inventoryItem);
                     break;
                 case "Vegetation":
