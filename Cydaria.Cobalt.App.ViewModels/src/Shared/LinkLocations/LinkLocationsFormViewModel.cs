@@ -464,28 +464,15 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
         {
             if (_lengthFormNumber.Value is {} lengthFormNumberValue)
             {
-                if (!double.IsNaN(lengthFormNumberValue) &&
-                    _lengthFormNumber.Value >= 0)
-                {
-                    CanLink = true;
-                    RaisePropertyChanged(nameof(CanLink));
+                var isValidLength = !double.IsNaN(lengthFormNumberValue) && lengthFormNumberValue >= 0;
 
-                    if (!ParentHasEndLocation)
-                    {
-                        CanSave = true;
-                        RaisePropertyChanged(nameof(CanSave));
-                    }
-                }
-                else
-                {
-                    CanLink = false;
-                    RaisePropertyChanged(nameof(CanLink));
+                CanLink = isValidLength;
+                RaisePropertyChanged(nameof(CanLink));
 
-                    if (!ParentHasEndLocation)
-                    {
-                        CanSave = false;
-                        RaisePropertyChanged(nameof(CanSave));
-                    }
+                if (!ParentHasEndLocation)
+                {
+                    CanSave = isValidLength;
+                    RaisePropertyChanged(nameof(CanSave));
                 }
             }
         }
