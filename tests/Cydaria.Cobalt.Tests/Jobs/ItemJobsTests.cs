@@ -24,6 +24,7 @@ using Cydaria.Cobalt.App.ViewModels.Shared.Form.Inputs;
 using Cydaria.Cobalt.App.ViewModels.Shared.Grids;
 using Cydaria.Cobalt.App.ViewModels.Shared.Locations;
 using Cydaria.Cobalt.App.ViewModels.Shared.SlopeGeometries;
+using Cydaria.Cobalt.SDK.Models.Picklists;
 using Microsoft.EntityFrameworkCore;
 using MvvmCross;
 using Xunit;
@@ -116,6 +117,29 @@ namespace Cydaria.Cobalt.Tests.Jobs
 
             await session.WaitForAsync<SelectActivityViewModel>();
             Assert.DoesNotContain(session.Dialogs, d => d.Contains("currently set as the default"));
+        });
+
+        [Fact]
+        public void DeletingALocalInventoryItemOfATypeWithNoTypedRecordRemovesIt() => AppSession.Run(async session =>
+        {
+            var asset = await session.OpenAssetAsync(await session.OpenPackageAsync("M40 cuttings"), 1001);
+            var packageId = PackageId();
+            using (var package = Package(packageId))
+            {
+                var types = await package.PicklistGroups.SingleAsync(g => g.Name == "INVENTORY_ITEMS_TYPES");
+                var retainingWall = new Picklist { Id = Guid.NewGuid(), PicklistGroup = types.Id, Value = "Retaining Wall" };
+                package.Picklists.Add(retainingWall);
+                await package.SaveChangesAsync();
+                await package.Database.ExecuteSqlInterpolatedAsync($"UPDATE InventoryItems SET Type = {retainingWall.Id}, Discriminator = 'InventoryItem', IsLocal = 1 WHERE VisibleId = 1");
+            }
+            await session.RunAsync(Row(asset.Contents, "Inventory Items"));
+            Select((await session.WaitForAsync<InventoryItemsViewModel>()).InventoryItemsGrid, 1);
+            await session.RunAsync((await session.WaitForAsync<InventoryItemContentsViewModel>()).ViewDetailsCommand);
+            await session.RunAsync((await session.WaitForAsync<InventoryItemDetailsViewModel>()).DeleteCommand);
+
+            await session.WaitForAsync<GeotechnicalAssetContentsViewModel>();
+            using (var package = Package(packageId))
+                Assert.False(await package.InventoryItems.AnyAsync(i => i.VisibleId == 1));
         });
 
         [Fact]

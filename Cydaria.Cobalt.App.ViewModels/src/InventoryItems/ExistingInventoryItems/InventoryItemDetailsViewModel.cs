@@ -1046,18 +1046,20 @@ namespace Cydaria.Cobalt.App.ViewModels.InventoryItems.ExistingInventoryItems
                     if (ok)
                     {
                         // A non-null Status marks a typed record that was actually loaded, because
-                        // the placeholder instances have no Status. The base item itself is not
-                        // deleted directly here.
+                        // the placeholder instances have no Status. An item of any other type has
+                        // no typed record, so the base item itself is deleted, as OnOkClicked saves it.
                         if (_accessConstraint.Status is not null)
                             await _inventoryItemsService.DeleteInventoryItemAsync(_accessConstraint);
-                        if (_drainage.Status is not null)
+                        else if (_drainage.Status is not null)
                             await _inventoryItemsService.DeleteInventoryItemAsync(_drainage);
-                        if (_geologyMaterial.Status is not null)
+                        else if (_geologyMaterial.Status is not null)
                             await _inventoryItemsService.DeleteInventoryItemAsync(_geologyMaterial);
-                        if (_sgm.Status is not null)
+                        else if (_sgm.Status is not null)
                             await _inventoryItemsService.DeleteInventoryItemAsync(_sgm);
-                        if (_vegetation.Status is not null)
+                        else if (_vegetation.Status is not null)
                             await _inventoryItemsService.DeleteInventoryItemAsync(_vegetation);
+                        else
+                            await _inventoryItemsService.DeleteInventoryItemAsync(_inventoryItem);
 
                         // Condition items are fetched after the child delete. Geometry for the
                         // inventory set and each condition set is then recalculated against the
