@@ -101,9 +101,8 @@ namespace Cydaria.Cobalt.SDK.Geotechnical.SlopeGeometries
         [PublicAPI]
         public async Task ArchiveSlopeGeometryAsync(Guid slopeGeometryId, Guid reason, string notes)
         {
-            // Only the id in the path is sent to the archive endpoint; reason and notes are not
-            // part of this request.
-            await _httpService.PostAsync($"{_slopeGeometriesUrl}/{slopeGeometryId}/archive");
+            // The id travels in the path, and the reason and notes in the body.
+            await _httpService.PostAsync($"{_slopeGeometriesUrl}/{slopeGeometryId}/archive", new { Reason = reason, Notes = notes });
         }
 
         /// <summary>
