@@ -612,13 +612,11 @@ namespace Cydaria.Cobalt.App.ViewModels.Shared.LinkLocations
             Geometry = geotechnicalAssetLink.CenterOffset.Geometry;
             Offset = geotechnicalAssetLink.BufferOffset.Geometry;
 
-            // The alternative route is set only when the service returns one. Alternative values
-            // from an earlier link are kept when a later link returns none.
-            if (geotechnicalAssetLink.AlternativeCenterOffset != null)
-            {
-                AlternativeGeometry = geotechnicalAssetLink.AlternativeCenterOffset.Geometry;
-                AlternativeOffset = geotechnicalAssetLink.AlternativeBufferOffset.Geometry;
-            }
+            // Only this link's alternative route is offered, none when the service returns none.
+            // The main route was just stored, so it is the one in use until the box is ticked.
+            AlternativeGeometry = geotechnicalAssetLink.AlternativeCenterOffset?.Geometry;
+            AlternativeOffset = geotechnicalAssetLink.AlternativeBufferOffset?.Geometry;
+            IsAlternativePathUsed = _geotechnicalAsset.IsAlternativePathUsed = false;
 
             // Network and off-network assets are always measured from zero along their own centre
             // line. The result view model takes a whole-number end chainage, while the location
