@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
+using Cydaria.Cobalt.App.Models;
 using Cydaria.Cobalt.App.Models.Geometries;
 using Cydaria.Cobalt.App.Services.Persistence;
 using Cydaria.Cobalt.App.ViewModels.Activities;
@@ -126,7 +127,7 @@ namespace Cydaria.Cobalt.Tests.Jobs
             var packageId = PackageId();
             using (var package = Package(packageId))
             {
-                var types = await package.PicklistGroups.SingleAsync(g => g.Name == "INVENTORY_ITEMS_TYPES");
+                var types = await package.PicklistGroups.SingleAsync(g => g.Name == GeotechnicalPicklistGroup.INVENTORY_ITEMS_TYPES.ToString());
                 var retainingWall = new Picklist { Id = Guid.NewGuid(), PicklistGroup = types.Id, Value = "Retaining Wall" };
                 package.Picklists.Add(retainingWall);
                 await package.SaveChangesAsync();
